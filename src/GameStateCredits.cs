@@ -1,0 +1,15 @@
+public class GameStateCredits : GameStateGameModeBase
+{
+	public override GameStateType GetStateType()
+	{ return GameStateType.Credits; }
+
+	/// <summary>
+	/// The stun baton is hidden while credits run.
+	/// </summary>
+	public override void OnEnterState()
+	{
+		base.OnEnterState();
+		var StunBaton = JWGameController.GetActiveStunBaton();
+		StunBaton.HideAndDeactivate();
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class JeepBedCollision : CacheBehaviour
+{
+	void Start () 
+	{
+	
+	}
+	
+	void Update () 
+	{
+	
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class StillnessFailMecanimBehaviour : StateMachineBehaviour
+{
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        // Reports the fail state, so the stillness checks stay off.
+        GameStateStillness g = GameStateStillness.Instance;
+        g.OnAnimatorEnterState_Fail();
+
+    }
+}

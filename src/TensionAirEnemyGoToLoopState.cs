@@ -1,0 +1,104 @@
+using UnityEngine;
+
+/// <summary>
+/// Flies from the current position to an entry point on a loop spline, then hands over to the
+/// on-loop state.
+/// </summary>
+public class TensionAirEnemyGoToLoopState : TensionAirEnemyBaseState
+{
+	private SplinePointContainer TargetPointContainer;
+
+	private Vector3 CurVelocity;
+
+	private float CurSpeed;
+
+	private float TraveledDist;
+
+	private Vector3 InitialPos;
+
+	private float AccelRate = 5f;
+
+	private float DistToTarget = 100f;
+
+	private float IntroLerpRotationDistThreshold = 10f;
+
+	private float OutroLerpRotationDistThreshold = 20f;
+
+	public TensionAirEnemyGoToLoopState(EntityPhysics InEntityPhysics, ActorInput InInput)
+		: base(InEntityPhysics, InInput)
+	{
+	}
+
+	public override void Enter(PhysicsStateParams InParams)
+	{
+		base.Enter(InParams);
+		CurSpeed = 0f;
+		InitialPos = GetTensionEnemy().transform.position;
+		// The entry point is the one whose direction best matches the current facing, which keeps
+		// the turn onto the loop small.
+		FlightSplineLoop anyLoop = GetSplineGroup().GetAnyLoop();
+		Vector3 forward = GetTensionEnemy().transform.forward;
+		TargetPointContainer = anyLoop.GetCorePointContainerClosestToDirection(forward);
+	}
+
+	public override void Tick()
+	{
+		base.Tick();
+		MoveTowardsSplineEntrance();
+		CheckIfReachedSpline();
+	}
+
+	private void CheckIfReachedSpline()
+	{
+		if (DistToTarget < 1f)
+		{
+			GoToOnSplineState();
+		}
+	}
+
+	private void GoToOnSplineState()
+	{
+		TensionAirEnemyOnLoopStateParams inParams = new TensionAirEnemyOnLoopStateParams(TargetPointContainer);
+		ChangeState(PhysicsStateType.TensionAirOnLoop, inParams);
+	}
+
+	private void MoveTowardsSplineEntrance()
+	{
+		Vector3 vector = TargetPointContainer.GetWorldPoint() - GetTensionEnemy().transform.position;
+		DistToTarget = vector.magnitude;
+		Vector3 normalized = vector.normalized;
+		// Speed starts at zero on Enter, grows by AccelRate per second and is capped at the target
+		// point's speed. At 5 per second, reaching a speed of 10 takes 2 seconds.
+		CurSpeed = Mathf.Min(TargetPointContainer.Speed, CurSpeed + AccelRate * Time.deltaTime);
+		CurVelocity = normalized * CurSpeed;
+		Vector3 vector2 = CurVelocity * Time.deltaTime;
+		// The clamp stops the step from overshooting the target, so DistToTarget can fall below 1
+		// instead of hopping back and forth across the point.
+		vector2 = Vector3.ClampMagnitude(vector2, DistToTarget);
+		TraveledDist = (GetTensionEnemy().transform.position - InitialPos).magnitude;
+		Quaternion rotation;
+		// The outro blend takes priority over the intro blend. Facing turns from the direct
+		// heading towards the loop's direction: 5 units out, t is 1 - 5/20 = 0.75.
+		if (DistToTarget < OutroLerpRotationDistThreshold)
+		{
+			float t = 1f - DistToTarget / OutroLerpRotationDistThreshold;
+			Vector3 forward = Vector3.Lerp(normalized, TargetPointContainer.Direction, t);
+			rotation = Quaternion.LookRotation(forward);
+		}
+		else if (TraveledDist < IntroLerpRotationDistThreshold)
+		{
+			// Over the first 10 units travelled, facing turns gradually from the current forward
+			// towards the heading instead of snapping.
+			float t2 = TraveledDist / IntroLerpRotationDistThreshold;
+			Vector3 forward2 = Vector3.Lerp(GetTensionEnemy().transform.forward.normalized, normalized, t2);
+			rotation = Quaternion.LookRotation(forward2);
+		}
+		else
+		{
+			rotation = Quaternion.LookRotation(normalized);
+		}
+		// Rotation and distances use positions from before this frame's move is applied.
+		GetTensionEnemy().transform.rotation = rotation;
+		GetTensionEnemy().transform.position += vector2;
+	}
+}

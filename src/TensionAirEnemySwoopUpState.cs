@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// Climbs a swoop spline back up to the loop. The spline's exit must be a loop endpoint.
+/// </summary>
+public class TensionAirEnemySwoopUpState : TensionAirEnemyBaseState
+{
+	private FlightSplineSwoop Swoop;
+
+	private float MinAlphaDist = 0.005f;
+
+	public TensionAirEnemySwoopUpState(EntityPhysics InEntityPhysics, ActorInput InInput)
+		: base(InEntityPhysics, InInput)
+	{
+	}
+
+	public override void Enter(PhysicsStateParams InParams)
+	{
+		base.Enter(InParams);
+		TensionAirEnemySwoopUpStateParams tensionAirEnemySwoopUpStateParams = InParams as TensionAirEnemySwoopUpStateParams;
+		SplinePointContainer swoopPointContainer = tensionAirEnemySwoopUpStateParams.Endpoint.GetSwoopPointContainer();
+		SetSpline(swoopPointContainer.Spline, swoopPointContainer.Alpha);
+		Swoop = (FlightSplineSwoop)Spline;
+	}
+
+	public override void Tick()
+	{
+		base.Tick();
+		CheckIfReachedEnd();
+	}
+
+	private void CheckIfReachedEnd()
+	{
+		float num = 1f - CurAlpha;
+		// Only the current alpha is tested here, so the check passes on any tick within 0.005 of
+		// the end. The state change ends it.
+		if (num < MinAlphaDist)
+		{
+			SwoopEndpointLoop swoopEndpointLoop = Swoop.GetExit() as SwoopEndpointLoop;
+			SplinePointContainer loopPointContainer = swoopEndpointLoop.GetLoopPointContainer();
+			TensionAirEnemyOnLoopStateParams inParams = new TensionAirEnemyOnLoopStateParams(loopPointContainer);
+			ChangeState(PhysicsStateType.TensionAirOnLoop, inParams);
+		}
+	}
+
+	public override void Exit()
+	{
+		base.Exit();
+		RemoveSpline();
+	}
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+
+public class TensionGroundEnemyDieImmediatelyState : TensionGroundEnemyBaseState
+{
+    private float timeToDisappear = 5f;
+    private float cullTimer;
+    private bool cullStarted;
+    private bool destroyStarted;
+
+    public TensionGroundEnemyDieImmediatelyState(EntityPhysics InEntityPhysics, ActorInput InInput) : base(InEntityPhysics, InInput) { }
+
+    public override void Enter(PhysicsStateParams InParams)
+    {
+        base.Enter(InParams);
+
+        Enemy PlayerEnemy = GetTensionEnemy();
+        PlayerEnemy.OnDefeated();
+
+        // The agent is turned off so it no longer moves the body during the death animation.
+        GetTensionEnemyPhysics().GetNavMeshAgent().enabled = false;
+        GetAIInput().ClearMoveTarget();
+
+        cullStarted = true;
+
+        MyPhysics.animator.SetBool("isAlive", false);
+        MyPhysics.animator.SetTrigger("Die");
+    }
+
+    public override void Tick()
+    {
+        base.Tick();
+
+        if (!cullStarted)
+            return;
+
+        cullTimer += Time.deltaTime;
+        // The fade starts 5 s after entering. Leaving the state earlier starts it from Exit
+        // instead, so the body is removed either way.
+        if (cullTimer >= timeToDisappear && !destroyStarted)
+        {
+            FadeThenDestroy();
+        }
+    }
+
+    public override void Exit()
+    {
+        base.Exit();
+
+        if (!destroyStarted)
+        {
+            FadeThenDestroy();
+        }
+    }
+
+    private void FadeThenDestroy()
+    {
+        destroyStarted = true;
+        MyPhysics.gameObject.GetComponent<TensionEnemy>().FadeThenDestroy();
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class VehicleFollowerInitializer : MonoBehaviour
+{
+    Vector3 initialLocal;
+
+	/// <summary>
+	/// Every instance adds its own FollowDummy to the camera's object and points it at this
+	/// transform.
+	/// </summary>
+	void Start() 
+    {
+        FollowDummy fo = GameController.GetCamTransform().gameObject.AddComponent<FollowDummy>();
+        fo.dummy = gameObject.transform;
+	}
+}
