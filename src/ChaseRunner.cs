@@ -158,7 +158,7 @@ public abstract class ChaseRunner : ChaseEnemy
         RaycastHit HitInfo;
         // If no Ground hit is found within 50 units, EndPosition stays at the start. The runner
         // then hops and lands where it was.
-        bool Hit = Physics.Raycast(StartPosition, CastDirection, out HitInfo, CastDistance, GroundMask, QueryTriggerInteraction.Ignore);
+        bool Hit = UnityEngine.Physics.Raycast(StartPosition, CastDirection, out HitInfo, CastDistance, GroundMask, QueryTriggerInteraction.Ignore);
         if (Hit)
         {
             EndPosition = HitInfo.point;
@@ -178,7 +178,7 @@ public abstract class ChaseRunner : ChaseEnemy
             Vector3 NewPosition = EndPosition;
 
             //y = v0 * t - .5 * g * t*t
-            float GravityY = StartPosition.y + 3.0f * Duration + Physics.gravity.y * Duration * Duration;
+            float GravityY = StartPosition.y + 3.0f * Duration + UnityEngine.Physics.gravity.y * Duration * Duration;
             // The fall ends on the first frame the arc is below the landing height. With gravity y
             // at -9.81, after 0.5 s the arc is about 0.95 below the start.
             if (NewPosition.y <= GravityY)

@@ -39,7 +39,7 @@ public class CoreLoader : Singleton<CoreLoader> {
 
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
-        if (scene.name == coreSceneLocation)
+        if (scene.name == System.IO.Path.GetFileName(coreSceneLocation))
         {
             CoreIsLoaded    = true;
             // Unsubscribes after the match so later scene loads are ignored.

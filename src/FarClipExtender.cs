@@ -1,5 +1,3 @@
-using MarkLight.Views.UI;
-using MarkLight;
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;

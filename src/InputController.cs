@@ -28,4 +28,45 @@ public class InputController : Singleton<InputController> {
 		}
 	}
 
+	/// <summary>
+	/// Feeds the controller's Unity inputs to InputEvents every frame: the D-pad axes (inside the
+	/// threshold they read as centred), the two buttons as pressed and released, and the Home
+	/// button, which reaches Unity as the Escape key.
+	/// </summary>
+	private void Update()
+	{
+		InputEvents.FireXAxisInput(ReadAxis(horizontal_axis_definition));
+		InputEvents.FireYAxisInput(ReadAxis(vertical_axis_definition));
+
+		if (Input.GetButtonDown(primary_button_input_definition))
+		{
+			InputEvents.FirePrimaryButtonPressed();
+		}
+		if (Input.GetButtonUp(primary_button_input_definition))
+		{
+			InputEvents.FirePrimaryButtonReleased();
+		}
+		if (Input.GetButtonDown(secondary_button_input_definition))
+		{
+			InputEvents.FireSecondaryButtonPressed();
+		}
+		if (Input.GetButtonUp(secondary_button_input_definition))
+		{
+			InputEvents.FireSecondaryButtonReleased();
+		}
+		if (Input.GetKeyDown(KeyCode.Escape))
+		{
+			InputEvents.FireHomeButtonPressed();
+		}
+		if (Input.GetKeyUp(KeyCode.Escape))
+		{
+			InputEvents.FireHomeButtonReleased();
+		}
+	}
+
+	private float ReadAxis(string InAxisName)
+	{
+		float Value = Input.GetAxis(InAxisName);
+		return Mathf.Abs(Value) > axisThreshold ? Value : 0.0f;
+	}
 }

@@ -1,4 +1,3 @@
-using VacuumShaders;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Orb held at the baton's attach point. Show grows it and slides it out, and Hide shrinks it and

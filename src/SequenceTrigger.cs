@@ -49,7 +49,7 @@ public class SequenceTrigger : CacheBehaviour {
                 {
                     // Specific sequences are used only when both arrays have equal length.
                     // Unspecified entries, or mismatched lengths, play the default sequence.
-                    if(specificSequence.Length == sequenceDino.Length && specificSequence[i] != SequenceDino.Sequence.unspecified)
+                    if(specificSequence.Length == sequenceDino.Length && specificSequence[i] != SequenceDino.Sequence.None)
                     {
                         sequenceDino[i].PlaySpecificSequence(specificSequence[i]);
                     }

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// A panel the baton can fly into. It registers itself in the controller's slottable list for as

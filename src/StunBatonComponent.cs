@@ -1,8 +1,6 @@
-using MarkLight;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
-using VacuumShaders.TerrainToMesh;
 
 /// <summary>
 /// Base for the baton's logic parts. The StunBaton lookup is cached on first use.

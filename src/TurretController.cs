@@ -609,7 +609,7 @@ public class TurretController : Slottable
 	{
 		Transform HeadNode = null;
 
-		if (Singleton<GameController>.Instance.CameraSetup == GameController.CameraSetupType.RiftOnOculusTouch)
+		if (Singleton<GameController>.Instance.CameraSetup == GameController.CameraSystem.EditorRift)
 		{
 			HeadNode = GameController.GetEditorRiftCam().transform;
 		}

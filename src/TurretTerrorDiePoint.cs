@@ -1,5 +1,4 @@
 using UnityEngine;
-using WadeUtils;
 
 /// <summary>
 /// Runs in edit mode, so OnEnable also fires in the editor and registers the point there.

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using LinqTools;
+using System.Linq;
 using UnityEngine.Events;
 
 public abstract class TurretTerrorGroundEnemy : TurretTerrorEnemy {

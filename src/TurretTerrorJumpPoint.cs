@@ -1,4 +1,3 @@
-using qTools.unity;
 using UnityEngine;
 
 /// <summary>

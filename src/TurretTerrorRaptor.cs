@@ -2,8 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using WadeUtils;
-using LinqTools;
+using System.Linq;
 
 /// <summary>
 /// Raptor enemy that adds a globally cooled-down callout, which makes other active dinos pause,

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using WadeUtils;
 
 /// <summary>
 /// Dash straight at the lead camera. It holds in a spooky idle until the raptor is near the screen
@@ -69,7 +68,7 @@ public class TurretTerrorRaptorSurpriseApproachState : TurretTerrorGroundEnemyAp
 	{
 		Animator Animator = GetTurretTerrorEnemy().animator;
 		
-		WadeUtils.WadeUtils.PlayRandomAnim(Animator, "SpookyIdle", GetTurretTerrorEnemy().NumSpookyIdleAnims);
+		WadeUtils.PlayRandomAnim(Animator, "SpookyIdle", GetTurretTerrorEnemy().NumSpookyIdleAnims);
 
 		while(!GetTurretTerrorEnemy().IsCloseToScreenEdge())
 		{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WadeUtils;
 
 /// <summary>
 /// Raptor version of the tricky approach that adds callout and surprise dash to the choices tried

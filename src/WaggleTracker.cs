@@ -12,7 +12,7 @@ public class WaggleTracker : GameEventTracker {
 
 		// Any accepts every direction. The handler removes itself after the first match, so it
 		// fires at most once.
-		if (TrackedDirection == InputEvents.EWaggleDirection.Any || InDirection == TrackedDirection ) {
+		if (TrackedDirection == InputEvents.EWaggleDirection.EWD_Any || InDirection == TrackedDirection ) {
 			InputEvents.WaggleDetected -= WaggleDetected;
 			EventHappened = true;
 		}

@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.VR: no headset is attached to the host.
+namespace UnityEngine.VR
+{
+    public static class VRDevice
+    {
+        public static bool isPresent { get; set; }
+    }
+
+    public static class VRSettings
+    {
+        public static bool enabled { get; set; }
+    }
+}

@@ -1,0 +1,357 @@
+// Stand-in for Unity's animation: AnimationCurve, and an Animator that runs a placeholder controller the host gives it
+// (states with a length, transitions on triggers, bools or exit time, animation events, StateMachineBehaviours).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
+        }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        public Keyframe[] keys = new Keyframe[0];
+
+        public AnimationCurve() { }
+
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public int length => keys.Length;
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
+            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+
+        /// <summary>Hermite interpolation between the keys; clamped outside them.</summary>
+        public float Evaluate(float time)
+        {
+            if (keys.Length == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            Keyframe last = keys[keys.Length - 1];
+            if (time >= last.time) return last.value;
+            for (int i = 0; i < keys.Length - 1; i++)
+            {
+                Keyframe a = keys[i], b = keys[i + 1];
+                if (time > b.time) continue;
+                float dt = b.time - a.time;
+                if (dt <= 0f) return b.value;
+                float t = (time - a.time) / dt;
+                float t2 = t * t, t3 = t2 * t;
+                return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * a.outTangent * dt
+                    + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * b.inTangent * dt;
+            }
+            return last.value;
+        }
+
+        public int AddKey(float time, float value)
+        {
+            List<Keyframe> list = new List<Keyframe>(keys) { new Keyframe(time, value) };
+            list.Sort((x, y) => x.time.CompareTo(y.time));
+            keys = list.ToArray();
+            return list.FindIndex(k => k.time == time);
+        }
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public int intParameter { get; set; }
+        public float floatParameter { get; set; }
+        public string stringParameter { get; set; } = "";
+        public Object objectReferenceParameter { get; set; }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string Name;
+        internal string Tag;
+        internal float Length;
+        internal float Time;
+        internal bool Loops;
+
+        public bool IsName(string name) => name == Name || name.EndsWith("." + Name, StringComparison.Ordinal);
+        public bool IsTag(string tag) => tag == Tag;
+        public float normalizedTime => Length > 0f ? Time / Length : 1f;
+        public float length => Length;
+        public bool loop => Loops;
+        public int shortNameHash => Animator.StringToHash(Name ?? "");
+        public int fullPathHash => Animator.StringToHash("Base Layer." + Name);
+        public int nameHash => fullPathHash;
+        public int tagHash => Animator.StringToHash(Tag ?? "");
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    /// <summary>A placeholder controller: just the states, transitions, events and lengths the code waits for.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        internal sealed class State
+        {
+            internal string Name;
+            internal string Tag;
+            internal float Length;
+            internal bool Loops;
+            internal readonly List<AnimationEvent> Events = new List<AnimationEvent>();
+            internal readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+        }
+
+        internal sealed class Transition
+        {
+            internal string From;
+            internal string To;
+            internal string Parameter;
+            internal bool BoolValue;
+            internal float ExitTime = -1f;
+        }
+
+        internal readonly List<State> States = new List<State>();
+        internal readonly List<Transition> Transitions = new List<Transition>();
+
+        /// <summary>Host side: a state; the first one added is the entry state.</summary>
+        public RuntimeAnimatorController AddState(string stateName, float length, bool loops = false, string tag = null)
+        {
+            States.Add(new State { Name = stateName, Length = length, Loops = loops, Tag = tag });
+            return this;
+        }
+
+        /// <summary>Host side: from a state (or "Any") to another when a trigger is set or a bool has a value.</summary>
+        public RuntimeAnimatorController AddTransition(string from, string to, string parameter, bool boolValue = true)
+        {
+            Transitions.Add(new Transition { From = from, To = to, Parameter = parameter, BoolValue = boolValue });
+            return this;
+        }
+
+        /// <summary>Host side: from a state to another once its normalized time reaches exitTime.</summary>
+        public RuntimeAnimatorController AddExitTransition(string from, string to, float exitTime = 1f)
+        {
+            Transitions.Add(new Transition { From = from, To = to, ExitTime = exitTime });
+            return this;
+        }
+
+        /// <summary>Host side: an animation event at a time (seconds) of a state's clip.</summary>
+        public RuntimeAnimatorController AddEvent(string stateName, float time, string functionName, int intParameter = 0, string stringParameter = "")
+        {
+            FindState(stateName).Events.Add(new AnimationEvent
+            {
+                functionName = functionName, time = time, intParameter = intParameter, stringParameter = stringParameter
+            });
+            return this;
+        }
+
+        /// <summary>Host side: a StateMachineBehaviour on a state.</summary>
+        public RuntimeAnimatorController AddBehaviour(string stateName, StateMachineBehaviour behaviour)
+        {
+            FindState(stateName).Behaviours.Add(behaviour);
+            return this;
+        }
+
+        internal State FindState(string stateName) => States.Find(s => s.Name == stateName);
+    }
+
+    public class Animator : Behaviour
+    {
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public Avatar avatar { get; set; }
+
+        [NonSerialized]
+        private readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
+        [NonSerialized]
+        private readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
+        [NonSerialized]
+        private readonly Dictionary<string, int> Ints = new Dictionary<string, int>();
+        [NonSerialized]
+        private readonly HashSet<string> Triggers = new HashSet<string>();
+        [NonSerialized]
+        private RuntimeAnimatorController.State Current;
+        [NonSerialized]
+        private float StateTime;
+
+        public Vector3 deltaPosition => Vector3.zero;
+        public Quaternion deltaRotation => Quaternion.identity;
+        public Vector3 rootPosition
+        {
+            get => transform.position;
+            set => transform.position = value;
+        }
+        public Quaternion rootRotation
+        {
+            get => transform.rotation;
+            set => transform.rotation = value;
+        }
+        public bool isInitialized => runtimeAnimatorController != null;
+
+        public static int StringToHash(string name) => name.GetHashCode();
+
+        public void SetTrigger(string name) => Triggers.Add(name);
+        public void ResetTrigger(string name) => Triggers.Remove(name);
+        public void SetBool(string name, bool value) => Bools[name] = value;
+        public bool GetBool(string name) => Bools.TryGetValue(name, out bool b) && b;
+        public void SetFloat(string name, float value) => Floats[name] = value;
+        public void SetFloat(string name, float value, float dampTime, float deltaTime)
+        {
+            float current = GetFloat(name);
+            Floats[name] = dampTime > 0f ? Mathf.Lerp(current, value, deltaTime / dampTime) : value;
+        }
+        public float GetFloat(string name) => Floats.TryGetValue(name, out float f) ? f : 0f;
+        public void SetInteger(string name, int value) => Ints[name] = value;
+        public int GetInteger(string name) => Ints.TryGetValue(name, out int i) ? i : 0;
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        {
+            EnsureState();
+            RuntimeAnimatorController.State target = runtimeAnimatorController?.FindState(stateName);
+            if (target == null)
+            {
+                Debug.LogWarning("Animator.Play: state " + stateName + " could not be found");
+                return;
+            }
+            EnterState(target, normalizedTime * target.Length);
+        }
+
+        public void CrossFade(string stateName, float transitionDuration, int layer = -1) => Play(stateName, layer);
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            EnsureState();
+            return Info(Current, StateTime);
+        }
+
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+
+        public bool IsInTransition(int layerIndex) => false;
+
+        public void Rebind()
+        {
+            Current = null;
+            EnsureState();
+        }
+
+        private static AnimatorStateInfo Info(RuntimeAnimatorController.State state, float time) =>
+            state == null ? new AnimatorStateInfo() : new AnimatorStateInfo
+            {
+                Name = state.Name, Tag = state.Tag, Length = state.Length, Time = time, Loops = state.Loops
+            };
+
+        private void EnsureState()
+        {
+            if (Current == null && runtimeAnimatorController != null && runtimeAnimatorController.States.Count > 0)
+            {
+                EnterState(runtimeAnimatorController.States[0], 0f);
+            }
+        }
+
+        private void EnterState(RuntimeAnimatorController.State next, float time)
+        {
+            RuntimeAnimatorController.State previous = Current;
+            if (previous != null)
+            {
+                foreach (StateMachineBehaviour b in previous.Behaviours) b.OnStateExit(this, Info(previous, StateTime), 0);
+            }
+            Current = next;
+            StateTime = time;
+            foreach (StateMachineBehaviour b in next.Behaviours) b.OnStateEnter(this, Info(next, StateTime), 0);
+        }
+
+        internal override void EngineUpdate()
+        {
+            if (runtimeAnimatorController == null) return;
+            EnsureState();
+            if (Current == null) return;
+            float before = StateTime;
+            StateTime += Time.deltaTime * speed;
+            FireEvents(Current, before, StateTime);
+            foreach (StateMachineBehaviour b in Current.Behaviours.ToArray()) b.OnStateUpdate(this, Info(Current, StateTime), 0);
+            foreach (RuntimeAnimatorController.Transition t in runtimeAnimatorController.Transitions)
+            {
+                if (t.From != Current.Name && t.From != "Any") continue;
+                if (t.From == "Any" && t.To == Current.Name) continue;
+                bool go;
+                if (t.ExitTime >= 0f)
+                {
+                    go = Current.Length <= 0f || StateTime / Current.Length >= t.ExitTime;
+                }
+                else if (Triggers.Contains(t.Parameter))
+                {
+                    Triggers.Remove(t.Parameter);
+                    go = true;
+                }
+                else
+                {
+                    go = Bools.TryGetValue(t.Parameter, out bool b) && b == t.BoolValue;
+                }
+                if (go)
+                {
+                    EnterState(runtimeAnimatorController.FindState(t.To), 0f);
+                    return;
+                }
+            }
+        }
+
+        private void FireEvents(RuntimeAnimatorController.State state, float from, float to)
+        {
+            foreach (AnimationEvent e in state.Events)
+            {
+                float length = state.Length > 0f ? state.Length : 1f;
+                bool crossed = state.Loops
+                    ? Mathf.Floor((from - e.time) / length) < Mathf.Floor((to - e.time) / length) && to >= e.time
+                    : from < e.time && to >= e.time || from == 0f && e.time == 0f;
+                if (!crossed) continue;
+                foreach (Component c in gameObject.Components.ToArray())
+                {
+                    if (c is MonoBehaviour mb && mb.EnabledState && Engine.HasMethod(mb, e.functionName))
+                    {
+                        System.Reflection.MethodInfo m = Engine.FindMethod(mb.GetType(), e.functionName);
+                        ParameterInfoArg(m, e, out object arg);
+                        Engine.Call(mb, e.functionName, arg);
+                    }
+                }
+            }
+        }
+
+        private static void ParameterInfoArg(System.Reflection.MethodInfo m, AnimationEvent e, out object arg)
+        {
+            arg = null;
+            if (m.GetParameters().Length == 0) return;
+            Type p = m.GetParameters()[0].ParameterType;
+            if (p == typeof(AnimationEvent)) arg = e;
+            else if (p == typeof(int)) arg = e.intParameter;
+            else if (p == typeof(float)) arg = e.floatParameter;
+            else if (p == typeof(string)) arg = e.stringParameter;
+            else arg = e.objectReferenceParameter;
+        }
+    }
+
+    public class Avatar : Object
+    {
+    }
+}

@@ -1,0 +1,484 @@
+// Stand-in for Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour, ScriptableObject.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        private static int NextInstanceId = 1;
+        internal readonly int InstanceId = NextInstanceId++;
+        internal bool IsDestroyed;
+        internal bool DestroyQueued;
+        private string ObjectName = "";
+
+        public string name
+        {
+            get => GetObjectName();
+            set => SetObjectName(value);
+        }
+
+        public HideFlags hideFlags { get; set; }
+
+        internal virtual string GetObjectName() => ObjectName;
+        internal virtual void SetObjectName(string value) => ObjectName = value ?? "";
+
+        public int GetInstanceID() => InstanceId;
+
+        private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.IsDestroyed;
+
+        public static implicit operator bool(Object exists) => !IsNull(exists);
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = IsNull(x), yNull = IsNull(y);
+            if (xNull || yNull) return xNull && yNull;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y) => !(x == y);
+
+        public override bool Equals(object other)
+        {
+            if (other is Object o) return this == o;
+            return other == null && IsDestroyed;
+        }
+
+        public override int GetHashCode() => InstanceId;
+
+        public override string ToString() => name + " (" + GetType().FullName + ")";
+
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            Engine.QueueDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj)) return;
+            Engine.DestroyNow(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) Engine.MarkPersistent(go);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
+            (T)Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            (T)Engine.Instantiate(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            (T)Engine.Instantiate(original, parent, true, position, rotation);
+        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
+            Engine.Instantiate(original, null, true, position, rotation);
+
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Object o in Engine.FindLive(type))
+            {
+                return o;
+            }
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (Object o in Engine.FindLive(typeof(T))) found.Add((T)o);
+            return found.ToArray();
+        }
+        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindLive(type)).ToArray();
+    }
+
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> Components = new List<Component>();
+        internal bool ActiveSelf = true;
+        internal SceneData OwnerScene;
+        internal bool IsPrefabRoot;
+        private Transform MyTransform;
+
+        public int layer { get; set; }
+        public string tag { get; set; } = "Untagged";
+        public bool isStatic { get; set; }
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, false) { }
+
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool prefab)
+        {
+            this.name = name;
+            IsPrefabRoot = prefab;
+            MyTransform = new Transform();
+            MyTransform.AttachTo(this);
+            Components.Add(MyTransform);
+            if (!prefab) Engine.RegisterNew(this);
+        }
+
+        public Transform transform => MyTransform;
+        public GameObject gameObject => this;
+
+        internal void ReplaceTransform(Transform replacement)
+        {
+            int index = Components.IndexOf(MyTransform);
+            replacement.CopyFrom(MyTransform);
+            Components[index] = replacement;
+            MyTransform.IsDestroyed = true;
+            MyTransform = replacement;
+        }
+
+        /// <summary>The prefab root above this object, or null for a scene object.</summary>
+        internal bool IsPrefab => transform.root.gameObject.IsPrefabRoot;
+
+        /// <summary>True for an object of a loaded scene that is not a prefab and not destroyed.</summary>
+        internal bool IsLive
+        {
+            get
+            {
+                if (IsDestroyed) return false;
+                GameObject root = transform.root.gameObject;
+                return !root.IsPrefabRoot && root.OwnerScene != null && root.OwnerScene.IsLoaded;
+            }
+        }
+
+        public Scene scene => new Scene(transform.root.gameObject.OwnerScene);
+
+        public bool activeSelf => ActiveSelf;
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    if (!t.gameObject.ActiveSelf) return false;
+                }
+                return true;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (ActiveSelf == value) return;
+            bool wasActive = activeInHierarchy;
+            ActiveSelf = value;
+            if (wasActive != activeInHierarchy) Engine.OnActivationChanged(this, !wasActive);
+        }
+
+        public bool CompareTag(string tag) => this.tag == tag;
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type componentType) => Engine.AddComponent(this, componentType);
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in Components)
+            {
+                if (!c.IsDestroyed && type.IsInstanceOfType(c)) return c;
+            }
+            return null;
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            CollectComponents(found);
+            return found.ToArray();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            CollectComponents(results);
+        }
+
+        internal void CollectComponents<T>(List<T> into)
+        {
+            foreach (Component c in Components)
+            {
+                if (!c.IsDestroyed && c is T t) into.Add(t);
+            }
+        }
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default;
+        }
+
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            List<T> found = new List<T>();
+            CollectInChildren(found, includeInactive);
+            return found.ToArray();
+        }
+
+        internal void CollectInChildren<T>(List<T> into, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return;
+            CollectComponents(into);
+            foreach (Transform child in transform.Children)
+            {
+                child.gameObject.CollectInChildren(into, includeInactive);
+            }
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                if (!t.gameObject.activeInHierarchy) continue;
+                T found = t.gameObject.GetComponent<T>();
+                if (found != null) return found;
+            }
+            return default;
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.CollectComponents(found);
+            }
+            return found.ToArray();
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.IsDestroyed)
+                {
+                    received |= Engine.SendMessageTo(mb, methodName, value);
+                }
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in Engine.LiveObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (name.Contains("/"))
+                {
+                    if (go.transform.GetPath().EndsWith(name.TrimStart('/'), StringComparison.Ordinal)) return go;
+                }
+                else if (go.name == name)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in Engine.LiveObjects())
+            {
+                if (go.activeInHierarchy && go.tag == tag) return go;
+            }
+            return null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> found = new List<GameObject>();
+            foreach (GameObject go in Engine.LiveObjects())
+            {
+                if (go.activeInHierarchy && go.tag == tag) found.Add(go);
+            }
+            return found.ToArray();
+        }
+    }
+
+    public class Component : Object
+    {
+        private GameObject Owner;
+
+        internal void AttachTo(GameObject owner) => Owner = owner;
+
+        public GameObject gameObject => Owner;
+        public Transform transform => Owner?.transform;
+
+        public string tag
+        {
+            get => gameObject.tag;
+            set => gameObject.tag = value;
+        }
+
+        internal override string GetObjectName() => Owner != null ? Owner.name : base.GetObjectName();
+        internal override void SetObjectName(string value)
+        {
+            if (Owner != null) Owner.name = value;
+            else base.SetObjectName(value);
+        }
+
+        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public void GetComponents<T>(List<T> results) => gameObject.GetComponents(results);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
+
+        /// <summary>Called by the engine each frame for live, active engine components.</summary>
+        internal virtual void EngineUpdate()
+        {
+        }
+
+        /// <summary>Called by the engine each fixed step for live, active engine components.</summary>
+        internal virtual void EngineFixedUpdate()
+        {
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        private bool EnabledField = true;
+        internal bool Awoken;
+        internal bool Started;
+        internal bool EnabledState;
+
+        public bool enabled
+        {
+            get => EnabledField;
+            set
+            {
+                if (EnabledField == value) return;
+                EnabledField = value;
+                if (gameObject != null && gameObject.IsLive) OnEnabledSet();
+                Engine.OnEnabledChanged(this);
+            }
+        }
+
+        /// <summary>For the stand-in's components that report what the player would see change.</summary>
+        internal virtual void OnEnabledSet()
+        {
+        }
+
+        public bool isActiveAndEnabled => EnabledField && gameObject != null && gameObject.activeInHierarchy && !IsDestroyed;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
+
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            object result = Engine.InvokeByName(this, methodName, value);
+            return result is IEnumerator routine ? StartCoroutine(routine) : null;
+        }
+
+        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
+        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
+        public void StopCoroutine(string methodName) => Coroutines.StopByName(this, methodName);
+        public void StopAllCoroutines() => Coroutines.StopAll(this);
+
+        public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time, -1f));
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(InvokeLater(methodName, time, repeatRate));
+        public void CancelInvoke() => Coroutines.StopByName(this, nameof(InvokeLater));
+
+        private IEnumerator InvokeLater(string methodName, float time, float repeatRate)
+        {
+            yield return new WaitForSeconds(time);
+            Engine.InvokeByName(this, methodName, null);
+            while (repeatRate >= 0f)
+            {
+                yield return new WaitForSeconds(repeatRate);
+                Engine.InvokeByName(this, methodName, null);
+            }
+        }
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            asset.name = "";
+            Engine.RegisterAsset(asset);
+            Engine.InvokeByName(asset, "Awake", null, optional: true);
+            Engine.InvokeByName(asset, "OnEnable", null, optional: true);
+            return asset;
+        }
+    }
+}

@@ -1,0 +1,295 @@
+// Stand-in for Unity's Time, Debug, Application, Screen, Input, PlayerPrefs and QualitySettings, with the state the host sets.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static float FrameTime;
+        internal static float FrameUnscaledTime;
+        internal static float FixedTimeValue;
+        internal static bool InFixedStep;
+        internal static int Frame;
+        private static float TimeScaleValue = 1f;
+
+        /// <summary>The fixed frame step of the stand-in's loop.</summary>
+        public const float FrameStep = 1f / 60f;
+
+        public static float timeScale
+        {
+            get => TimeScaleValue;
+            set => TimeScaleValue = Math.Max(0f, value);
+        }
+
+        public static float deltaTime => InFixedStep ? fixedDeltaTime : FrameStep * TimeScaleValue;
+        public static float unscaledDeltaTime => FrameStep;
+        public static float smoothDeltaTime => deltaTime;
+        public static float time => InFixedStep ? FixedTimeValue : FrameTime;
+        public static float unscaledTime => FrameUnscaledTime;
+        public static float realtimeSinceStartup => FrameUnscaledTime;
+        public static float fixedTime => FixedTimeValue;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
+        public static float timeSinceLevelLoad => FrameTime - Engine.LevelLoadTime;
+        public static int frameCount => Frame;
+
+        internal static void Reset()
+        {
+            FrameTime = 0f;
+            FrameUnscaledTime = 0f;
+            FixedTimeValue = 0f;
+            InFixedStep = false;
+            Frame = 0;
+            TimeScaleValue = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) => EngineHost.Report("log", Convert.ToString(message));
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => EngineHost.Report("warning", Convert.ToString(message));
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+        public static void LogError(object message) => EngineHost.Report("error", Convert.ToString(message));
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogException(Exception exception) => EngineHost.Report("exception", exception.ToString());
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+        public static void Assert(bool condition)
+        {
+            if (!condition) EngineHost.Report("error", "Assertion failed");
+        }
+        public static void Assert(bool condition, object message)
+        {
+            if (!condition) EngineHost.Report("error", "Assertion failed: " + message);
+        }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
+        public static void Break() { }
+        public static bool isDebugBuild => true;
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        WindowsEditor = 7,
+        Android = 11,
+        LinuxEditor = 16
+    }
+
+    public enum SystemLanguage
+    {
+        English = 10,
+        French = 14,
+        German = 15,
+        Spanish = 34,
+        Unknown = 42
+    }
+
+    public static class Application
+    {
+        private static string DataPath;
+
+        /// <summary>The host sets the folder; by default one under the user's home.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (DataPath == null)
+                {
+                    DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".dinogame");
+                }
+                Directory.CreateDirectory(DataPath);
+                return DataPath;
+            }
+            set => DataPath = value;
+        }
+
+        public static bool isEditor { get; set; }
+        public static bool isPlaying => true;
+        public static bool isMobilePlatform => !isEditor;
+        public static RuntimePlatform platform => isEditor ? RuntimePlatform.LinuxEditor : RuntimePlatform.Android;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static string version => "1.0";
+        public static int targetFrameRate { get; set; } = 60;
+        public static bool runInBackground { get; set; }
+
+        public static void Quit() => EngineHost.Report("app", "quit");
+        public static void OpenURL(string url) => EngineHost.Report("app", "open " + url);
+    }
+
+    public enum ScreenOrientation
+    {
+        Unknown = 0,
+        Portrait = 1,
+        PortraitUpsideDown = 2,
+        LandscapeLeft = 3,
+        LandscapeRight = 4,
+        AutoRotation = 5,
+        Landscape = 3
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+        public static float dpi => 400f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        LeftShift = 304,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        JoystickButton0 = 330
+    }
+
+    /// <summary>Answers from the state that the host sets from the input script.</summary>
+    public static class Input
+    {
+        private static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+        private static readonly HashSet<string> ButtonsHeld = new HashSet<string>();
+        private static readonly Dictionary<string, int> ButtonDownFrame = new Dictionary<string, int>();
+        private static readonly Dictionary<string, int> ButtonUpFrame = new Dictionary<string, int>();
+        private static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>();
+        private static readonly Dictionary<KeyCode, int> KeyDownFrame = new Dictionary<KeyCode, int>();
+        private static readonly Dictionary<KeyCode, int> KeyUpFrame = new Dictionary<KeyCode, int>();
+
+        public static Vector3 mousePosition { get; set; }
+        public static Vector3 acceleration { get; set; }
+        public static int touchCount => 0;
+
+        public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out float v) ? v : 0f;
+        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
+        public static bool GetButton(string buttonName) => ButtonsHeld.Contains(buttonName);
+        public static bool GetButtonDown(string buttonName) => ButtonDownFrame.TryGetValue(buttonName, out int f) && f == Time.frameCount;
+        public static bool GetButtonUp(string buttonName) => ButtonUpFrame.TryGetValue(buttonName, out int f) && f == Time.frameCount;
+        public static bool GetKey(KeyCode key) => KeysHeld.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => KeyDownFrame.TryGetValue(key, out int f) && f == Time.frameCount;
+        public static bool GetKeyUp(KeyCode key) => KeyUpFrame.TryGetValue(key, out int f) && f == Time.frameCount;
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+
+        /// <summary>Host side: the value an axis reads from the next frame on.</summary>
+        public static void SetAxis(string axisName, float value) => Axes[axisName] = value;
+
+        /// <summary>Host side: presses or releases a button; the down/up edge is seen in the next frame.</summary>
+        public static void SetButton(string buttonName, bool held)
+        {
+            if (held == ButtonsHeld.Contains(buttonName)) return;
+            if (held)
+            {
+                ButtonsHeld.Add(buttonName);
+                ButtonDownFrame[buttonName] = Time.frameCount + 1;
+            }
+            else
+            {
+                ButtonsHeld.Remove(buttonName);
+                ButtonUpFrame[buttonName] = Time.frameCount + 1;
+            }
+        }
+
+        /// <summary>Host side: presses or releases a key; the down/up edge is seen in the next frame.</summary>
+        public static void SetKey(KeyCode key, bool held)
+        {
+            if (held == KeysHeld.Contains(key)) return;
+            if (held)
+            {
+                KeysHeld.Add(key);
+                KeyDownFrame[key] = Time.frameCount + 1;
+            }
+            else
+            {
+                KeysHeld.Remove(key);
+                KeyUpFrame[key] = Time.frameCount + 1;
+            }
+        }
+
+        internal static void Reset()
+        {
+            Axes.Clear();
+            ButtonsHeld.Clear();
+            ButtonDownFrame.Clear();
+            ButtonUpFrame.Clear();
+            KeysHeld.Clear();
+            KeyDownFrame.Clear();
+            KeyUpFrame.Clear();
+        }
+    }
+
+    public static class PlayerPrefs
+    {
+        private static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static void SetInt(string key, int value) => Values[key] = value;
+        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+        public static void SetFloat(string key, float value) => Values[key] = value;
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static void SetString(string key, string value) => Values[key] = value;
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) => Values.Remove(key);
+        public static void Save() { }
+    }
+
+    public static class QualitySettings
+    {
+        private static int Level = 2;
+        public static readonly string[] names = { "Low", "Medium", "High" };
+
+        public static int GetQualityLevel() => Level;
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
+        {
+            Level = Mathf.Clamp(index, 0, names.Length - 1);
+            EngineHost.Report("quality", names[Level]);
+        }
+
+        public static int antiAliasing { get; set; }
+        public static float lodBias { get; set; } = 1f;
+    }
+}

@@ -1,0 +1,306 @@
+// Stand-in for Unity's Transform and RectTransform: a hierarchy of local positions, rotations and scales.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World,
+        Self
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        private Vector3 LocalPos = Vector3.zero;
+        private Quaternion LocalRot = Quaternion.identity;
+        private Vector3 LocalScl = Vector3.one;
+        private Transform Parent;
+        internal readonly List<Transform> Children = new List<Transform>();
+
+        public bool hasChanged { get; set; }
+
+        internal void CopyFrom(Transform other)
+        {
+            AttachTo(other.gameObject);
+            LocalPos = other.LocalPos;
+            LocalRot = other.LocalRot;
+            LocalScl = other.LocalScl;
+            Parent = other.Parent;
+            if (Parent != null) Parent.Children[Parent.Children.IndexOf(other)] = this;
+            Children.AddRange(other.Children);
+            foreach (Transform child in Children) child.Parent = this;
+        }
+
+        public Vector3 localPosition
+        {
+            get => LocalPos;
+            set { LocalPos = value; hasChanged = true; }
+        }
+
+        public Quaternion localRotation
+        {
+            get => LocalRot;
+            set { LocalRot = Quaternion.Normalize(value); hasChanged = true; }
+        }
+
+        public Vector3 localScale
+        {
+            get => LocalScl;
+            set { LocalScl = value; hasChanged = true; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get => LocalRot.eulerAngles;
+            set => localRotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 position
+        {
+            get => Parent == null ? LocalPos : Parent.TransformPoint(LocalPos);
+            set => localPosition = Parent == null ? value : Parent.InverseTransformPoint(value);
+        }
+
+        public Quaternion rotation
+        {
+            get => Parent == null ? LocalRot : Parent.rotation * LocalRot;
+            set => localRotation = Parent == null ? value : Quaternion.Inverse(Parent.rotation) * value;
+        }
+
+        public Vector3 eulerAngles
+        {
+            get => rotation.eulerAngles;
+            set => rotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 lossyScale => Parent == null ? LocalScl : Vector3.Scale(Parent.lossyScale, LocalScl);
+
+        public Vector3 forward
+        {
+            get => rotation * Vector3.forward;
+            set => rotation = Quaternion.LookRotation(value);
+        }
+
+        public Vector3 up
+        {
+            get => rotation * Vector3.up;
+            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
+        }
+
+        public Vector3 right
+        {
+            get => rotation * Vector3.right;
+            set => rotation = Quaternion.FromToRotation(Vector3.right, value);
+        }
+
+        public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
+
+        public Transform parent
+        {
+            get => Parent;
+            set => SetParent(value, true);
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (t.Parent != null) t = t.Parent;
+                return t;
+            }
+        }
+
+        public int childCount => Children.Count;
+
+        public Transform GetChild(int index) => Children[index];
+
+        public IEnumerator GetEnumerator() => new List<Transform>(Children).GetEnumerator();
+
+        public void SetParent(Transform p) => SetParent(p, true);
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == Parent) return;
+            for (Transform t = p; t != null; t = t.Parent)
+            {
+                if (t == this)
+                {
+                    Debug.LogError("Cannot set the parent of " + name + " to one of its own children.");
+                    return;
+                }
+            }
+            Vector3 worldPos = position;
+            Quaternion worldRot = rotation;
+            Vector3 worldScale = lossyScale;
+            Engine.Reparent(this, Parent, p);
+            Parent?.Children.Remove(this);
+            Parent = p;
+            p?.Children.Add(this);
+            if (worldPositionStays)
+            {
+                position = worldPos;
+                rotation = worldRot;
+                Vector3 parentScale = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
+            }
+            hasChanged = true;
+        }
+
+        private static float Div(float a, float b) => b == 0f ? a : a / b;
+
+        public int GetSiblingIndex() => Parent == null ? Engine.RootIndex(this) : Parent.Children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (Parent == null) return;
+            Parent.Children.Remove(this);
+            Parent.Children.Insert(Mathf.Clamp(index, 0, Parent.Children.Count), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; t != null; t = t.Parent)
+            {
+                if (t == p) return true;
+            }
+            return false;
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in Children.ToArray()) child.SetParent(null);
+        }
+
+        public Transform Find(string n)
+        {
+            Transform current = this;
+            foreach (string part in n.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform child in current.Children)
+                {
+                    if (child.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if (next == null) return null;
+                current = next;
+            }
+            return current;
+        }
+
+        internal string GetPath() => Parent == null ? name : Parent.GetPath() + "/" + name;
+
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
+        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * (p - position);
+            Vector3 s = lossyScale;
+            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+        }
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 InverseTransformVector(Vector3 v)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * v;
+            Vector3 s = lossyScale;
+            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+        }
+
+        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
+        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
+        public void Translate(Vector3 translation, Space relativeTo) =>
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        public void Translate(Vector3 translation, Transform relativeTo) =>
+            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
+
+        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
+        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion delta = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = LocalRot * delta;
+            else rotation = delta * rotation;
+        }
+        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) localRotation = LocalRot * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 direction = worldPosition - position;
+            if (direction.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(direction, worldUp);
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchoredPosition { get; set; }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                sizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                sizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, pivot);
+            }
+        }
+
+        /// <summary>Anchors that sit together: the rect is the size delta around the pivot.</summary>
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+
+        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
+        {
+            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
+        }
+
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
+    }
+}

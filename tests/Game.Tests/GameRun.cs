@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>A fresh game on the example host, with its own save folder.</summary>
+    public sealed class GameRun : IDisposable
+    {
+        public readonly Host Host;
+        private readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        public GameRun(string scene = null)
+        {
+            Application.persistentDataPath = DataPath;
+            Host = new Host(null);
+            Host.Start(scene);
+        }
+
+        public void Run(string script, float seconds) => Host.Run(InputScript.Parse(script), seconds);
+
+        public bool Logged(string text) => Host.Log.Any(line => line.Contains(text));
+
+        public int IndexOf(string text) => Host.Log.FindIndex(line => line.Contains(text));
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
+        }
+    }
+}
