@@ -131,7 +131,7 @@ namespace DarkTonic.MasterAudio
             Following = follow;
             if (sourceTrans != null) transform.position = sourceTrans.position;
             VarAudio.volume = volume;
-            VarAudio.Play();
+            VarAudio.StartPlaying();
             EngineHost.Report("sound", transform.parent.name + (follow ? " following " : " at ") + (sourceTrans != null ? sourceTrans.name : "listener"));
         }
 

@@ -87,9 +87,15 @@ namespace UnityEngine
 
         public void Play()
         {
+            StartPlaying();
+            EngineHost.Report("audio", (clip != null ? clip.name : "(no clip)") + " on " + name);
+        }
+
+        /// <summary>For the audio library's stand-in, which reports its own sounds.</summary>
+        internal void StartPlaying()
+        {
             Playing = true;
             PlayedSeconds = 0f;
-            EngineHost.Report("audio", (clip != null ? clip.name : "(no clip)") + " on " + name);
         }
 
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);

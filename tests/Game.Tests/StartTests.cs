@@ -54,14 +54,15 @@ namespace Game.Tests
             Assert.Same(GameController.GetControllerNode(), baton.transform.parent);
             Assert.Equal("MenuPlaylist", DarkTonic.MasterAudio.PlaylistController.Instances[0].PlaylistName);
 
-            // Pausing is refused until the fade up has finished.
-            PauseController.TogglePause();
+            // The Home button pauses only once the fade up has finished.
+            game.Run("0 home", 0.5f);
             Assert.False(PauseController.IsPaused());
-            game.Run("", 1.5f);
+            game.Run("2.3 home", 1.5f);
             Assert.True(game.Logged("fade: to clear over 2.00 s"));
-            PauseController.TogglePause();
             Assert.True(PauseController.IsPaused());
-            PauseController.TogglePause();
+            Assert.Equal(0f, Time.timeScale);
+            game.Run("0 home", 0.1f);
+            Assert.False(PauseController.IsPaused());
         }
     }
 }
