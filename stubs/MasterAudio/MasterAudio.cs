@@ -53,10 +53,10 @@ namespace DarkTonic.MasterAudio
             if (variation == null)
             {
                 Debug.LogWarning("Sound Group '" + soundGroupName + "' has no available Variations.");
-                return new PlaySoundResult();
+                return null;
             }
             variation.Play(sourceTrans, follow, volumePercentage);
-            return new PlaySoundResult { SoundPlayed = true, ActingVariation = variation };
+            return new PlaySoundResult { ActingVariation = variation };
         }
 
         public static PlaySoundResult PlaySound3DAtTransform(string sType, Transform sourceTrans, float volumePercentage = 1f) =>
@@ -122,8 +122,8 @@ namespace DarkTonic.MasterAudio
         internal Transform ObjectToFollow;
         private bool Following;
 
-        public AudioSource VarAudio => GetComponent<AudioSource>();
-        public bool IsPlaying => VarAudio.isPlaying;
+        internal AudioSource VarAudio => GetComponent<AudioSource>();
+        internal bool IsPlaying => VarAudio.isPlaying;
 
         internal void Play(Transform sourceTrans, bool follow, float volume)
         {
@@ -168,8 +168,6 @@ namespace DarkTonic.MasterAudio
 
     public class PlaySoundResult
     {
-        public bool SoundPlayed { get; set; }
-        public bool SoundScheduled { get; set; }
         public SoundGroupVariation ActingVariation { get; set; }
     }
 
@@ -178,7 +176,7 @@ namespace DarkTonic.MasterAudio
     {
         public static List<PlaylistController> Instances { get; } = new List<PlaylistController>();
 
-        public float PlaylistVolume = 1f;
+        private float PlaylistVolume = 1f;
         private MasterAudio.Playlist CurrentPlaylist;
         private int SongIndex;
         private float SongTime;
@@ -187,14 +185,14 @@ namespace DarkTonic.MasterAudio
         private float FadeSeconds;
         private float FadeElapsed = -1f;
 
-        public string PlaylistName => CurrentPlaylist?.playlistName;
-        public string CurrentSongName { get; private set; }
+        internal string PlaylistName => CurrentPlaylist?.playlistName;
+        private string CurrentSongName;
 
         private void Awake() => Instances.Add(this);
 
         private void OnDestroy() => Instances.Remove(this);
 
-        public void ChangePlaylist(string playlistName, bool playFirstClip = true)
+        internal void ChangePlaylist(string playlistName, bool playFirstClip)
         {
             MasterAudio.Playlist playlist = MasterAudio.FindPlaylist(playlistName);
             if (playlist == null)

@@ -17,11 +17,8 @@ namespace UnityEngine.SceneManagement
 
         public string name => Data?.Name;
         public string path => Data?.Path;
-        public int buildIndex => Data != null ? Data.BuildIndex : -1;
         public bool isLoaded => Data != null && Data.IsLoaded;
-        public bool IsValid() => Data != null;
         public int rootCount => Data != null ? Data.Roots.Count : 0;
-        public int handle => Data != null ? Data.Handle : 0;
 
         public GameObject[] GetRootGameObjects() => Data != null ? Data.Roots.ToArray() : new GameObject[0];
 
@@ -40,24 +37,13 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-
-        public static int sceneCount => Engine.LoadedScenes.Count;
 
         /// <summary>Loads at the start of the next frame, as Unity does.</summary>
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.QueueLoad(sceneName, mode);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            Engine.QueueLoad(sceneName, mode);
-            return new AsyncOperation();
-        }
-
         public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
-
-        public static Scene GetSceneAt(int index) => new Scene(Engine.LoadedScenes[index]);
 
         public static Scene GetSceneByName(string name)
         {
@@ -70,12 +56,9 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
 
-        internal static void RaiseSceneUnloaded(Scene scene) => sceneUnloaded?.Invoke(scene);
-
         internal static void ClearHandlers()
         {
             sceneLoaded = null;
-            sceneUnloaded = null;
         }
     }
 }

@@ -4,26 +4,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.WorldSpace;
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public float planeDistance { get; set; } = 100f;
-    }
-
-    public class CanvasGroup : Component
-    {
-        public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
 
@@ -33,21 +16,12 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public Material material { get; set; }
         public bool raycastTarget { get; set; } = true;
 
         public RectTransform rectTransform => transform as RectTransform ?? (RectTransform)gameObject.AddComponent(typeof(RectTransform));
-
-        public Canvas canvas => GetComponentInParent<Canvas>();
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         private string TextValue = "";
 
@@ -63,93 +37,32 @@ namespace UnityEngine.UI
                 Engine.TextChanged(this, value);
             }
         }
-
-        public int fontSize { get; set; } = 14;
-        public TextAnchor alignment { get; set; }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite
-        {
-            get => sprite;
-            set => sprite = value;
-        }
-        public Type type { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public bool preserveAspect { get; set; }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-    }
-
-    public class Selectable : UIBehaviour
+    public class Button : UIBehaviour
     {
         public bool interactable { get; set; } = true;
     }
 
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEngine.Events.UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-    }
-
-    public class Slider : Selectable
-    {
-        public float value { get; set; }
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-    }
-
-    public abstract class LayoutGroup : UIBehaviour
-    {
-        public RectOffset padding { get; set; } = new RectOffset();
-        public TextAnchor childAlignment { get; set; }
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class HorizontalLayoutGroup : UIBehaviour
     {
         public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
-        public Vector2 spacing { get; set; }
     }
 
     public static class LayoutRebuilder
     {
-        /// <summary>Lays out the children of a horizontal group left to right at their widths and the spacing.</summary>
+        /// <summary>Lays out the active children of a horizontal group left to right at their widths and the spacing.</summary>
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
             HorizontalLayoutGroup group = layoutRoot.GetComponent<HorizontalLayoutGroup>();
             if (group == null || !group.enabled) return;
-            float x = group.padding.left;
+            float x = 0f;
             foreach (Transform child in layoutRoot)
             {
                 if (!child.gameObject.activeSelf || !(child is RectTransform rect)) continue;
@@ -159,12 +72,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Finds the graphics under a point of the event camera's view, nearest first.</summary>
-    public class GraphicRaycaster : BaseRaycaster
+    /// <summary>Finds the graphics under a point of the canvas camera's view, nearest first.</summary>
+    public class GraphicRaycaster : UIBehaviour
     {
-        public bool ignoreReversedGraphics { get; set; } = true;
-
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             Canvas canvas = GetComponent<Canvas>();
             Camera cam = canvas != null ? canvas.worldCamera : null;
@@ -182,34 +93,10 @@ namespace UnityEngine.UI
                 if (distance < 0f) continue;
                 Vector3 local = rt.InverseTransformPoint(ray.GetPoint(distance));
                 if (!rt.rect.Contains(new Vector2(local.x, local.y))) continue;
-                found.Add(new RaycastResult { gameObject = g.gameObject, distance = distance, worldPosition = ray.GetPoint(distance) });
+                found.Add(new RaycastResult { gameObject = g.gameObject, distance = distance });
             }
             found.Sort((a, b) => a.distance.CompareTo(b.distance));
             resultAppendList.AddRange(found);
         }
-    }
-}
-
-namespace UnityEngine
-{
-    public class RectOffset
-    {
-        public int left { get; set; }
-        public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
-    }
-
-    public enum TextAnchor
-    {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
     }
 }

@@ -5,9 +5,4 @@ namespace UnityEngine.VR
     {
         public static bool isPresent { get; set; }
     }
-
-    public static class VRSettings
-    {
-        public static bool enabled { get; set; }
-    }
 }

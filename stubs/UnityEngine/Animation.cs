@@ -41,9 +41,6 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
 
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
         /// <summary>Hermite interpolation between the keys; clamped outside them.</summary>
         public float Evaluate(float time)
         {
@@ -65,13 +62,6 @@ namespace UnityEngine
             return last.value;
         }
 
-        public int AddKey(float time, float value)
-        {
-            List<Keyframe> list = new List<Keyframe>(keys) { new Keyframe(time, value) };
-            list.Sort((x, y) => x.time.CompareTo(y.time));
-            keys = list.ToArray();
-            return list.FindIndex(k => k.time == time);
-        }
     }
 
     public class AnimationEvent
@@ -79,28 +69,20 @@ namespace UnityEngine
         public string functionName { get; set; }
         public float time { get; set; }
         public int intParameter { get; set; }
-        public float floatParameter { get; set; }
         public string stringParameter { get; set; } = "";
-        public Object objectReferenceParameter { get; set; }
     }
 
     public struct AnimatorStateInfo
     {
         internal string Name;
-        internal string Tag;
         internal float Length;
         internal float Time;
         internal bool Loops;
 
         public bool IsName(string name) => name == Name || name.EndsWith("." + Name, StringComparison.Ordinal);
-        public bool IsTag(string tag) => tag == Tag;
         public float normalizedTime => Length > 0f ? Time / Length : 1f;
         public float length => Length;
         public bool loop => Loops;
-        public int shortNameHash => Animator.StringToHash(Name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + Name);
-        public int nameHash => fullPathHash;
-        public int tagHash => Animator.StringToHash(Tag ?? "");
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -116,7 +98,6 @@ namespace UnityEngine
         internal sealed class State
         {
             internal string Name;
-            internal string Tag;
             internal float Length;
             internal bool Loops;
             internal readonly List<AnimationEvent> Events = new List<AnimationEvent>();
@@ -136,9 +117,9 @@ namespace UnityEngine
         internal readonly List<Transition> Transitions = new List<Transition>();
 
         /// <summary>Host side: a state; the first one added is the entry state.</summary>
-        public RuntimeAnimatorController AddState(string stateName, float length, bool loops = false, string tag = null)
+        public RuntimeAnimatorController AddState(string stateName, float length, bool loops = false)
         {
-            States.Add(new State { Name = stateName, Length = length, Loops = loops, Tag = tag });
+            States.Add(new State { Name = stateName, Length = length, Loops = loops });
             return this;
         }
 
@@ -181,14 +162,11 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
-        public Avatar avatar { get; set; }
 
         [NonSerialized]
         private readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
         [NonSerialized]
         private readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
-        [NonSerialized]
-        private readonly Dictionary<string, int> Ints = new Dictionary<string, int>();
         [NonSerialized]
         private readonly HashSet<string> Triggers = new HashSet<string>();
         [NonSerialized]
@@ -196,7 +174,6 @@ namespace UnityEngine
         [NonSerialized]
         private float StateTime;
 
-        public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
         public Vector3 rootPosition
         {
@@ -208,9 +185,6 @@ namespace UnityEngine
             get => transform.rotation;
             set => transform.rotation = value;
         }
-        public bool isInitialized => runtimeAnimatorController != null;
-
-        public static int StringToHash(string name) => name.GetHashCode();
 
         public void SetTrigger(string name) => Triggers.Add(name);
         public void ResetTrigger(string name) => Triggers.Remove(name);
@@ -223,8 +197,6 @@ namespace UnityEngine
             Floats[name] = dampTime > 0f ? Mathf.Lerp(current, value, deltaTime / dampTime) : value;
         }
         public float GetFloat(string name) => Floats.TryGetValue(name, out float f) ? f : 0f;
-        public void SetInteger(string name, int value) => Ints[name] = value;
-        public int GetInteger(string name) => Ints.TryGetValue(name, out int i) ? i : 0;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
@@ -238,8 +210,6 @@ namespace UnityEngine
             EnterState(target, normalizedTime * target.Length);
         }
 
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1) => Play(stateName, layer);
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             EnsureState();
@@ -248,18 +218,10 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
 
-        public bool IsInTransition(int layerIndex) => false;
-
-        public void Rebind()
-        {
-            Current = null;
-            EnsureState();
-        }
-
         private static AnimatorStateInfo Info(RuntimeAnimatorController.State state, float time) =>
             state == null ? new AnimatorStateInfo() : new AnimatorStateInfo
             {
-                Name = state.Name, Tag = state.Tag, Length = state.Length, Time = time, Loops = state.Loops
+                Name = state.Name, Length = state.Length, Time = time, Loops = state.Loops
             };
 
         private void EnsureState()
@@ -345,13 +307,8 @@ namespace UnityEngine
             Type p = m.GetParameters()[0].ParameterType;
             if (p == typeof(AnimationEvent)) arg = e;
             else if (p == typeof(int)) arg = e.intParameter;
-            else if (p == typeof(float)) arg = e.floatParameter;
             else if (p == typeof(string)) arg = e.stringParameter;
-            else arg = e.objectReferenceParameter;
         }
     }
 
-    public class Avatar : Object
-    {
-    }
 }

@@ -19,17 +19,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float WaitUntilTime;
-        public WaitForSecondsRealtime(float time) { WaitUntilTime = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < WaitUntilTime;
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -45,23 +34,9 @@ namespace UnityEngine
         public override bool keepWaiting => !Predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> Predicate;
-        public WaitWhile(Func<bool> predicate) { Predicate = predicate; }
-        public override bool keepWaiting => Predicate();
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum WaitKind { None, NextFrame, Seconds, FixedUpdate, EndOfFrame, Custom, Routine }
+        internal enum WaitKind { None, NextFrame, Seconds, FixedUpdate, Custom, Routine }
 
         internal readonly MonoBehaviour Owner;
         internal readonly IEnumerator Root;
@@ -115,14 +90,6 @@ namespace UnityEngine
             foreach (Coroutine c in Running.ToArray())
             {
                 if (c.Owner == owner && c.Root == routine) Finish(c, false);
-            }
-        }
-
-        internal static void StopByName(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in Running.ToArray())
-            {
-                if (c.Owner == owner && c.Root.GetType().Name.Contains("<" + methodName + ">")) Finish(c, false);
             }
         }
 
@@ -193,9 +160,6 @@ namespace UnityEngine
                     case WaitForFixedUpdate _:
                         c.Wait = Coroutine.WaitKind.FixedUpdate;
                         return;
-                    case WaitForEndOfFrame _:
-                        c.Wait = Coroutine.WaitKind.EndOfFrame;
-                        return;
                     case CustomYieldInstruction custom:
                         if (!custom.keepWaiting) continue;
                         c.Wait = Coroutine.WaitKind.Custom;
@@ -238,15 +202,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void RunFixedPhase() => RunKind(Coroutine.WaitKind.FixedUpdate);
-
-        internal static void RunEndOfFramePhase() => RunKind(Coroutine.WaitKind.EndOfFrame);
-
-        private static void RunKind(Coroutine.WaitKind kind)
+        internal static void RunFixedPhase()
         {
             foreach (Coroutine c in Running.ToArray())
             {
-                if (!c.Done && c.Wait == kind) Advance(c);
+                if (!c.Done && c.Wait == Coroutine.WaitKind.FixedUpdate) Advance(c);
             }
         }
     }

@@ -15,15 +15,13 @@ namespace UnityEngine
         internal readonly int Handle = NextHandle++;
         internal readonly string Name;
         internal readonly string Path;
-        internal readonly int BuildIndex;
         internal bool IsLoaded;
         internal readonly List<GameObject> Roots = new List<GameObject>();
 
-        internal SceneData(string name, string path, int buildIndex)
+        internal SceneData(string name, string path)
         {
             Name = name;
             Path = path;
-            BuildIndex = buildIndex;
         }
     }
 
@@ -69,13 +67,11 @@ namespace UnityEngine
     internal static class Engine
     {
         private static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
-        private static readonly List<string> BuildOrder = new List<string>();
         internal static readonly List<SceneData> LoadedScenes = new List<SceneData>();
         internal static SceneData ActiveScene;
         internal static SceneData PersistentScene;
         private static SceneData BuildingScene;
         private static readonly List<(string, LoadSceneMode, int)> PendingLoads = new List<(string, LoadSceneMode, int)>();
-        internal static float LevelLoadTime;
 
         private static readonly List<GameObject> AllObjects = new List<GameObject>();
         private static readonly List<Component> Awake = new List<Component>();
@@ -94,7 +90,6 @@ namespace UnityEngine
         internal static void RegisterScene(string nameOrPath, Action build)
         {
             SceneBuilders[nameOrPath] = build;
-            BuildOrder.Add(nameOrPath);
         }
 
         internal static void RegisterNew(GameObject go)
@@ -116,7 +111,7 @@ namespace UnityEngine
         {
             if (ActiveScene == null)
             {
-                ActiveScene = new SceneData("Untitled", "", -1) { IsLoaded = true };
+                ActiveScene = new SceneData("Untitled", "") { IsLoaded = true };
                 LoadedScenes.Add(ActiveScene);
             }
             return ActiveScene;
@@ -151,12 +146,6 @@ namespace UnityEngine
             }
         }
 
-        internal static int RootIndex(Transform t)
-        {
-            SceneData scene = t.gameObject.OwnerScene;
-            return scene == null ? 0 : scene.Roots.IndexOf(t.gameObject);
-        }
-
         internal static void Reparent(Transform t, Transform oldParent, Transform newParent)
         {
             GameObject go = t.gameObject;
@@ -182,7 +171,7 @@ namespace UnityEngine
             if (go.IsPrefab) return;
             if (PersistentScene == null)
             {
-                PersistentScene = new SceneData("DontDestroyOnLoad", "", -1) { IsLoaded = true };
+                PersistentScene = new SceneData("DontDestroyOnLoad", "") { IsLoaded = true };
             }
             if (go.OwnerScene == PersistentScene) return;
             go.OwnerScene?.Roots.Remove(go);
@@ -207,10 +196,8 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                {
-                    if (needed != null && !needed.IsAbstract && go.GetComponent(needed) == null) AddComponent(go, needed);
-                }
+                Type needed = require.RequiredType;
+                if (!needed.IsAbstract && go.GetComponent(needed) == null) AddComponent(go, needed);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(go);
@@ -369,14 +356,6 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e);
                 return null;
             }
-        }
-
-        internal static bool SendMessageTo(MonoBehaviour mb, string name, object value)
-        {
-            MethodInfo m = FindMethod(mb.GetType(), name);
-            if (m == null) return false;
-            Invoke(mb, m, new[] { value });
-            return true;
         }
 
         /// <summary>Sends a message to every enabled, started-or-not script of an object (collisions, animation events).</summary>
@@ -565,8 +544,6 @@ namespace UnityEngine
             {
                 RectTransform rect = new RectTransform();
                 copy.ReplaceTransform(rect);
-                rect.anchorMin = sourceRect.anchorMin;
-                rect.anchorMax = sourceRect.anchorMax;
                 rect.pivot = sourceRect.pivot;
                 rect.anchoredPosition = sourceRect.anchoredPosition;
                 rect.sizeDelta = sourceRect.sizeDelta;
@@ -595,15 +572,6 @@ namespace UnityEngine
 
         /// <summary>A load asked for in one frame happens at the start of the next, as in Unity.</summary>
         internal static void QueueLoad(string nameOrPath, LoadSceneMode mode) => PendingLoads.Add((nameOrPath, mode, Time.frameCount));
-
-        internal static int BuildIndexOf(string nameOrPath)
-        {
-            for (int i = 0; i < BuildOrder.Count; i++)
-            {
-                if (BuildOrder[i] == nameOrPath || ShortName(BuildOrder[i]) == nameOrPath) return i;
-            }
-            return -1;
-        }
 
         internal static string ShortName(string nameOrPath)
         {
@@ -651,15 +619,13 @@ namespace UnityEngine
                     foreach (GameObject root in old.Roots.ToArray()) DestroyNow(root);
                     old.IsLoaded = false;
                     LoadedScenes.Remove(old);
-                    SceneManager.RaiseSceneUnloaded(new Scene(old));
                 }
             }
-            SceneData scene = new SceneData(shortName, nameOrPath, BuildIndexOf(nameOrPath)) { IsLoaded = true };
+            SceneData scene = new SceneData(shortName, nameOrPath) { IsLoaded = true };
             LoadedScenes.Add(scene);
             if (mode == LoadSceneMode.Single || ActiveScene == null || !ActiveScene.IsLoaded)
             {
                 ActiveScene = scene;
-                LevelLoadTime = Time.time;
             }
             BeginDeferral();
             SceneData previousBuilding = BuildingScene;
@@ -737,7 +703,6 @@ namespace UnityEngine
             RunMessage("Update", true);
             Coroutines.RunUpdatePhase();
             RunMessage("LateUpdate", false);
-            Coroutines.RunEndOfFramePhase();
             ProcessDestroys();
             FlushTexts();
             EngineHost.RaiseFrameEnded();
@@ -811,7 +776,6 @@ namespace UnityEngine
             foreach (GameObject go in AllObjects.ToArray()) DestroyNow(go);
             foreach (ScriptableObject asset in Assets.ToArray()) DestroyNow(asset);
             SceneBuilders.Clear();
-            BuildOrder.Clear();
             LoadedScenes.Clear();
             ActiveScene = null;
             PersistentScene = null;
@@ -826,14 +790,12 @@ namespace UnityEngine
             PendingDestroy.Clear();
             TimedDestroy.Clear();
             FixedAccumulator = 0f;
-            LevelLoadTime = 0f;
             Coroutines.Clear();
             ChangedTexts.Clear();
             ShownTexts.Clear();
             Time.Reset();
             Input.Reset();
             Physics.Reset();
-            Resources.Reset();
             SceneManager.ClearHandlers();
         }
     }

@@ -89,7 +89,7 @@ namespace UnityEngine
             else if (typeof(Object).IsAssignableFrom(type))
             {
                 writer.WriteStartObject();
-                writer.WriteNumber("instanceID", value is Object o && o ? o.GetInstanceID() : 0);
+                writer.WriteNumber("instanceID", value is Object o && o ? o.InstanceId : 0);
                 writer.WriteEndObject();
             }
             else if (value == null || depth > 7)

@@ -20,12 +20,8 @@ namespace UnityEngine
             set => SetObjectName(value);
         }
 
-        public HideFlags hideFlags { get; set; }
-
         internal virtual string GetObjectName() => ObjectName;
         internal virtual void SetObjectName(string value) => ObjectName = value ?? "";
-
-        public int GetInstanceID() => InstanceId;
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.IsDestroyed;
 
@@ -58,12 +54,6 @@ namespace UnityEngine
             Engine.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -78,9 +68,6 @@ namespace UnityEngine
             (T)Engine.Instantiate(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)Engine.Instantiate(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Engine.Instantiate(original, null, true, position, rotation);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type)
@@ -98,26 +85,6 @@ namespace UnityEngine
             return found.ToArray();
         }
         public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindLive(type)).ToArray();
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
     }
 
     public sealed class GameObject : Object
@@ -293,26 +260,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component c in Components.ToArray())
-            {
-                if (c is MonoBehaviour mb && !mb.IsDestroyed)
-                {
-                    received |= Engine.SendMessageTo(mb, methodName, value);
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.LiveObjects())
@@ -330,26 +277,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag) found.Add(go);
-            }
-            return found.ToArray();
-        }
     }
 
     public class Component : Object
@@ -388,10 +315,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
 
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
-
         /// <summary>Called by the engine each frame for live, active engine components.</summary>
         internal virtual void EngineUpdate()
         {
@@ -427,44 +350,16 @@ namespace UnityEngine
         {
         }
 
-        public bool isActiveAndEnabled => EnabledField && gameObject != null && gameObject.activeInHierarchy && !IsDestroyed;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            object result = Engine.InvokeByName(this, methodName, value);
-            return result is IEnumerator routine ? StartCoroutine(routine) : null;
-        }
-
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-        public void StopCoroutine(string methodName) => Coroutines.StopByName(this, methodName);
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
 
-        public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time, -1f));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(InvokeLater(methodName, time, repeatRate));
-        public void CancelInvoke() => Coroutines.StopByName(this, nameof(InvokeLater));
-
-        private IEnumerator InvokeLater(string methodName, float time, float repeatRate)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.InvokeByName(this, methodName, null);
-            while (repeatRate >= 0f)
-            {
-                yield return new WaitForSeconds(repeatRate);
-                Engine.InvokeByName(this, methodName, null);
-            }
-        }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

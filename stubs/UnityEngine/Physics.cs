@@ -35,13 +35,6 @@ namespace UnityEngine
         FreezeAll = 126
     }
 
-    public enum RigidbodyInterpolation
-    {
-        None,
-        Interpolate,
-        Extrapolate
-    }
-
     [Serializable]
     public struct LayerMask
     {
@@ -66,11 +59,7 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
-        /// <summary>Host side: names a user layer, as the project's tag manager does.</summary>
-        public static void SetLayerName(int layer, string name) => LayerNames[layer] = name;
-
         public static int NameToLayer(string layerName) => Array.IndexOf(LayerNames, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? LayerNames[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -86,9 +75,6 @@ namespace UnityEngine
 
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public float bounciness { get; set; }
     }
 
     public struct RaycastHit
@@ -105,7 +91,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
         public Collider otherCollider { get; internal set; }
     }
 
@@ -115,99 +100,56 @@ namespace UnityEngine
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public GameObject gameObject => collider != null ? collider.gameObject : null;
         public Transform transform => collider != null ? collider.transform : null;
-        public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
 
+    /// <summary>Integrates its velocity, and gravity when useGravity, each fixed step; nothing pushes back.
+    /// Unity's defaults hold: mass 1, no drag.</summary>
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public float maxAngularVelocity { get; set; } = 7f;
+        [NonSerialized]
+        private Vector3 AngularVelocity;
         [NonSerialized]
         private Vector3 PendingVelocityChange;
         [NonSerialized]
         private Vector3 PendingAngularChange;
 
-        public Vector3 position
-        {
-            get => transform.position;
-            set => transform.position = value;
-        }
-
-        public Quaternion rotation
-        {
-            get => transform.rotation;
-            set => transform.rotation = value;
-        }
-
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
-
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            PendingVelocityChange += Change(force, mode);
+            if (!isKinematic) PendingVelocityChange += Change(force, mode);
         }
-
-        public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
 
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
-            if (isKinematic) return;
-            PendingAngularChange += Change(torque, mode);
+            if (!isKinematic) PendingAngularChange += Change(torque, mode);
         }
 
-        private Vector3 Change(Vector3 amount, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: return amount / mass * Time.fixedDeltaTime;
-                case ForceMode.Acceleration: return amount * Time.fixedDeltaTime;
-                case ForceMode.Impulse: return amount / mass;
-                default: return amount;
-            }
-        }
-
-        public void Sleep() { }
-        public void WakeUp() { }
+        private static Vector3 Change(Vector3 amount, ForceMode mode) =>
+            mode == ForceMode.Force || mode == ForceMode.Acceleration ? amount * Time.fixedDeltaTime : amount;
 
         internal override void EngineFixedUpdate()
         {
-            if (isKinematic)
-            {
-                PendingVelocityChange = Vector3.zero;
-                PendingAngularChange = Vector3.zero;
-                return;
-            }
-            float dt = Time.fixedDeltaTime;
             Vector3 v = velocity + PendingVelocityChange;
+            Vector3 w = AngularVelocity + PendingAngularChange;
+            PendingVelocityChange = Vector3.zero;
+            PendingAngularChange = Vector3.zero;
+            if (isKinematic) return;
+            float dt = Time.fixedDeltaTime;
             if (useGravity) v += Physics.gravity * dt;
-            v *= Mathf.Clamp01(1f - drag * dt);
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
+            if ((constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation) w = Vector3.zero;
             velocity = v;
-            Vector3 w = (angularVelocity + PendingAngularChange) * Mathf.Clamp01(1f - angularDrag * dt);
-            w = Vector3.ClampMagnitude(w, maxAngularVelocity);
-            angularVelocity = w;
-            PendingVelocityChange = Vector3.zero;
-            PendingAngularChange = Vector3.zero;
+            AngularVelocity = w;
             transform.position += v * dt;
-            if (w.sqrMagnitude > 0f && (constraints & RigidbodyConstraints.FreezeRotation) != RigidbodyConstraints.FreezeRotation)
-            {
-                transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w) * transform.rotation;
-            }
+            if (w.sqrMagnitude > 0f) transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w) * transform.rotation;
         }
     }
 
@@ -459,19 +401,11 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : BoxCollider
-    {
-        public bool convex { get; set; }
-        public Mesh sharedMesh { get; set; }
-    }
-
     public static class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = ~0;
-        public const int IgnoreRaycastLayer = 1 << 2;
 
         private static readonly List<Collider> Colliders = new List<Collider>();
         private static readonly HashSet<(Collider, Collider)> Touching = new HashSet<(Collider, Collider)>();
@@ -481,7 +415,7 @@ namespace UnityEngine
         private static IEnumerable<Collider> Active(int layerMask, QueryTriggerInteraction triggers)
         {
             Colliders.RemoveAll(c => c.IsDestroyed);
-            bool hitTriggers = triggers == QueryTriggerInteraction.Collide || triggers == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
+            bool hitTriggers = triggers != QueryTriggerInteraction.Ignore;
             foreach (Collider c in Colliders.ToArray())
             {
                 if (!c.IsActive) continue;
@@ -526,10 +460,6 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            CastAll(ray, 0f, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
@@ -570,10 +500,6 @@ namespace UnityEngine
             Array.Copy(found, results, count);
             return count;
         }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
 
         /// <summary>Overlap of two colliders, from each one's point nearest the other's.</summary>
         private static bool Overlaps(Collider a, Collider b, out Vector3 point, out Vector3 normal)
@@ -637,18 +563,12 @@ namespace UnityEngine
             }
             bool dynamicA = ra != null && !ra.isKinematic, dynamicB = rb != null && !rb.isKinematic;
             if (!dynamicA && !dynamicB) return;
-            Vector3 relative = (ra != null ? ra.velocity : Vector3.zero) - (rb != null ? rb.velocity : Vector3.zero);
-            Send(a, ra, "OnCollision" + phase, MakeCollision(b, a, point, normal, relative));
-            Send(b, rb, "OnCollision" + phase, MakeCollision(a, b, point, -normal, -relative));
+            Send(a, ra, "OnCollision" + phase, MakeCollision(b, point, normal));
+            Send(b, rb, "OnCollision" + phase, MakeCollision(a, point, -normal));
         }
 
-        private static Collision MakeCollision(Collider other, Collider self, Vector3 point, Vector3 normal, Vector3 relative) =>
-            new Collision
-            {
-                collider = other,
-                relativeVelocity = relative,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
-            };
+        private static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal) =>
+            new Collision { collider = other, contacts = new[] { new ContactPoint { point = point, normal = normal, otherCollider = other } } };
 
         private static void Send(Collider self, Rigidbody body, string message, object arg)
         {

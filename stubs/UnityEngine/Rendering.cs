@@ -9,29 +9,22 @@ namespace UnityEngine
         internal override void OnEnabledSet() => EngineHost.Report("camera", name + (enabled ? " on" : " off"));
 
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float aspect { get; set; } = 16f / 9f;
-        public int cullingMask { get; set; } = -1;
         public float depth { get; set; }
-        public Color backgroundColor { get; set; } = Color.black;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public int pixelWidth => (int)(Screen.width * rect.width);
         public int pixelHeight => (int)(Screen.height * rect.height);
-
-        public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
 
         /// <summary>Viewport coordinates of a world point: (0,0) bottom left, (1,1) top right, z the depth.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfHeight = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfWidth = halfHeight * aspect;
             if (Mathf.Abs(local.z) < 1E-6f) return new Vector3(0.5f, 0.5f, local.z);
             return new Vector3(0.5f + local.x / (local.z * halfWidth) * 0.5f, 0.5f + local.y / (local.z * halfHeight) * 0.5f, local.z);
         }
-
-        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
 
         public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
 
@@ -39,7 +32,7 @@ namespace UnityEngine
 
         public Ray ViewportPointToRay(Vector3 position)
         {
-            float halfHeight = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfHeight = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfWidth = halfHeight * aspect;
             Vector3 local = new Vector3((position.x - 0.5f) * 2f * halfWidth, (position.y - 0.5f) * 2f * halfHeight, 1f);
             return new Ray(transform.position, transform.rotation * local);
@@ -57,8 +50,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; }
-        public int samples => (int)(length * frequency);
-        public int frequency { get; set; } = 44100;
 
         /// <summary>A blank clip of a given length: the stand-in plays nothing, it only times.</summary>
         public static AudioClip Create(string name, float length) => new AudioClip { name = name, length = length };
@@ -70,9 +61,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
-        public float spatialBlend { get; set; }
         [NonSerialized]
         private float PlayedSeconds;
         [NonSerialized]
@@ -98,12 +86,8 @@ namespace UnityEngine
             PlayedSeconds = 0f;
         }
 
-        public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) =>
-            EngineHost.Report("audio", (oneShot != null ? oneShot.name : "(no clip)") + " on " + name);
         public void Stop() => Playing = false;
         public void Pause() => Playing = false;
-        public void UnPause() => Playing = true;
 
         internal override void EngineUpdate()
         {
@@ -127,34 +111,21 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; }
-        public Rect rect { get; set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
 
-    /// <summary>Keeps colours, floats and textures by property name.</summary>
+    /// <summary>Keeps colours, floats and the main texture by property name.</summary>
     public class Material : Object
     {
         private readonly Dictionary<string, Color> Colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Texture> Textures = new Dictionary<string, Texture>();
 
         public Shader shader { get; set; }
 
@@ -166,7 +137,7 @@ namespace UnityEngine
             shader = source.shader;
             foreach (KeyValuePair<string, Color> p in source.Colors) Colors[p.Key] = p.Value;
             foreach (KeyValuePair<string, float> p in source.Floats) Floats[p.Key] = p.Value;
-            foreach (KeyValuePair<string, Texture> p in source.Textures) Textures[p.Key] = p.Value;
+            mainTexture = source.mainTexture;
         }
 
         public Color color
@@ -175,28 +146,16 @@ namespace UnityEngine
             set => SetColor("_Color", value);
         }
 
-        public Texture mainTexture
-        {
-            get => GetTexture("_MainTex");
-            set => SetTexture("_MainTex", value);
-        }
+        public Texture mainTexture { get; set; }
 
         public void SetColor(string propertyName, Color value) => Colors[propertyName] = value;
         public Color GetColor(string propertyName) => Colors.TryGetValue(propertyName, out Color c) ? c : Color.white;
         public void SetFloat(string propertyName, float value) => Floats[propertyName] = value;
         public float GetFloat(string propertyName) => Floats.TryGetValue(propertyName, out float f) ? f : 0f;
-        public void SetInt(string propertyName, int value) => Floats[propertyName] = value;
-        public int GetInt(string propertyName) => (int)GetFloat(propertyName);
-        public void SetTexture(string propertyName, Texture value) => Textures[propertyName] = value;
-        public Texture GetTexture(string propertyName) => Textures.TryGetValue(propertyName, out Texture t) ? t : null;
-        public bool HasProperty(string propertyName) =>
-            Colors.ContainsKey(propertyName) || Floats.ContainsKey(propertyName) || Textures.ContainsKey(propertyName);
     }
 
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
     }
 
@@ -221,8 +180,6 @@ namespace UnityEngine
         }
         [NonSerialized]
         private Material InstanceMaterial;
-
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
 
         /// <summary>A copy of the shared material, made on first use, as Unity does.</summary>
         public Material material
@@ -274,16 +231,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => Positions[index] = position;
-        public Vector3 GetPosition(int index) => Positions[index];
-        public void SetPositions(Vector3[] positions) => Positions = (Vector3[])positions.Clone();
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-    }
-
-    public class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public void Clear() { }
     }
 
     public class ParticleSystem : Component
@@ -292,21 +239,17 @@ namespace UnityEngine
         private bool Playing;
 
         public bool isPlaying => Playing;
-        public bool playOnAwake { get; set; } = true;
 
         public void Play() => Play(true);
         public void Play(bool withChildren) => Playing = true;
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) => Playing = false;
         public void Clear() { }
-        public void Emit(int count) { }
     }
 
     public class LODGroup : Component
     {
         public bool enabled { get; set; } = true;
-        public int lodCount { get; set; } = 1;
-        public void ForceLOD(int index) { }
     }
 
     public class TextMesh : Component
@@ -327,8 +270,6 @@ namespace UnityEngine
         }
 
         public Color color { get; set; } = Color.white;
-        public float characterSize { get; set; } = 1f;
-        public int fontSize { get; set; }
     }
 
     public static class Gizmos
@@ -341,7 +282,6 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 
     public class GUIStyleState
@@ -352,20 +292,6 @@ namespace UnityEngine
     public class GUIStyle
     {
         public GUIStyleState normal { get; set; } = new GUIStyleState();
-        public int fontSize { get; set; }
     }
 
-    public static class Resources
-    {
-        private static readonly Dictionary<string, Object> Loadable = new Dictionary<string, Object>();
-
-        /// <summary>Host side: an asset that Resources.Load finds under a path.</summary>
-        public static void Add(string path, Object asset) => Loadable[path] = asset;
-
-        public static T Load<T>(string path) where T : Object => Loadable.TryGetValue(path, out Object asset) ? asset as T : null;
-
-        public static Object Load(string path) => Loadable.TryGetValue(path, out Object asset) ? asset : null;
-
-        internal static void Reset() => Loadable.Clear();
-    }
 }

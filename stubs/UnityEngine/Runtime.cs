@@ -1,4 +1,4 @@
-// Stand-in for Unity's Time, Debug, Application, Screen, Input, PlayerPrefs and QualitySettings, with the state the host sets.
+// Stand-in for Unity's Time, Debug, Application, Screen, Input and QualitySettings, with the state the host sets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,14 +25,9 @@ namespace UnityEngine
 
         public static float deltaTime => InFixedStep ? fixedDeltaTime : FrameStep * TimeScaleValue;
         public static float unscaledDeltaTime => FrameStep;
-        public static float smoothDeltaTime => deltaTime;
         public static float time => InFixedStep ? FixedTimeValue : FrameTime;
         public static float unscaledTime => FrameUnscaledTime;
-        public static float realtimeSinceStartup => FrameUnscaledTime;
-        public static float fixedTime => FixedTimeValue;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float timeSinceLevelLoad => FrameTime - Engine.LevelLoadTime;
         public static int frameCount => Frame;
 
         internal static void Reset()
@@ -47,62 +42,14 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType
-    {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
-    }
-
     public static class Debug
     {
         public static void Log(object message) => EngineHost.Report("log", Convert.ToString(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => EngineHost.Report("warning", Convert.ToString(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => EngineHost.Report("error", Convert.ToString(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => EngineHost.Report("exception", exception.ToString());
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition)
-        {
-            if (!condition) EngineHost.Report("error", "Assertion failed");
-        }
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) EngineHost.Report("error", "Assertion failed: " + message);
-        }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-        public static void Break() { }
-        public static bool isDebugBuild => true;
-    }
-
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        WindowsEditor = 7,
-        Android = 11,
-        LinuxEditor = 16
-    }
-
-    public enum SystemLanguage
-    {
-        English = 10,
-        French = 14,
-        German = 15,
-        Spanish = 34,
-        Unknown = 42
     }
 
     public static class Application
@@ -127,14 +74,7 @@ namespace UnityEngine
         public static bool isEditor { get; set; }
         public static bool isPlaying => true;
         public static bool isMobilePlatform => !isEditor;
-        public static RuntimePlatform platform => isEditor ? RuntimePlatform.LinuxEditor : RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
 
-        public static void Quit() => EngineHost.Report("app", "quit");
-        public static void OpenURL(string url) => EngineHost.Report("app", "open " + url);
     }
 
     public enum ScreenOrientation
@@ -158,7 +98,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi => 400f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
@@ -170,21 +109,12 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        LeftShift = 304,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        JoystickButton0 = 330
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6,
+        C = 99,
+        S = 115
     }
 
     /// <summary>Answers from the state that the host sets from the input script.</summary>
@@ -198,21 +128,11 @@ namespace UnityEngine
         private static readonly Dictionary<KeyCode, int> KeyDownFrame = new Dictionary<KeyCode, int>();
         private static readonly Dictionary<KeyCode, int> KeyUpFrame = new Dictionary<KeyCode, int>();
 
-        public static Vector3 mousePosition { get; set; }
-        public static Vector3 acceleration { get; set; }
-        public static int touchCount => 0;
-
         public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetButton(string buttonName) => ButtonsHeld.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => ButtonDownFrame.TryGetValue(buttonName, out int f) && f == Time.frameCount;
         public static bool GetButtonUp(string buttonName) => ButtonUpFrame.TryGetValue(buttonName, out int f) && f == Time.frameCount;
-        public static bool GetKey(KeyCode key) => KeysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => KeyDownFrame.TryGetValue(key, out int f) && f == Time.frameCount;
         public static bool GetKeyUp(KeyCode key) => KeyUpFrame.TryGetValue(key, out int f) && f == Time.frameCount;
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         /// <summary>Host side: the value an axis reads from the next frame on.</summary>
         public static void SetAxis(string axisName, float value) => Axes[axisName] = value;
@@ -261,27 +181,10 @@ namespace UnityEngine
         }
     }
 
-    public static class PlayerPrefs
-    {
-        private static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
-
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static void SetInt(string key, int value) => Values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => Values[key] = value;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void SetString(string key, string value) => Values[key] = value;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void Save() { }
-    }
-
     public static class QualitySettings
     {
         private static int Level = 2;
         public static readonly string[] names = { "Low", "Medium", "High" };
-
-        public static int GetQualityLevel() => Level;
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
         {
@@ -289,7 +192,5 @@ namespace UnityEngine
             EngineHost.Report("quality", names[Level]);
         }
 
-        public static int antiAliasing { get; set; }
-        public static float lodBias { get; set; } = 1f;
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine
         private Transform Parent;
         internal readonly List<Transform> Children = new List<Transform>();
 
-        public bool hasChanged { get; set; }
-
         internal void CopyFrom(Transform other)
         {
             AttachTo(other.gameObject);
@@ -36,19 +34,19 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get => LocalPos;
-            set { LocalPos = value; hasChanged = true; }
+            set => LocalPos = value;
         }
 
         public Quaternion localRotation
         {
             get => LocalRot;
-            set { LocalRot = Quaternion.Normalize(value); hasChanged = true; }
+            set => LocalRot = Quaternion.Normalize(value);
         }
 
         public Vector3 localScale
         {
             get => LocalScl;
-            set { LocalScl = value; hasChanged = true; }
+            set => LocalScl = value;
         }
 
         public Vector3 localEulerAngles
@@ -146,12 +144,9 @@ namespace UnityEngine
                 Vector3 parentScale = p == null ? Vector3.one : p.lossyScale;
                 localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
             }
-            hasChanged = true;
         }
 
         private static float Div(float a, float b) => b == 0f ? a : a / b;
-
-        public int GetSiblingIndex() => Parent == null ? Engine.RootIndex(this) : Parent.Children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -160,9 +155,6 @@ namespace UnityEngine
             Parent.Children.Insert(Mathf.Clamp(index, 0, Parent.Children.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t.Parent)
@@ -170,11 +162,6 @@ namespace UnityEngine
                 if (t == p) return true;
             }
             return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in Children.ToArray()) child.SetParent(null);
         }
 
         public Transform Find(string n)
@@ -200,10 +187,8 @@ namespace UnityEngine
         internal string GetPath() => Parent == null ? name : Parent.GetPath() + "/" + name;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -212,12 +197,6 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 local = Quaternion.Inverse(rotation) * v;
-            Vector3 s = lossyScale;
-            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-        }
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
@@ -242,12 +221,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = LocalRot * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
@@ -261,8 +234,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
@@ -292,15 +263,5 @@ namespace UnityEngine
         /// <summary>Anchors that sit together: the rect is the size delta around the pivot.</summary>
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
     }
 }

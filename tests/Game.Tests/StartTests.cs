@@ -52,7 +52,7 @@ namespace Game.Tests
             StunBaton baton = JWGameController.GetActiveStunBaton();
             Assert.True(baton.gameObject.activeInHierarchy);
             Assert.Same(GameController.GetControllerNode(), baton.transform.parent);
-            Assert.Equal("MenuPlaylist", DarkTonic.MasterAudio.PlaylistController.Instances[0].PlaylistName);
+            Assert.True(game.Logged("music: playlist MenuPlaylist"));
 
             // The Home button pauses only once the fade up has finished.
             game.Run("0 home", 0.5f);
