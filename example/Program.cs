@@ -108,8 +108,6 @@ namespace Example
             }
         }
 
-        public void RunSeconds(float seconds) => Run(new InputScript(), seconds);
-
         private void Apply(string[] w)
         {
             Print("input", string.Join(" ", w));

@@ -189,7 +189,6 @@ namespace UnityEngine
         public void SetTrigger(string name) => Triggers.Add(name);
         public void ResetTrigger(string name) => Triggers.Remove(name);
         public void SetBool(string name, bool value) => Bools[name] = value;
-        public bool GetBool(string name) => Bools.TryGetValue(name, out bool b) && b;
         public void SetFloat(string name, float value) => Floats[name] = value;
         public void SetFloat(string name, float value, float dampTime, float deltaTime)
         {

@@ -47,12 +47,6 @@ namespace UnityEngine
 
         public static void Step() => Engine.Step();
 
-        public static void RunSeconds(float seconds)
-        {
-            int frames = (int)Math.Round(seconds / Time.FrameStep);
-            for (int i = 0; i < frames; i++) Engine.Step();
-        }
-
         /// <summary>Destroys every object and clears the engine, for a fresh run in the same process.</summary>
         public static void Reset()
         {

@@ -35,7 +35,7 @@ namespace UnityEngine
             return result;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        private static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             using JsonDocument doc = JsonDocument.Parse(json);
             ReadObject(doc.RootElement, objectToOverwrite);
