@@ -13,11 +13,12 @@ namespace Game.Tests
     public sealed class GameRun : IDisposable
     {
         public readonly Host Host;
-        private readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-        public GameRun(string scene = null)
+        public GameRun(string scene = null, string saveJson = null)
         {
             Application.persistentDataPath = DataPath;
+            if (saveJson != null) File.WriteAllText(Path.Combine(Application.persistentDataPath, "JW_SaveData"), saveJson);
             Host = new Host(null);
             Host.Start(scene);
         }

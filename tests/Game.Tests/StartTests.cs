@@ -26,6 +26,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFirstRunWritesASaveAndASavedControllerTypeIsCachedAtStart()
+        {
+            using (GameRun first = new GameRun())
+            {
+                first.Run("", 0.1f);
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(first.DataPath, "JW_SaveData")));
+            }
+
+            using GameRun saved = new GameRun(null, "{\"CompletedGame\":false,\"ControllerType\":7}");
+            saved.Run("", 0.1f);
+            Assert.True(saved.Logged("controller: cached game ID 7"));
+        }
+
+        [Fact]
         public void CalibrationCardCalibratesTheMagnetometerAndTheHeading()
         {
             using GameRun game = new GameRun();
