@@ -68,7 +68,7 @@ namespace UnityEngine
         private static readonly List<(string, LoadSceneMode, int)> PendingLoads = new List<(string, LoadSceneMode, int)>();
 
         private static readonly List<GameObject> AllObjects = new List<GameObject>();
-        private static readonly List<Component> Awake = new List<Component>();
+        private static readonly List<Component> AwokenComponents = new List<Component>();
         private static readonly List<ScriptableObject> Assets = new List<ScriptableObject>();
         private static int DeferDepth;
         private static readonly List<GameObject> Deferred = new List<GameObject>();
@@ -212,13 +212,13 @@ namespace UnityEngine
             if (c.IsDestroyed) return;
             if (!(c is Behaviour b))
             {
-                if (!Awake.Contains(c)) Awake.Add(c);
+                if (!AwokenComponents.Contains(c)) AwokenComponents.Add(c);
                 return;
             }
             if (!b.Awoken)
             {
                 b.Awoken = true;
-                Awake.Add(b);
+                AwokenComponents.Add(b);
                 if (b is MonoBehaviour) Call(b, "Awake");
             }
             if (b.IsDestroyed || !b.gameObject.activeInHierarchy) return;
@@ -709,7 +709,7 @@ namespace UnityEngine
             try
             {
                 RunMessage("FixedUpdate", false);
-                foreach (Component c in Awake.ToArray())
+                foreach (Component c in AwokenComponents.ToArray())
                 {
                     if (IsRunning(c)) c.EngineFixedUpdate();
                 }
@@ -730,7 +730,7 @@ namespace UnityEngine
 
         private static void RunStarts()
         {
-            foreach (Component c in Awake.ToArray())
+            foreach (Component c in AwokenComponents.ToArray())
             {
                 if (c is MonoBehaviour mb && !mb.Started && mb.EnabledState && IsRunning(mb))
                 {
@@ -742,7 +742,7 @@ namespace UnityEngine
 
         private static void RunMessage(string message, bool engineUpdate)
         {
-            foreach (Component c in Awake.ToArray())
+            foreach (Component c in AwokenComponents.ToArray())
             {
                 if (!IsRunning(c)) continue;
                 if (c is MonoBehaviour mb)
@@ -754,7 +754,7 @@ namespace UnityEngine
                     c.EngineUpdate();
                 }
             }
-            Awake.RemoveAll(c => c.IsDestroyed);
+            AwokenComponents.RemoveAll(c => c.IsDestroyed);
         }
 
         internal static void Reset()
@@ -776,7 +776,7 @@ namespace UnityEngine
             BuildingScene = null;
             PendingLoads.Clear();
             AllObjects.Clear();
-            Awake.Clear();
+            AwokenComponents.Clear();
             Assets.Clear();
             DeferDepth = 0;
             Deferred.Clear();
