@@ -29,13 +29,7 @@ namespace UnityEngine.UI
         public string text
         {
             get => TextValue;
-            set
-            {
-                value ??= "";
-                if (value == TextValue) return;
-                TextValue = value;
-                Engine.TextChanged(this, value);
-            }
+            set => Engine.SetText(this, ref TextValue, value);
         }
     }
 

@@ -650,7 +650,13 @@ namespace UnityEngine
         private static readonly Dictionary<Component, string> ChangedTexts = new Dictionary<Component, string>();
         private static readonly Dictionary<Component, string> ShownTexts = new Dictionary<Component, string>();
 
-        internal static void TextChanged(Component text, string value) => ChangedTexts[text] = value;
+        internal static void SetText(Component text, ref string field, string value)
+        {
+            value ??= "";
+            if (value == field) return;
+            field = value;
+            ChangedTexts[text] = value;
+        }
 
         /// <summary>Reports each text the player sees change this frame, with its final value.</summary>
         private static void FlushTexts()

@@ -260,13 +260,7 @@ namespace UnityEngine
         public string text
         {
             get => TextValue;
-            set
-            {
-                value ??= "";
-                if (value == TextValue) return;
-                TextValue = value;
-                Engine.TextChanged(this, value);
-            }
+            set => Engine.SetText(this, ref TextValue, value);
         }
 
         public Color color { get; set; } = Color.white;
