@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
-using System.Linq;             // linq was too slow
+using System.Linq;
 
 
 /// <summary>
