@@ -69,6 +69,7 @@ namespace Example
         private readonly List<KeyCode> KeysToRelease = new List<KeyCode>();
         private GameStateBase LastState;
         private MissionCompletionState LastCompletion;
+        private float LastTimeScale = 1f;
         private Color LastFade;
         private bool Fading;
         private float FadeStart;
@@ -164,9 +165,14 @@ namespace Example
             Output?.WriteLine(line);
         }
 
-        /// <summary>At the end of each frame: state changes, fail/succeed, and the black fader's fades.</summary>
+        /// <summary>At the end of each frame: state changes, fail/succeed, the time scale and the black fader's fades.</summary>
         private void Watch()
         {
+            if (Time.timeScale != LastTimeScale)
+            {
+                LastTimeScale = Time.timeScale;
+                Print("time", "scale " + LastTimeScale.ToString(CultureInfo.InvariantCulture));
+            }
             GameStateBase state = GameStateManager.GetCurrentState();
             if (state != LastState)
             {
