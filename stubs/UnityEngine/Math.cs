@@ -313,7 +313,7 @@ namespace UnityEngine
         {
             angle %= 360f;
             if (angle < 0f) angle += 360f;
-            return angle >= 359.9999f ? 0f : angle;
+            return angle >= 359.9999f ? 0f : angle + 0f;
         }
 
         public static Quaternion Normalize(Quaternion q)
