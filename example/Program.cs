@@ -70,8 +70,11 @@ namespace Example
         private GameStateBase LastState;
         private MissionCompletionState LastCompletion;
         private float LastTimeScale = 1f;
+        private Renderer WatchedOverlay;
         private Color LastFade;
+        private float LastFadeTime;
         private bool Fading;
+        private Color FadeFrom;
         private float FadeStart;
         private float FadeEnd;
 
@@ -188,18 +191,29 @@ namespace Example
             Renderer overlay = Scenes.FadeOverlay;
             if (overlay == null) return;
             Color now = overlay.enabled ? overlay.material.color : new Color(0f, 0f, 0f, 0f);
+            if (overlay != WatchedOverlay)
+            {
+                // First sight of the fader: what it shows now is where the next fade starts.
+                WatchedOverlay = overlay;
+                LastFade = now;
+            }
             if (now != LastFade)
             {
-                if (!Fading) FadeStart = Time.unscaledTime;
-                Fading = true;
+                if (!Fading)
+                {
+                    Fading = true;
+                    FadeFrom = LastFade;
+                    FadeStart = LastFadeTime;
+                }
                 FadeEnd = Time.unscaledTime;
             }
             else if (Fading)
             {
                 Fading = false;
-                Print("fade", string.Format(CultureInfo.InvariantCulture, "to {0} over {1:0.00} s", Describe(now), FadeEnd - FadeStart));
+                Print("fade", string.Format(CultureInfo.InvariantCulture, "{0} -> {1} over {2:0.00} s", Describe(FadeFrom), Describe(now), FadeEnd - FadeStart));
             }
             LastFade = now;
+            LastFadeTime = Time.unscaledTime;
         }
 
         private static string Describe(Color c) =>

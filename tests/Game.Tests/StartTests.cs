@@ -72,7 +72,7 @@ namespace Game.Tests
             game.Run("0 home", 0.5f);
             Assert.False(PauseController.IsPaused());
             game.Run("2.3 home", 1.5f);
-            Assert.True(game.Logged("fade: to clear over 2.00 s"));
+            Assert.True(game.Logged("fade: black -> clear over 2.00 s"));
             Assert.True(PauseController.IsPaused());
             Assert.Equal(0f, Time.timeScale);
             game.Run("0 home", 0.1f);
