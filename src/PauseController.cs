@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,10 +9,19 @@ public static class PauseController
 {
     private static bool PauseAllowed = false;
     private static bool Paused = false;
+    private static event Action<PauseControllerState> StateChanged;
 
     public static float deltaTime
     {
         get { return Time.unscaledDeltaTime; }
+    }
+
+    /// <summary>
+    /// InHandler is told of each pause and resume.
+    /// </summary>
+    public static void SubscribeStateChange(Action<PauseControllerState> InHandler)
+    {
+        StateChanged += InHandler;
     }
 
     public static bool IsPaused()
@@ -41,6 +51,7 @@ public static class PauseController
         Paused = true;
         Time.timeScale = 0.0f;
         AudioListener.pause = true;
+        StateChanged?.Invoke(PauseControllerState.Paused);
     }
 
     /// <summary>
@@ -56,5 +67,6 @@ public static class PauseController
         Paused = false;
         Time.timeScale = 1.0f;
         AudioListener.pause = false;
+        StateChanged?.Invoke(PauseControllerState.Resumed);
     }
 }

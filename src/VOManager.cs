@@ -1,4 +1,5 @@
 using UnityEngine;
+using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Plays the narrator's voice-over lines at the player's head and stops the current one before a
@@ -7,15 +8,48 @@ using UnityEngine;
 public class VOManager : Singleton<VOManager>
 {
     private string PlayingLine;
+    private VOPriority PlayingPriority;
 
     /// <summary>
     /// A new line replaces the one playing.
     /// </summary>
     public void PlayLine(string InSoundGroup)
     {
+        PlayLine(InSoundGroup, VOPriority.VOP_High, null);
+    }
+
+    /// <summary>
+    /// Refused while the same line or one of a higher priority plays; InFinished is called when the line ends.
+    /// </summary>
+    public bool PlayLine(string InSoundGroup, VOPriority InPriority, VOFinishedDelegate InFinished)
+    {
+        if (!string.IsNullOrEmpty(PlayingLine) && (PlayingLine == InSoundGroup || PlayingPriority > InPriority))
+        {
+            return false;
+        }
+
         PreChangeScene();
-        PlayingLine = InSoundGroup;
-        AudioManager.PlayFollowSound(InSoundGroup, GameController.GetAlpsHead());
+        PlaySoundResult result = AudioManager.PlayFollowSound(InSoundGroup, GameController.GetAlpsHead());
+        if (result == null || result.ActingVariation == null)
+        {
+            return false;
+        }
+
+        string line = InSoundGroup;
+        PlayingLine = line;
+        PlayingPriority = InPriority;
+        result.ActingVariation.SoundFinished += () =>
+        {
+            if (PlayingLine == line)
+            {
+                PlayingLine = null;
+            }
+            if (InFinished != null)
+            {
+                InFinished();
+            }
+        };
+        return true;
     }
 
     public void PreChangeScene()

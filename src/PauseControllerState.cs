@@ -1,0 +1,8 @@
+/// <summary>
+/// What PauseController tells its subscribers on each change.
+/// </summary>
+public enum PauseControllerState
+{
+    Resumed,
+    Paused,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// A voice-over line of a lower priority does not interrupt one of a higher priority.
+/// </summary>
+public enum VOPriority
+{
+    VOP_Low,
+    VOP_Medium,
+    VOP_High,
+}
