@@ -1,0 +1,7 @@
+/// <summary>
+/// What set a Whimsy off.
+/// </summary>
+public enum WhimsyEventType
+{
+    WhimsyTrigger,
+}
