@@ -1,9 +1,18 @@
-// Stand-in for the ToyBLE SDK of the Bluetooth stun-baton controller, driven by the host (connect, orientation).
+// Stand-in for the ToyBLE SDK of the Bluetooth stun-baton controller, driven by the host (connect, orientation, battery).
 using UnityEngine;
 
 public class ToyBLE : MonoBehaviour
 {
     public delegate void ControllerCanBeCalibratedDelegate();
+
+    public enum BatteryStatus
+    {
+        BS_FULL,
+        BS_66_PERCENT,
+        BS_33_PERCENT,
+        BS_CRITICALLY_LOW,
+        BS_UNKNOWN
+    }
 
     /// <summary>Raised once per connection, when the controller's first data has arrived.</summary>
     public event ControllerCanBeCalibratedDelegate OnControllerCanBeCalibrated;
@@ -16,6 +25,14 @@ public class ToyBLE : MonoBehaviour
     private byte DeviceGameID = BluetoothInterfaceCodes.UNIVERSAL_CODE;
     private Quaternion Orientation = Quaternion.identity;
     private bool CalibrationPending;
+    private BatteryStatus Battery = BatteryStatus.BS_UNKNOWN;
+
+    // The controller runs an older application image than the one the game ships; its bootloader is current.
+    private const byte ShippedBootloaderVersion = 1, ShippedFirmwareVersion = 2;
+    private byte DeviceBootloaderVersion = 1, DeviceFirmwareVersion = 1;
+
+    /// <summary>Restarted in its bootloader (DFU mode), where a firmware update can find it.</summary>
+    internal bool InBootMode { get; private set; }
 
     private static ToyBLE Live;
 
@@ -39,6 +56,26 @@ public class ToyBLE : MonoBehaviour
 
     public Quaternion GetGyro() => Orientation;
 
+    public BatteryStatus GetBatteryStatus() => Battery;
+
+    public bool IsBootloaderUpdateAvailable() => isDeviceConnected && DeviceBootloaderVersion < ShippedBootloaderVersion;
+    public bool IsFirmwareUpdateAvailable() => isDeviceConnected && DeviceFirmwareVersion < ShippedFirmwareVersion;
+
+    /// <summary>Signals the connected controller to restart in its bootloader.</summary>
+    public void SwitchControllerToBootMode()
+    {
+        EngineHost.Report("controller", "SwitchControllerToBootMode");
+        if (isDeviceConnected) InBootMode = true;
+    }
+
+    /// <summary>An update has flashed the shipped image; the controller restarts out of boot mode.</summary>
+    internal void FirmwareFlashed(bool bootloader)
+    {
+        if (bootloader) DeviceBootloaderVersion = ShippedBootloaderVersion;
+        else DeviceFirmwareVersion = ShippedFirmwareVersion;
+        InBootMode = false;
+    }
+
     public void EnableMag() => EngineHost.Report("controller", "EnableMag");
     public void StartMagCal() => EngineHost.Report("controller", "StartMagCal");
     public void EndMagCal() => EngineHost.Report("controller", "EndMagCal");
@@ -60,6 +97,9 @@ public class ToyBLE : MonoBehaviour
         CalibrationPending = false;
         EngineHost.Report("controller", "disconnected");
     }
+
+    /// <summary>Host side: the battery status the controller reports.</summary>
+    public void HostSetBattery(BatteryStatus status) => Battery = status;
 
     /// <summary>Host side: the controller's orientation from its gyro.</summary>
     public void HostSetOrientation(Quaternion orientation) => Orientation = orientation;

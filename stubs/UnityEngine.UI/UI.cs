@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.UI and the Canvas: graphics keep their fields; each new Text is reported as the player would see it.
+using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -41,7 +43,19 @@ namespace UnityEngine.UI
 
     public class Button : UIBehaviour
     {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
         public bool interactable { get; set; } = true;
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        /// <summary>A click runs onClick while the button is active, enabled and interactable.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (enabled && gameObject.activeInHierarchy && interactable) onClick.Invoke();
+        }
     }
 
     public class HorizontalLayoutGroup : UIBehaviour
