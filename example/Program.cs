@@ -142,6 +142,15 @@ namespace Example
                 case "disconnect":
                     ToyBLE.Instance?.HostDisconnect();
                     break;
+                case "battery":
+                    ToyBLE.Instance?.HostSetBattery((ToyBLE.BatteryStatus)Enum.Parse(typeof(ToyBLE.BatteryStatus), w[1]));
+                    break;
+                case "ota-error":
+                    OTAPlugin.Instance?.HostFail(int.Parse(w[1], CultureInfo.InvariantCulture));
+                    break;
+                case "click":
+                    GameObject.Find(w[1])?.GetComponent<UnityEngine.UI.Button>()?.OnPointerClick(null);
+                    break;
                 default:
                     Print("error", "unknown input command " + w[0]);
                     break;
