@@ -130,10 +130,10 @@ public class OTAController : MonoBehaviour
                 string newDeviceName = OTAPlugin.Instance.GetDeviceName();
                 
                 //If we UI, only set text when we successfully find the device
-                if (UsingUI && !deviceInfoText.Equals(string.Empty))
+                if (UsingUI && !newDeviceName.Equals(string.Empty))
                     SetDeviceInfoText("Found Device: " + OTAPlugin.Instance.GetDeviceName() + " - " + OTAPlugin.Instance.GetDeviceHardwareAddress());
-
-                if (pluginState == OTAPluginState.State_scanForDevicesFinished)
+                break;
+            case OTAPluginState.State_scanForDevicesFinished:
                 {
                     if (OTAPlugin.Instance.GetErrorCode() == ErrorCode_deviceNotFound)
                     {
