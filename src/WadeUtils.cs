@@ -41,4 +41,13 @@ public static class WadeUtils
         InColor.a = InAlpha;
         return InColor;
     }
+
+    /// <summary>
+    /// The same vector with another x.
+    /// </summary>
+    public static Vector3 SetX(this Vector3 InVector, float InX)
+    {
+        InVector.x = InX;
+        return InVector;
+    }
 }

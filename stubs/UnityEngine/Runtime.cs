@@ -77,6 +77,13 @@ namespace UnityEngine
 
     }
 
+    /// <summary>The device's language, with the values Unity gives them.</summary>
+    public enum SystemLanguage
+    {
+        Danish = 7, Dutch = 9, English = 10, Finnish = 13, French = 14, German = 15, Italian = 21,
+        Norwegian = 27, Russian = 30, Spanish = 34, Swedish = 35
+    }
+
     public enum ScreenOrientation
     {
         Unknown = 0,
