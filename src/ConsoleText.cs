@@ -29,7 +29,12 @@ public class ConsoleText : MonoBehaviour
         WaitLeft = ScrollTime;
         FullMessage = DefaultText;
         Scroll();
+        GameEvents.SendDebugOutput += SetMessage;
+    }
 
+    void OnDestroy()
+    {
+        GameEvents.SendDebugOutput -= SetMessage;
     }
 
     /// <summary>
