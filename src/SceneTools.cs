@@ -46,7 +46,7 @@ public static class SceneTools
     List<Transform> nestedChildren = GetAllNestedChildrenInTransform(transform);
     for (int i = 0; i < nestedChildren.Count; ++i)
     {
-      Component newColl = nestedChildren[i].GetComponent<Component>();
+      Component newColl = nestedChildren[i].GetComponent(component.GetType());
       // Children that have no match are skipped, so the result can be shorter than the child list.
       if (newColl != null)
       {
