@@ -142,6 +142,13 @@ namespace Example
                 case "disconnect":
                     ToyBLE.Instance?.HostDisconnect();
                     break;
+                case "mouse":
+                    Input.SetAxis("Mouse X", float.Parse(w[1], CultureInfo.InvariantCulture));
+                    Input.SetAxis("Mouse Y", float.Parse(w[2], CultureInfo.InvariantCulture));
+                    break;
+                case "gizmos":
+                    EngineHost.DrawGizmos();
+                    break;
                 default:
                     Print("error", "unknown input command " + w[0]);
                     break;

@@ -47,6 +47,18 @@ namespace UnityEngine
 
         public static void Step() => Engine.Step();
 
+        /// <summary>The inspector changed a value of an object: OnValidate, as in the editor.</summary>
+        public static void Validate(Object target) => Engine.InvokeByName(target, "OnValidate", null, optional: true);
+
+        /// <summary>The editor's scene view draws once: OnDrawGizmos to every live, active script.</summary>
+        public static void DrawGizmos()
+        {
+            foreach (GameObject go in Engine.LiveObjects())
+            {
+                if (go.activeInHierarchy) Engine.Broadcast(go, "OnDrawGizmos", null);
+            }
+        }
+
         /// <summary>Destroys every object and clears the engine, for a fresh run in the same process.</summary>
         public static void Reset()
         {
