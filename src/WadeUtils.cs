@@ -42,9 +42,6 @@ public static class WadeUtils
         return InColor;
     }
 
-    /// <summary>
-    /// The same vector with another x.
-    /// </summary>
     public static Vector3 SetX(this Vector3 InVector, float InX)
     {
         InVector.x = InX;
