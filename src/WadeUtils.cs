@@ -41,4 +41,10 @@ public static class WadeUtils
         InColor.a = InAlpha;
         return InColor;
     }
+
+    public static Vector3 SetX(this Vector3 InVector, float InX)
+    {
+        InVector.x = InX;
+        return InVector;
+    }
 }
