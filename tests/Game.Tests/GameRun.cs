@@ -31,6 +31,9 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            // The pause flags are statics that outlive a run, as they would outlive a scene.
+            PauseController.Resume();
+            PauseController.AllowPause(false);
             EngineHost.Reset();
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
         }
