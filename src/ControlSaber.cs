@@ -18,11 +18,12 @@ public class ControlSaber : Singleton<ControlSaber>
     }
 
     /// <summary>
-    /// Turns the base heading by InDeltaDegrees, as when the camera rig is turned.
+    /// Follows a turn of the camera rig; CameraTransformInitializer passes the turn with its sign
+    /// flipped (a turn to the right comes in negative).
     /// </summary>
     public void AdjustBaseHeading(float InDeltaDegrees)
     {
-        BaseHeading += InDeltaDegrees;
+        BaseHeading -= InDeltaDegrees;
     }
 
     private float GetControllerYaw()

@@ -10,4 +10,14 @@ public static class JurassicAnalytics
     {
         Analytics.CustomEvent("LevelFailed", new Dictionary<string, object> { { "Level", InLevelName } });
     }
+
+    public static void SendEndlessRetryEvent(int InScore)
+    {
+        Analytics.CustomEvent("EndlessRetry", new Dictionary<string, object> { { "Score", InScore } });
+    }
+
+    public static void SendMultipleRetryEvent()
+    {
+        Analytics.CustomEvent("MultipleRetry", new Dictionary<string, object>());
+    }
 }

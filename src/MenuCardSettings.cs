@@ -98,6 +98,8 @@ public class MenuCardSettings : ScriptableObjectSingleton<MenuCardSettings>
     Sprite MenuCardRetry;
     [SerializeField]
     Sprite MenuCardBack;
+    [SerializeField]
+    Sprite MenuCardCalibrate;
     #endregion
 
     public static Sprite GetLevelSprite(LevelType InLevelType)
@@ -137,6 +139,7 @@ public class MenuCardSettings : ScriptableObjectSingleton<MenuCardSettings>
             case TextMenuCardType.EndlessGoToMainMenu:  return instance.MenuCardMainMenu;
             case TextMenuCardType.EndlessRetry:         return instance.MenuCardRetry;
             case TextMenuCardType.PausedResume:         return instance.MenuCardResume;
+            case TextMenuCardType.Calibrate:            return instance.MenuCardCalibrate;
         }
         // Card types with no case here log an error and return null.
         Debug.LogError("invalid TextMenuCardType: " + InCardType.ToString());

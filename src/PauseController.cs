@@ -1,14 +1,21 @@
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Pauses and resumes the game from the controller's Home button. Pausing is refused until a state
-/// allows it. deltaTime keeps running while paused.
+/// allows it. deltaTime keeps running while paused, so the pause menu animates on it.
 /// </summary>
 public static class PauseController
 {
+    /// <summary>
+    /// The pause menu prefab in Resources: a canvas whose deck manager opens the PauseSelect deck.
+    /// </summary>
+    private const string PauseMenuResource = "PauseMenu";
+
     private static bool PauseAllowed = false;
     private static bool Paused = false;
+    private static GameObject PauseMenu;
     private static event Action<PauseControllerState> StateChanged;
 
     public static float deltaTime
@@ -51,6 +58,7 @@ public static class PauseController
         Paused = true;
         Time.timeScale = 0.0f;
         AudioListener.pause = true;
+        ShowPauseMenu();
         StateChanged?.Invoke(PauseControllerState.Paused);
     }
 
@@ -67,6 +75,19 @@ public static class PauseController
         Paused = false;
         Time.timeScale = 1.0f;
         AudioListener.pause = false;
+        Object.Destroy(PauseMenu);
         StateChanged?.Invoke(PauseControllerState.Resumed);
+    }
+
+    /// <summary>
+    /// Each pause builds a fresh menu, centred on the player's head and turned to its yaw, so its
+    /// deck opens in front of the player.
+    /// </summary>
+    private static void ShowPauseMenu()
+    {
+        Transform Head = GameController.GetAlpsHead();
+        PauseMenu = Object.Instantiate(Resources.Load<GameObject>(PauseMenuResource));
+        PauseMenu.transform.position = Head.position;
+        PauseMenu.transform.rotation = Quaternion.Euler(0.0f, Head.eulerAngles.y, 0.0f);
     }
 }

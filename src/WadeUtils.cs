@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -31,6 +32,14 @@ public static class WadeUtils
         {
             InTransform.localScale = Vector3.one;
         }
+    }
+
+    /// <summary>
+    /// Appends every item of the array to the list.
+    /// </summary>
+    public static void Add<T>(List<T> InList, T[] InItems)
+    {
+        InList.AddRange(InItems);
     }
 
     /// <summary>

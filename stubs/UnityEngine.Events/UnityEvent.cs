@@ -11,6 +11,8 @@ namespace UnityEngine.Events
     {
         public Object Target;
         public string MethodName;
+        /// <summary>The static argument set in the inspector, if the method takes one.</summary>
+        public object Argument;
     }
 
     [Serializable]
@@ -20,14 +22,14 @@ namespace UnityEngine.Events
         private List<PersistentCall> PersistentCalls = new List<PersistentCall>();
 
         /// <summary>Host side: a call set up in the inspector.</summary>
-        public void AddPersistentCall(Object target, string methodName) =>
-            PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
+        public void AddPersistentCall(Object target, string methodName, object argument = null) =>
+            PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, Argument = argument });
 
         public void Invoke()
         {
             foreach (PersistentCall call in PersistentCalls.ToArray())
             {
-                if (call.Target != null) Engine.InvokeByName(call.Target, call.MethodName, null);
+                if (call.Target != null) Engine.InvokeByName(call.Target, call.MethodName, call.Argument);
             }
         }
     }

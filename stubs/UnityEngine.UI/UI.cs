@@ -51,12 +51,12 @@ namespace UnityEngine.UI
 
     public static class LayoutRebuilder
     {
-        /// <summary>Lays out the active children of a horizontal group left to right at their widths and the spacing.</summary>
+        /// <summary>Lays out the active children of a horizontal group left to right from the group's left edge, at their widths and the spacing.</summary>
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
             HorizontalLayoutGroup group = layoutRoot.GetComponent<HorizontalLayoutGroup>();
             if (group == null || !group.enabled) return;
-            float x = 0f;
+            float x = layoutRoot.rect.xMin;
             foreach (Transform child in layoutRoot)
             {
                 if (!child.gameObject.activeSelf || !(child is RectTransform rect)) continue;

@@ -39,6 +39,9 @@ namespace UnityEngine
         /// <summary>Registers the builder of a scene under its name or path.</summary>
         public static void RegisterScene(string nameOrPath, Action build) => Engine.RegisterScene(nameOrPath, build);
 
+        /// <summary>Puts an asset (a prefab, a ScriptableObject) in the Resources folder under a path.</summary>
+        public static void RegisterResource(string path, Object asset) => Resources.Register(path, asset);
+
         /// <summary>A GameObject that lives in no scene and gets no messages, to be instantiated.</summary>
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
 
@@ -647,7 +650,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- visible text
 
-        private static readonly Dictionary<Component, string> ChangedTexts = new Dictionary<Component, string>();
+        private static readonly OrderedDictionary<Component, string> ChangedTexts = new OrderedDictionary<Component, string>();
         private static readonly Dictionary<Component, string> ShownTexts = new Dictionary<Component, string>();
 
         internal static void SetText(Component text, ref string field, string value)
@@ -669,8 +672,8 @@ namespace UnityEngine
                     ChangedTexts.Remove(c);
                     continue;
                 }
-                // A text that is not shown yet is reported once it shows.
-                if (!c.gameObject.IsLive || !c.gameObject.activeInHierarchy) continue;
+                // A text that is not shown yet (its object inactive, or the text disabled) is reported once it shows.
+                if (!c.gameObject.IsLive || !c.gameObject.activeInHierarchy || c is Behaviour b && !b.enabled) continue;
                 ChangedTexts.Remove(c);
                 if (ShownTexts.TryGetValue(c, out string shown) && shown == pair.Value) continue;
                 ShownTexts[c] = pair.Value;
@@ -776,6 +779,7 @@ namespace UnityEngine
             foreach (GameObject go in AllObjects.ToArray()) DestroyNow(go);
             foreach (ScriptableObject asset in Assets.ToArray()) DestroyNow(asset);
             SceneBuilders.Clear();
+            Resources.Clear();
             LoadedScenes.Clear();
             ActiveScene = null;
             PersistentScene = null;

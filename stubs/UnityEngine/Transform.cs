@@ -235,7 +235,12 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get; set; }
+        /// <summary>With the anchors together at the parent's pivot, the local position in the rect's plane.</summary>
+        public Vector2 anchoredPosition
+        {
+            get => new Vector2(localPosition.x, localPosition.y);
+            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+        }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
         public Vector2 offsetMin

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,9 @@ namespace Game.Tests
         public GameRun(string scene = null, string saveJson = null)
         {
             Application.persistentDataPath = DataPath;
+            // As in a fresh process: no save loaded yet.
+            typeof(SaveManager).GetField("SaveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            SaveManager.HasLoaded = false;
             if (saveJson != null) File.WriteAllText(Path.Combine(Application.persistentDataPath, "JW_SaveData"), saveJson);
             Host = new Host(null);
             Host.Start(scene);

@@ -48,7 +48,7 @@ namespace Game.Tests
             Assert.True(game.IndexOf("EnableMag") < game.IndexOf("StartMagCal"));
             Assert.True(game.IndexOf("StartMagCal") < game.IndexOf("EndMagCal"));
             Assert.Equal(2, game.Host.Log.Count(line => line.Contains("Controller heading calibrated to 40.0")));
-            Assert.True(GameObject.Find("Begin").activeInHierarchy);
+            Assert.True(GameObject.Find("BeginMenu").activeInHierarchy);
             Assert.StartsWith("Finished calibrating.", GameObject.Find("CardText").GetComponent<Text>().text);
             // The baton now points the way the head faces.
             Assert.Equal(40f, Singleton<ControlSaber>.Instance.transform.eulerAngles.y, 2);

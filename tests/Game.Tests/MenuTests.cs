@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MenuTests
+    {
+        private const string Confirm = "button Secondary down\n{0:0.0} button Secondary up\n";
+
+        private static string Press(float at) => at + " " + string.Format(Confirm, at + 0.1f);
+
+        private static T Card<T>(string name) where T : MenuCard => Object.FindObjectsOfType<T>().Single(c => c.name == name);
+
+        [Fact]
+        public void TheHeadFocusesACardThatSecondaryConfirmsAndALockedLevelRefuses()
+        {
+            using GameRun game = new GameRun("MainMenu");
+            game.Run("2.5 head 0 -27 0", 2.8f);
+            TextMenuCard levelSelect = Card<TextMenuCard>("LevelSelectCard");
+            Assert.True(levelSelect.GetIsFocused());
+            Assert.Equal(2f, levelSelect.transform.localScale.x, 2);
+            Assert.Null(GameObject.Find("ContinueCard"));
+
+            // Level Select opens around the player with the first level in front; the next one is locked.
+            game.Run(Press(3.0f) + "4.0 head 0 3 0\n" + Press(4.5f), 2.7f);
+            LevelMenuCard locked = Card<LevelMenuCard>("JeepChase_S_01Card");
+            Assert.True(locked.GetIsFocused());
+            Assert.Equal(1.3f, locked.transform.localScale.x, 2);
+            Assert.NotEqual(Color.white, locked.GetLevelImage().color);
+            Assert.False(game.Logged("load JeepChase_S_01"));
+
+            game.Run("5.6 head 0 -27 0\n" + Press(6.0f), 2.0f);
+            Assert.True(game.Logged("scene: load LabDesign"));
+            Assert.False(game.Logged("exception"));
+        }
+
+        [Fact]
+        public void TheBeginCardOfTheCalibrationLoadsTheMainMenu()
+        {
+            using GameRun game = new GameRun();
+            game.Run("1.0 connect\n4.0 dpad down\n4.3 dpad none\n" + Press(5.5f), 6.5f);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void PauseStopsTimeUnderTheResumeDeckAndResumeOrHomeRestoresIt()
+        {
+            using GameRun game = new GameRun("LabDesign");
+            List<PauseControllerState> told = new List<PauseControllerState>();
+            PauseController.SubscribeStateChange(told.Add);
+            game.Run("", 2.5f);
+            // The level's start places the camera rig, and the baton turns with it.
+            Assert.Equal(new Vector3(5f, 0f, 5f), GameController.GetCamTransform().position);
+            Assert.Equal(90f, GameController.GetCamTransform().eulerAngles.y, 1);
+            Assert.Equal(90f, Singleton<ControlSaber>.Instance.transform.eulerAngles.y, 1);
+
+            game.Run("3.0 head 0 -60 0\n3.0 home", 1.5f);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Object.FindObjectOfType<TextMenuCard>().GetIsFocused());
+            game.Run(Press(4.0f), 0.5f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(Object.FindObjectOfType<MenuCardDeckManager>());
+
+            game.Run("4.6 home\n5.0 home", 0.6f);
+            Assert.Equal(new[] { PauseControllerState.Paused, PauseControllerState.Resumed, PauseControllerState.Paused, PauseControllerState.Resumed }, told);
+            // The level's five seconds ran only while it was not paused.
+            Assert.Equal(MissionCompletionState.InProgress, GameStateManager.GetCurrentState().GetCompletionState());
+        }
+
+        [Fact]
+        public void ACompletedLevelSurvivesAReloadOfTheSaveAndContinueGoesOn()
+        {
+            string save;
+            using (GameRun first = new GameRun("LabDesign"))
+            {
+                first.Run("", 5.5f);
+                Assert.True(first.Logged("state: Tension Success"));
+                save = File.ReadAllText(Path.Combine(first.DataPath, "JW_SaveData"));
+            }
+
+            using GameRun second = new GameRun("MainMenu", save);
+            second.Run("", 1f);
+            Assert.True(GameObject.Find("LabDesign_Completed").GetComponent<Text>().enabled);
+            Assert.False(GameObject.Find("LZ1_Completed").GetComponent<Text>().enabled);
+            Assert.Equal(Color.white, Card<LevelMenuCard>("JeepChase_S_01Card").GetLevelImage().color);
+            Assert.NotEqual(Color.white, Card<LevelMenuCard>("LZ1Card").GetLevelImage().color);
+            Assert.NotNull(GameObject.Find("ContinueCard"));
+            second.Run("2.5 head 0 -41 0\n" + Press(3.0f), 3.5f);
+            Assert.True(second.Logged("scene: load JeepChase_S_01"));
+        }
+
+        [Fact]
+        public void ProgressionFindsNextLastAndEndlessLevels()
+        {
+            Assert.Equal("JeepChase_S_01", LevelProgression.GetNextLevel("LabDesign"));
+            Assert.Equal("", LevelProgression.GetNextLevel("Lift_Off"));
+            Assert.True(LevelProgression.IsLastLevel("Lift_Off"));
+            Assert.False(LevelProgression.IsLastLevel("LZ_Endless"));
+            Assert.Equal("LZ_Endless", LevelProgression.GetEndlessLevel(EndlessType.Tension));
+            Assert.Equal("JeepChase_S_Endless", LevelProgression.GetEndlessLevel(EndlessType.JeepChase));
+            Assert.True(LevelProgression.IsEndlessLevel("JeepChase_S_Endless"));
+        }
+
+        [Fact]
+        public void TheSaveTellsContinueAndTheFirstIncompleteLevelAndMarksTheGameCompleted()
+        {
+            string allButLast = string.Join(",", LevelProgression.LevelOrder.SkipLast(1).Select(l => "{\"LevelName\":\"" + l + "\",\"Count\":1}"));
+            using GameRun game = new GameRun(null, "{\"CompletedLevels\":[" + allButLast + "]}");
+            game.Run("", 0.1f);
+            Assert.True(SaveManager.CanContinueGame());
+            Assert.Equal("Lift_Off", SaveManager.GetFirstIncompleteLevel());
+            Assert.False(SaveManager.HasGameBeenCompleted());
+
+            SaveManager.OnLevelCompleted("Lift_Off");
+            Assert.False(SaveManager.CanContinueGame());
+            Assert.Equal("", SaveManager.GetFirstIncompleteLevel());
+            Assert.Contains("\"CompletedGame\":true", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
+
+            SaveManager.SubmitScore(EndlessType.Tension, 5);
+            SaveManager.SubmitScore(EndlessType.Tension, 9);
+            Assert.Equal(new[] { 9, 5, 0, 0, 0 }, SaveManager.GetLeaderboardScores(EndlessType.Tension));
+
+            SaveManager.OnNewGame();
+            Assert.False(SaveManager.HasCompletedAnyLevel());
+            Assert.False(SaveManager.CanContinueGame());
+        }
+
+        [Fact]
+        public void CreditsListTheAssetInOrderAheadOfThePlayerAndAPressReturnsToTheMenu()
+        {
+            using GameRun game = new GameRun("Credits");
+            game.Run("", 1f);
+            CreditsDisplay display = Object.FindObjectOfType<CreditsDisplay>();
+            Assert.Equal(new[]
+            {
+                "Fernbrook Interactive", "Design", "Mara Quillon - Creative Director", "Otis Brannock - Level Designer",
+                "Engineering", "Priya Holloway - Lead Engineer", "Jonah Pell",
+                "Saltmarsh Audio", "Lena Okonkwo - Composer", "Sam Ruelas - Sound Designer"
+            }, display.GetComponentsInChildren<Text>().Select(t => t.text));
+            Transform head = GameController.GetLeadCamera().transform;
+            Assert.Equal(6f, Vector3.Distance(head.position, display.transform.parent.position), 2);
+            Assert.False(JWGameController.GetActiveStunBaton().gameObject.activeSelf);
+
+            game.Run("3.0 button Primary down", 3.5f);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        }
+    }
+}
