@@ -26,11 +26,19 @@ namespace Game.Tests
             Assert.Equal(2f, levelSelect.transform.localScale.x, 2);
             Assert.Null(GameObject.Find("ContinueCard"));
 
-            // Level Select opens around the player with the first level in front; the next one is locked.
-            game.Run(Press(3.0f) + "4.0 head 0 3 0\n" + Press(4.5f), 2.7f);
+            // Level Select opens around the player with the first level in front, showing its one hex (aim: the baton).
+            game.Run(Press(3.0f), 1.0f);
+            InfoHex hex = Assert.Single(Card<LevelMenuCard>("LabDesignCard").GetComponentsInChildren<InfoHex>());
+            Assert.Equal("HexWeaponStunbaton", hex.GetComponent<Image>().sprite.name);
+            Assert.Equal(Vector3.one, hex.transform.localScale);
+
+            // The next level is locked: it grows less, shows no hexes and refuses the confirm.
+            game.Run("4.0 head 0 3 0\n" + Press(4.5f), 1.7f);
             LevelMenuCard locked = Card<LevelMenuCard>("JeepChase_S_01Card");
             Assert.True(locked.GetIsFocused());
             Assert.Equal(1.3f, locked.transform.localScale.x, 2);
+            Assert.All(locked.GetComponentsInChildren<InfoHex>(), h => Assert.Equal(Vector3.zero, h.transform.localScale));
+            Assert.Equal(3, locked.GetComponentsInChildren<InfoHex>().Length);
             Assert.NotEqual(Color.white, locked.GetLevelImage().color);
             Assert.False(game.Logged("load JeepChase_S_01"));
 
