@@ -41,4 +41,13 @@ public static class WadeUtils
         InColor.a = InAlpha;
         return InColor;
     }
+
+    /// <summary>
+    /// The same vector with another y.
+    /// </summary>
+    public static Vector3 SetY(this Vector3 InVector, float InY)
+    {
+        InVector.y = InY;
+        return InVector;
+    }
 }

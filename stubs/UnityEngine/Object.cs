@@ -6,6 +6,12 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+
     public class Object
     {
         private static int NextInstanceId = 1;
@@ -169,6 +175,24 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) => this.tag == tag;
+
+        /// <summary>Calls the named method on every script of this object that has it.</summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.IsDestroyed && Engine.HasMethod(mb, methodName))
+                {
+                    Engine.Call(mb, methodName, value);
+                    received = true;
+                }
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 

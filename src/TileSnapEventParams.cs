@@ -1,0 +1,7 @@
+/// <summary>
+/// Sent with EndlessTile.TileSnapped: the tile that was snapped.
+/// </summary>
+public struct TileSnapEventParams
+{
+    public EndlessTile Tile;
+}
