@@ -121,7 +121,7 @@ public class ChaseBehavior : JeepBehaviour
 
 		Vector3 ToJumpPoint = MyVehicleJumpPoint.transform.position - transform.position;
 		ToJumpPoint.y = 0.0f;
-		if (ToJumpPoint.magnitude > JumpDistance)
+		if (ToJumpPoint.magnitude >= JumpDistance)
 		{
 			return;
 		}
@@ -177,14 +177,8 @@ public class ChaseBehavior : JeepBehaviour
 
 		Vector3 StartLocal = transform.localPosition;
 		float Elapsed = 0.0f;
-		while (Elapsed < JumpTime)
+		while (!InHitReact && Elapsed < JumpTime)
 		{
-			if (InHitReact)
-			{
-				CurrentStatus = Status.KnockedDown;
-				yield break;
-			}
-
 			Elapsed += Time.deltaTime;
 			float Alpha = Mathf.Clamp01(Elapsed / JumpTime);
 			CurrentStatus = Alpha < 0.5f ? Status.JumpToVehicle : Status.AirbornJumping;
@@ -192,6 +186,11 @@ public class ChaseBehavior : JeepBehaviour
 			yield return null;
 		}
 
+		if (InHitReact)
+		{
+			CurrentStatus = Status.KnockedDown;
+			yield break;
+		}
 		ForceToLandPoint();
 	}
 

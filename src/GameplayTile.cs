@@ -26,7 +26,7 @@ public class GameplayTile : EndlessTile
         {
             if (_ChunkSpawnPoints == null)
             {
-                _ChunkSpawnPoints = GetComponentsInChildren<SpawnPoint>();
+                _ChunkSpawnPoints = GetComponentsInChildren<SpawnPoint>(true);
             }
 
             return _ChunkSpawnPoints;

@@ -48,6 +48,7 @@ namespace UnityEngine
             LayerNames[2] = "Ignore Raycast";
             LayerNames[4] = "Water";
             LayerNames[5] = "UI";
+            LayerNames[8] = "Ground";
         }
 
         public int value
