@@ -11,7 +11,7 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            string scene = null, inputFile = null, data = null;
+            string scene = null, inputFile = null, data = null, watch = null;
             float seconds = 20f;
             int seed = 1;
             for (int i = 0; i < args.Length; i++)
@@ -24,14 +24,16 @@ namespace Example
                     case "--seconds": seconds = float.Parse(value, CultureInfo.InvariantCulture); i++; break;
                     case "--data": data = value; i++; break;
                     case "--seed": seed = int.Parse(value, CultureInfo.InvariantCulture); i++; break;
+                    case "--watch": watch = value; i++; break;
                     default:
-                        Console.Error.WriteLine("usage: [--scene NAME] [--input FILE] [--seconds N] [--data DIR] [--seed N]");
+                        Console.Error.WriteLine("usage: [--scene NAME] [--input FILE] [--seconds N] [--data DIR] [--seed N] [--watch NAME,...]");
                         return 2;
                 }
             }
             if (data != null) Application.persistentDataPath = Path.GetFullPath(data);
             InputScript script = inputFile != null ? InputScript.Parse(File.ReadAllText(inputFile)) : new InputScript();
             Host host = new Host(Console.Out, seed);
+            if (watch != null) host.Watched = watch.Split(',');
             host.Start(scene);
             host.Run(script, seconds);
             return 0;
@@ -70,6 +72,10 @@ namespace Example
         private GameStateBase LastState;
         private MissionCompletionState LastCompletion;
         private float LastTimeScale = 1f;
+        /// <summary>Objects whose local position is printed once a second of game time when it changed.</summary>
+        public string[] Watched = new string[0];
+        private readonly Dictionary<string, Vector3> WatchedAt = new Dictionary<string, Vector3>();
+        private float NextWatchTime;
         private Renderer WatchedOverlay;
         private Color LastFade;
         private float LastFadeTime;
@@ -171,6 +177,17 @@ namespace Example
         /// <summary>At the end of each frame: state changes, fail/succeed, the time scale and the black fader's fades.</summary>
         private void Watch()
         {
+            if (Watched.Length > 0 && Time.time >= NextWatchTime)
+            {
+                NextWatchTime = Time.time + 1f;
+                foreach (string name in Watched)
+                {
+                    GameObject go = GameObject.Find(name);
+                    if (go == null || WatchedAt.TryGetValue(name, out Vector3 last) && last == go.transform.localPosition) continue;
+                    WatchedAt[name] = go.transform.localPosition;
+                    Print("watch", name + " at " + go.transform.localPosition.ToString("F2"));
+                }
+            }
             if (Time.timeScale != LastTimeScale)
             {
                 LastTimeScale = Time.timeScale;

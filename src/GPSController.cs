@@ -187,8 +187,8 @@ public class GPSController : MonoBehaviour
 		//(say it is started on a plane) it doesn't throw off the gps controller at all
 		ActiveGPSData.PathData.PathParent.SetParent(transform);
 
-		//Obtain the total percentage value of each node.
-		NodePathLength = (1.0f / ActiveGPSData.PathData.NodeList.Count);
+		//Obtain the total percentage value of each stretch between two nodes.
+		NodePathLength = (1.0f / (ActiveGPSData.PathData.NodeList.Count - 1));
 
 		MapMesh.mesh = ActiveGPSData.ScenarioMapMesh;
 
