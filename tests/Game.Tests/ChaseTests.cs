@@ -1,0 +1,148 @@
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ChaseTests
+    {
+        /// <summary>An orb and a sideways swing of the baton every 2 s, with A mashed in between to recharge.</summary>
+        private static string Swings(float from, float to)
+        {
+            StringBuilder script = new StringBuilder();
+            for (float t = from; t < to; t += 2f)
+            {
+                script.AppendLine($"{t} button Primary down\n{t + 0.2f} controller 0 90 0\n{t + 0.5f} controller 0 0 0\n{t + 0.7f} button Primary up");
+                for (float a = t + 0.95f; a < t + 1.8f; a += 0.3f) script.AppendLine($"{a} button Secondary down\n{a + 0.1f} button Secondary up");
+            }
+            return script.ToString();
+        }
+
+        private static T Root<T>(string scene) => SceneManager.GetSceneByName(scene).GetRootGameObjects()[0].GetComponent<T>();
+
+        [Fact]
+        public void AChaseLaysItsTilesRunsWavesStunsRunnersAndSucceedsAtThePathsEnd()
+        {
+            using GameRun game = new GameRun("JeepChase_S_01");
+            game.Run("", 2f);
+
+            GameplayTile first = Root<GameplayTile>("JeepChase_A_1"), second = Root<GameplayTile>("JeepChase_B_1");
+            Assert.Equal(Vector3.zero, first.GetSelection(SnapSelection.Start));
+            Assert.Equal(-1000f, second.GetSelection(SnapSelection.Start).y);
+            Assert.False(second.gameObject.activeSelf);
+            Assert.Equal(Vector3.zero, Root<EnvironmentTile>("JeepChase_B_E").GetSelection(SnapSelection.End));
+            Assert.True(game.Logged("The trigger WaveTrigger was activated by rigidbody Jeep"));
+
+            game.Run(Swings(4f, 22f), 20f);
+            Assert.True(second.gameObject.activeSelf);
+            Assert.Equal(first.GetSelection(SnapSelection.End), second.GetSelection(SnapSelection.Start));
+            Assert.True(game.IndexOf("OrbMelee") < game.IndexOf("Raptor_Die"));
+            Assert.True(game.IndexOf("Raptor_Die") < game.IndexOf("VO_ChaseWaveCleared"));
+            Assert.Equal(2, game.Host.Log.Count(line => line.Contains("VO_ChaseWaveStart")));
+            Transform indicator = GameObject.Find("Indicator").transform;
+            Assert.InRange(indicator.localPosition.y, 0.11f, 0.13f);
+
+            game.Run(Swings(22f, 40f), 20f);
+            Assert.Equal(new Vector3(0f, 0.2f, 0f), indicator.localPosition, new Vector3Comparer(0.005f));
+            Assert.True(game.IndexOf("SFX_Jeep Crash") < game.IndexOf("Chase Success"));
+            Assert.Equal(1, SaveManager.LevelCompletedCount("JeepChase_S_01"));
+            Assert.True(game.Logged("3. Going to LZ1"));
+            Assert.False(game.Logged("exception"));
+        }
+
+        [Fact]
+        public void RunnersLeftOnTheJeepKillThePlayerAndTheLevelFails()
+        {
+            using GameRun game = new GameRun("JeepChase_S_01");
+            game.Run("", 24f);
+
+            Assert.True(game.Logged("VO_ChaseClimb"));
+            Assert.True(game.IndexOf("Chase Fail") < game.IndexOf("load MainMenu"));
+            Assert.False(game.Logged("Chase Success"));
+        }
+
+        [Fact]
+        public void SpawnPointsInRangeIncludeParkedStagesAndASnappedTileRearmsItsWaveTrigger()
+        {
+            using GameRun game = new GameRun("JeepChase_S_01");
+            game.Run("", 2f);
+
+            // Stage B_1 lies parked: its points count where it will be laid, 120 to 240 along the route.
+            ScenarioSpawnPoint[] buffer = new ScenarioSpawnPoint[10];
+            int found = ChaseScenario.Instance.GetSpawnPointsInRange(buffer, 200f, 150f);
+            Assert.Equal(new[] { 155f, 155f, 175f, 175f, 195f, 195f }, buffer.Take(found).Select(p => p.Position.z).OrderBy(z => z));
+            Assert.All(buffer.Take(found), p => Assert.Equal("JeepChase_B_1", p.Object.gameObject.scene.name));
+
+            GameplayTile first = Root<GameplayTile>("JeepChase_A_1");
+            GameObject trigger = first.transform.Find("WaveTrigger").gameObject;
+            Assert.False(trigger.activeSelf);
+            TileSnapEventParams? snapped = null;
+            first.TileSnapped += info => snapped = info;
+            first.Snap(SnapSelection.Start, new Vector3(0f, 0f, 240f));
+            Assert.Equal(240f, trigger.transform.position.z - 15f);
+            Assert.Same(first, snapped.Value.Tile);
+            Assert.True(trigger.activeSelf);
+        }
+
+        [Fact]
+        public void ARunnerLeapsForItsNearestJumpPointOrTurnsToAFreeOneWhenItIsTaken()
+        {
+            using GameRun game = new GameRun("JeepChase_S_01");
+            game.Run("", 1.5f);
+            Enemy prefab = (Enemy)typeof(WaveManager).GetField("RaptorPrefab", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(Singleton<WaveManager>.Instance);
+            Object.Destroy(Singleton<WaveManager>.Instance.gameObject);
+            ChaseVehicle jeep = ChaseVehicle.Instance;
+            VehicleJumpPoint right = jeep.JumpPointGroup[0], left = jeep.JumpPointGroup[1];
+
+            ChaseRunner first = (ChaseRunner)Object.Instantiate(prefab, jeep.transform.position + new Vector3(8f, 0f, 12f), Quaternion.identity);
+            first.SetChaseVehicle(jeep);
+            game.Run("", 2f);
+            Assert.Same(first, right.AtLocation);
+            Assert.Same(right.transform, first.transform.parent);
+
+            ChaseRunner second = (ChaseRunner)Object.Instantiate(prefab, jeep.transform.position + new Vector3(8f, 0f, 12f), Quaternion.identity);
+            second.SetChaseVehicle(jeep);
+            game.Run("", 2f);
+            Assert.Same(second, left.AtLocation);
+            Assert.Equal(JeepBehaviour.Status.OnVehicle, second.GetChaseBehavior().CurrentStatus);
+        }
+
+        [Fact]
+        public void APickupHitByADartHealsFiftyOnce()
+        {
+            using GameRun game = new GameRun("JeepChase_S_01");
+            game.Run("", 1f);
+            Object.Destroy(Object.FindObjectOfType<ChaseWaveManager>().gameObject);
+            game.Run("", 5.5f);
+            Pickup pickup = Object.FindObjectOfType<Pickup>();
+            PlayerHealth health = JWGameController.GetHealth();
+            health.Change(-70);
+
+            for (int dart = 0; dart < 2; dart++)
+            {
+                GameObject go = new GameObject("Dart");
+                go.transform.position = pickup.transform.position + new Vector3(0f, 1.5f, 0f);
+                go.AddComponent<SphereCollider>().radius = 0.05f;
+                go.AddComponent<Rigidbody>().velocity = new Vector3(0f, -10f, 0f);
+                go.AddComponent<ProjectileWeaponCollider>();
+                game.Run("", 0.3f);
+                Assert.Equal(80, health.GetCurrentHealth());
+            }
+            Assert.Equal(1, game.Host.Log.Count(line => line.Contains("SFX_HealthPickup")));
+            game.Run("", 1f);
+            Assert.False(pickup);
+        }
+
+        private sealed class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vector3>
+        {
+            private readonly float Tolerance;
+            public Vector3Comparer(float tolerance) { Tolerance = tolerance; }
+            public bool Equals(Vector3 a, Vector3 b) => (a - b).magnitude <= Tolerance;
+            public int GetHashCode(Vector3 v) => 0;
+        }
+    }
+}
