@@ -176,7 +176,8 @@ namespace Example
             return trigger;
         }
 
-        /// <summary>An environment tile: scenery down both sides, each piece culled by its render monitor.</summary>
+        /// <summary>An environment tile: scenery down both sides, each piece hidden by its render monitor while 100 units ahead
+        /// of the head and put away once 100 behind.</summary>
         private static void BuildChaseEnvironment(string name)
         {
             GameObject tile = Make(name);
@@ -188,7 +189,7 @@ namespace Example
                 {
                     GameObject tree = Make("Tree", tile.transform, new Vector3(x, 0f, z));
                     tree.AddComponent<MeshRenderer>();
-                    tree.AddComponent<ChaseRenderMonitor>();
+                    Add<ChaseRenderMonitor>(tree, ("ForwardCutoff", 100f), ("RearCutoff", 100f));
                 }
             }
             Add<EnvironmentTile>(tile, ("SnapStart", start), ("SnapEnd", end));

@@ -39,6 +39,9 @@ namespace Game.Tests
             game.Run(Swings(4f, 22f), 20f);
             Assert.True(second.gameObject.activeSelf);
             Assert.Equal(first.GetSelection(SnapSelection.End), second.GetSelection(SnapSelection.Start));
+            EnvironmentTile firstScenery = Root<EnvironmentTile>("JeepChase_A_E"), secondScenery = Root<EnvironmentTile>("JeepChase_B_E");
+            Assert.Equal(firstScenery.GetSelection(SnapSelection.End), secondScenery.GetSelection(SnapSelection.Start));
+            Assert.Equal(ChaseVehicle.Instance.transform.position + new Vector3(0f, 0.5f, 0f), GameController.GetCamTransform().position);
             Assert.True(game.IndexOf("OrbMelee") < game.IndexOf("Raptor_Die"));
             Assert.True(game.IndexOf("Raptor_Die") < game.IndexOf("VO_ChaseWaveCleared"));
             Assert.Equal(2, game.Host.Log.Count(line => line.Contains("VO_ChaseWaveStart")));
@@ -47,6 +50,7 @@ namespace Game.Tests
 
             game.Run(Swings(22f, 40f), 20f);
             Assert.Equal(new Vector3(0f, 0.2f, 0f), indicator.localPosition, new Vector3Comparer(0.005f));
+            Assert.False(firstScenery.gameObject.activeSelf);
             Assert.True(game.IndexOf("SFX_Jeep Crash") < game.IndexOf("Chase Success"));
             Assert.Equal(1, SaveManager.LevelCompletedCount("JeepChase_S_01"));
             Assert.True(game.Logged("3. Going to LZ1"));
