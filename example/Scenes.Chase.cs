@@ -13,17 +13,18 @@ namespace Example
         public const float ChaseTileLength = 120f;
 
         /// <summary>The first chase: two stages, two raptors, then the T-Rex with a third raptor.</summary>
-        private static void BuildJeepChase1() => BuildChaseLevel(AudioManager.MusicPlaylist.JeepChasePlaylist,
+        private static void BuildJeepChase1() => BuildChaseLevel(AudioManager.MusicPlaylist.JeepChasePlaylist, false,
             new[] { "JeepChase_A_1", "JeepChase_B_1" },
             new[] { (WaveEnemyType.Raptor, 2), (WaveEnemyType.Raptor, -1) },
             new[] { (WaveEnemyType.TRex, -1), (WaveEnemyType.Raptor, -1) });
 
-        private static void BuildJeepChase2() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase2_Alternate,
+        private static void BuildJeepChase2() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase2_Alternate, false,
             new[] { "JeepChase_A_2", "JeepChase_B_2" },
             new[] { (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1) },
             new[] { (WaveEnemyType.TRex, -1), (WaveEnemyType.Raptor, 2) });
 
-        private static void BuildJeepChase3() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase3,
+        /// <summary>The third chase starts its second wave as soon as the first is cleared.</summary>
+        private static void BuildJeepChase3() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase3, true,
             new[] { "JeepChase_A_3", "JeepChase_B_3" },
             new[] { (WaveEnemyType.Raptor, 2), (WaveEnemyType.Raptor, 2) },
             new[] { (WaveEnemyType.TRex, -1), (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1) });
@@ -33,7 +34,7 @@ namespace Example
 
         /// <summary>A chase level: its state, the scenario with the scenes it loads, the wave manager and its waves
         /// (type and start health, -1 for the prefab's), the ground mask, the GPS map's data and the boarding line.</summary>
-        private static void BuildChaseLevel(AudioManager.MusicPlaylist playlist, string[] stages, params (WaveEnemyType Type, int Health)[][] waves)
+        private static void BuildChaseLevel(AudioManager.MusicPlaylist playlist, bool autoStartNextWave, string[] stages, params (WaveEnemyType Type, int Health)[][] waves)
         {
             AddCoreLoader();
             GameStateChase state = Add<GameStateChase>(Make("GameStateChase"));
@@ -55,7 +56,7 @@ namespace Example
             PlayVO endVO = ChaseVO("WaveEndVO", manager.transform, "VO_ChaseWaveCleared");
             ChaseWaveData[] data = waves.Select(wave =>
             {
-                ChaseWaveData d = new ChaseWaveData { StartVO = startVO, EndVO = endVO, AutoStartNextWave = false };
+                ChaseWaveData d = new ChaseWaveData { StartVO = startVO, EndVO = endVO, AutoStartNextWave = autoStartNextWave };
                 Set(d, "WaveEnemies", wave.Select(e => new ChaseWaveEnemyData { EnemyType = e.Type, StartHealth = e.Health }).ToArray());
                 return d;
             }).ToArray();
