@@ -17,24 +17,23 @@ namespace Example
         private const float CanvasScale = 0.01f;
 
         /// <summary>
-        /// Each level scene the menu loads: the game state the code ties to it (by name, as some come with other
-        /// areas), its endless mode and its music. A level's own builder, registered later, replaces its placeholder.
+        /// Each level scene the menu loads: the game state the code ties to it, its endless mode and its music. A level's own builder, registered later, replaces its placeholder.
         /// </summary>
-        private static readonly (string Level, string State, EndlessType Endless, AudioManager.MusicPlaylist Music)[] LevelPlaceholders =
+        private static readonly (string Level, Type State, EndlessType Endless, AudioManager.MusicPlaylist Music)[] LevelPlaceholders =
         {
-            (LevelProgression.kLabDesign, "GameStateTension", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_TheLab),
-            (LevelProgression.kJeepChase_S_01, "GameStateChase", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase_Alternate),
-            (LevelProgression.kLZ1, "GameStateTension", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_LZ1),
-            (LevelProgression.kJeepChase_S_02, "GameStateChase", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase2_Alternate),
-            (LevelProgression.kTRexEncounter, "GameStateStillness", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Stillness),
-            (LevelProgression.kJeepCruiseDesign, "GameStateGyrosphere", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Gyrosphere),
-            (LevelProgression.kActivateSecurity, "GameStateTension", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_ActivateSecurity),
-            (LevelProgression.kTurretTerror, "GameStateTurretTerror", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_TurretTerror),
-            (LevelProgression.kJeepChase_S_03, "GameStateChase", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase3),
-            (LevelProgression.kLZ2, "GameStateTension", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_LZ2),
-            (LevelProgression.kLift_Off, "GameStateLiftoff", EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Liftoff),
-            (LevelProgression.kLZ_Endless, "GameStateTension", EndlessType.Tension, AudioManager.MusicPlaylist.MusicPlaylist_Tension_Endless),
-            (LevelProgression.kJeepChase_S_Endless, "GameStateChase", EndlessType.JeepChase, AudioManager.MusicPlaylist.MusicPlaylist_JC_Endless),
+            (LevelProgression.kLabDesign, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_TheLab),
+            (LevelProgression.kJeepChase_S_01, typeof(GameStateChase), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase_Alternate),
+            (LevelProgression.kLZ1, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_LZ1),
+            (LevelProgression.kJeepChase_S_02, typeof(GameStateChase), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase2_Alternate),
+            (LevelProgression.kTRexEncounter, typeof(GameStateStillness), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Stillness),
+            (LevelProgression.kJeepCruiseDesign, typeof(GameStateGyrosphere), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Gyrosphere),
+            (LevelProgression.kActivateSecurity, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_ActivateSecurity),
+            (LevelProgression.kTurretTerror, typeof(GameStateTurretTerror), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_TurretTerror),
+            (LevelProgression.kJeepChase_S_03, typeof(GameStateChase), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase3),
+            (LevelProgression.kLZ2, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_LZ2),
+            (LevelProgression.kLift_Off, typeof(GameStateLiftoff), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Liftoff),
+            (LevelProgression.kLZ_Endless, typeof(GameStateTension), EndlessType.Tension, AudioManager.MusicPlaylist.MusicPlaylist_Tension_Endless),
+            (LevelProgression.kJeepChase_S_Endless, typeof(GameStateChase), EndlessType.JeepChase, AudioManager.MusicPlaylist.MusicPlaylist_JC_Endless),
         };
 
         /// <summary>Seconds a placeholder level plays before its timeline event succeeds it.</summary>
@@ -205,12 +204,11 @@ namespace Example
         /// A level whose content comes later: its game state, and a timeline whose event at the end succeeds the state,
         /// so the level can be played through. An endless level has its score manager instead, as it never succeeds.
         /// </summary>
-        private static void BuildLevelPlaceholder((string Level, string State, EndlessType Endless, AudioManager.MusicPlaylist Music) level)
+        private static void BuildLevelPlaceholder((string Level, Type State, EndlessType Endless, AudioManager.MusicPlaylist Music) level)
         {
             AddCoreLoader();
             AddPlayerStart(new Vector3(5f, 0f, 5f), 90f);
-            Type stateType = typeof(GameStateBase).Assembly.GetType(level.State) ?? typeof(GameStateTension);
-            GameStateGameModeBase state = (GameStateGameModeBase)Make(stateType.Name).AddComponent(stateType);
+            GameStateGameModeBase state = (GameStateGameModeBase)Make(level.State.Name).AddComponent(level.State);
             state.menuPlaylist = level.Music;
             state.SetEndlessType(level.Endless);
             if (level.Endless != EndlessType.None)

@@ -56,4 +56,13 @@ public static class WadeUtils
         InVector.x = InX;
         return InVector;
     }
+
+    /// <summary>
+    /// The same vector with another y.
+    /// </summary>
+    public static Vector3 SetY(this Vector3 InVector, float InY)
+    {
+        InVector.y = InY;
+        return InVector;
+    }
 }
