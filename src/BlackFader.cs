@@ -3,14 +3,14 @@ using UnityEngine;
 
 /// <summary>
 /// Full-view overlay in front of the eyes. Fades run on unscaled time and return a Coroutine that
-/// callers may yield; a new fade replaces the one running.
+/// callers may yield; a new fade replaces the one running, which then ends where it stands.
 /// </summary>
 public class BlackFader : MonoBehaviour
 {
     [SerializeField] private Renderer FadeRenderer;
     [SerializeField] private TextMesh LoadText;
 
-    private Coroutine ActiveFadeRoutine;
+    private int ActiveFade;
 
     private Color GetColor()
     {
@@ -25,11 +25,7 @@ public class BlackFader : MonoBehaviour
 
     private void StopFade()
     {
-        if (ActiveFadeRoutine != null)
-        {
-            StopCoroutine(ActiveFadeRoutine);
-            ActiveFadeRoutine = null;
-        }
+        ActiveFade++;
     }
 
     /// <summary>
@@ -53,22 +49,27 @@ public class BlackFader : MonoBehaviour
     public Coroutine FadeUpToColor(float InSeconds, Color InColor)
     {
         StopFade();
-        ActiveFadeRoutine = StartCoroutine(FadeRoutine(GetColor(), InColor, InSeconds));
-        return ActiveFadeRoutine;
+        return StartCoroutine(FadeRoutine(GetColor(), InColor, InSeconds, ActiveFade));
     }
 
-    private IEnumerator FadeRoutine(Color InFrom, Color InTo, float InSeconds)
+    /// <summary>
+    /// Ends early, so whoever waits on it goes on, once a newer fade has replaced it.
+    /// </summary>
+    private IEnumerator FadeRoutine(Color InFrom, Color InTo, float InSeconds, int InFade)
     {
         float Timer = 0.0f;
         while (Timer < InSeconds)
         {
             SetColor(Color.Lerp(InFrom, InTo, Timer / InSeconds));
             yield return null;
+            if (InFade != ActiveFade)
+            {
+                yield break;
+            }
             Timer += Time.unscaledDeltaTime;
         }
 
         SetColor(InTo);
-        ActiveFadeRoutine = null;
     }
 
     public void EnableLoadText(Color InColor)
