@@ -9,6 +9,10 @@ public class FloatRange
     public float min;
     public float max;
 
+    public FloatRange()
+    {
+    }
+
     public FloatRange(float InMin, float InMax)
     {
         min = InMin;
@@ -37,5 +41,18 @@ public class FloatRange
     public float Lerp(float InAlpha)
     {
         return Mathf.Lerp(min, max, InAlpha);
+    }
+
+    public float Midpoint
+    {
+        get { return (min + max) * 0.5f; }
+    }
+
+    /// <summary>
+    /// Whether InValue lies between min and max, both included.
+    /// </summary>
+    public bool Contains(float InValue)
+    {
+        return InValue >= min && InValue <= max;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -40,5 +41,51 @@ public static class WadeUtils
     {
         InColor.a = InAlpha;
         return InColor;
+    }
+
+    public static Vector3 SetX(this Vector3 InVector, float InX)
+    {
+        InVector.x = InX;
+        return InVector;
+    }
+
+    public static Vector3 SetY(this Vector3 InVector, float InY)
+    {
+        InVector.y = InY;
+        return InVector;
+    }
+
+    public static Vector3 SetZ(this Vector3 InVector, float InZ)
+    {
+        InVector.z = InZ;
+        return InVector;
+    }
+
+    public static Vector2 SetX(this Vector2 InVector, float InX)
+    {
+        InVector.x = InX;
+        return InVector;
+    }
+
+    public static bool IsZero(this Vector2 InVector)
+    {
+        return InVector == Vector2.zero;
+    }
+
+    /// <summary>
+    /// An element picked at random; the list must not be empty.
+    /// </summary>
+    public static T Random<T>(this List<T> InList)
+    {
+        return InList[UnityEngine.Random.Range(0, InList.Count)];
+    }
+
+    /// <summary>
+    /// Plays one of InCount animator states named InBaseName followed by a number from 1 to
+    /// InCount, picked at random.
+    /// </summary>
+    public static void PlayRandomAnim(Animator InAnimator, string InBaseName, int InCount)
+    {
+        InAnimator.Play(InBaseName + UnityEngine.Random.Range(1, InCount + 1));
     }
 }

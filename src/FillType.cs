@@ -1,0 +1,8 @@
+/// <summary>
+/// The axis along which a meter grows.
+/// </summary>
+public enum FillType
+{
+    Horizontal,
+    Vertical
+}
