@@ -111,6 +111,7 @@ namespace UnityEngine
             internal string Parameter;
             internal bool BoolValue;
             internal float ExitTime = -1f;
+            internal float Duration;
         }
 
         internal readonly List<State> States = new List<State>();
@@ -123,17 +124,18 @@ namespace UnityEngine
             return this;
         }
 
-        /// <summary>Host side: from a state (or "Any") to another when a trigger is set or a bool has a value.</summary>
-        public RuntimeAnimatorController AddTransition(string from, string to, string parameter, bool boolValue = true)
+        /// <summary>Host side: from a state (or "Any") to another when a trigger is set or a bool has a value; the blend
+        /// lasts duration seconds, during which the target is the next state.</summary>
+        public RuntimeAnimatorController AddTransition(string from, string to, string parameter, bool boolValue = true, float duration = 0f)
         {
-            Transitions.Add(new Transition { From = from, To = to, Parameter = parameter, BoolValue = boolValue });
+            Transitions.Add(new Transition { From = from, To = to, Parameter = parameter, BoolValue = boolValue, Duration = duration });
             return this;
         }
 
         /// <summary>Host side: from a state to another once its normalized time reaches exitTime.</summary>
-        public RuntimeAnimatorController AddExitTransition(string from, string to, float exitTime = 1f)
+        public RuntimeAnimatorController AddExitTransition(string from, string to, float exitTime = 1f, float duration = 0f)
         {
-            Transitions.Add(new Transition { From = from, To = to, ExitTime = exitTime });
+            Transitions.Add(new Transition { From = from, To = to, ExitTime = exitTime, Duration = duration });
             return this;
         }
 
@@ -173,6 +175,12 @@ namespace UnityEngine
         private RuntimeAnimatorController.State Current;
         [NonSerialized]
         private float StateTime;
+        [NonSerialized]
+        private RuntimeAnimatorController.State Next;
+        [NonSerialized]
+        private float NextTime;
+        [NonSerialized]
+        private float BlendLeft;
 
         public Quaternion deltaRotation => Quaternion.identity;
         public Vector3 rootPosition
@@ -215,7 +223,8 @@ namespace UnityEngine
             return Info(Current, StateTime);
         }
 
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+        /// <summary>The state a transition in progress goes to; none outside a transition.</summary>
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => Info(Next, NextTime);
 
         private static AnimatorStateInfo Info(RuntimeAnimatorController.State state, float time) =>
             state == null ? new AnimatorStateInfo() : new AnimatorStateInfo
@@ -234,6 +243,7 @@ namespace UnityEngine
         private void EnterState(RuntimeAnimatorController.State next, float time)
         {
             RuntimeAnimatorController.State previous = Current;
+            Next = null;
             if (previous != null)
             {
                 foreach (StateMachineBehaviour b in previous.Behaviours) b.OnStateExit(this, Info(previous, StateTime), 0);
@@ -252,6 +262,13 @@ namespace UnityEngine
             StateTime += Time.deltaTime * speed;
             FireEvents(Current, before, StateTime);
             foreach (StateMachineBehaviour b in Current.Behaviours.ToArray()) b.OnStateUpdate(this, Info(Current, StateTime), 0);
+            if (Next != null)
+            {
+                NextTime += Time.deltaTime * speed;
+                BlendLeft -= Time.deltaTime * speed;
+                if (BlendLeft <= 0f) EnterState(Next, NextTime);
+                return;
+            }
             foreach (RuntimeAnimatorController.Transition t in runtimeAnimatorController.Transitions)
             {
                 if (t.From != Current.Name && t.From != "Any") continue;
@@ -272,7 +289,17 @@ namespace UnityEngine
                 }
                 if (go)
                 {
-                    EnterState(runtimeAnimatorController.FindState(t.To), 0f);
+                    RuntimeAnimatorController.State target = runtimeAnimatorController.FindState(t.To);
+                    if (t.Duration > 0f)
+                    {
+                        Next = target;
+                        NextTime = 0f;
+                        BlendLeft = t.Duration;
+                    }
+                    else
+                    {
+                        EnterState(target, 0f);
+                    }
                     return;
                 }
             }

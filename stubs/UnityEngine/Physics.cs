@@ -425,6 +425,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The ground a navigation mesh would be baked from: the solid colliders of static objects.</summary>
+        internal static IEnumerable<Collider> Walkable()
+        {
+            foreach (Collider c in Active(AllLayers, QueryTriggerInteraction.Ignore))
+            {
+                if (c.gameObject.isStatic) yield return c;
+            }
+        }
+
         private static List<RaycastHit> CastAll(Ray ray, float radius, float maxDistance, int layerMask, QueryTriggerInteraction q)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
