@@ -169,7 +169,7 @@ public class TurretTerrorGroundEnemyBaseState : PhysicsStateBase {
 	}
 
 	private bool IsBelowMinSpeed() {
-		return MyPhysics.rigidbody.velocity.magnitude < MyPhysics.GetEntitySettings().MinSpeedBeforeStopping;
+		return GetTurretTerrorEnemyPhysics().GetNavMeshAgent().velocity.magnitude < MyPhysics.GetEntitySettings().MinSpeedBeforeStopping;
 	}
 
 	private bool IsOnShallowEnoughSlopeToStop() {
