@@ -1,7 +1,7 @@
 // The example host's Turret Terror level: the turret the baton slots into, the arena's lane manager with its markers,
 // the wave manager with two waves of raptors and compys, their prefabs and placeholder animator controllers.
 using UnityEngine;
-using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -36,7 +36,8 @@ namespace Example
             groundBox.size = new Vector3(80f, 1f, 80f);
             groundBox.center = new Vector3(0f, -0.5f, 0f);
 
-            BuildTurret();
+            GameObject turret = BuildTurret();
+            BuildHealthMeters(turret);
 
             GameObject lanes = Make("LaneManager");
             lanes.AddComponent<TurretTerrorLaneManager>();
@@ -68,6 +69,21 @@ namespace Example
             foreach (Vector3 p in spawns) Make("SpawnPoint", waves.transform, p).AddComponent<SpawnPoint>();
         }
 
+        /// <summary>The player's health: a panel with its percentage before the eyes, and a bar on the turret.</summary>
+        private static void BuildHealthMeters(GameObject turret)
+        {
+            GameObject hud = Make("HealthHUD", null, new Vector3(0f, 2.2f, 2.5f));
+            hud.AddComponent<Canvas>();
+            Text percent = MakeText("PercentText", hud.transform, "");
+            Image meter = Add<Image>(Make("Meter", hud.transform));
+            meter.rectTransform.sizeDelta = new Vector2(200f, 20f);
+            Add<HealthPanel>(hud, ("PercentText", percent), ("MeterImage", meter), ("ShownHealthChangeRate", 25f));
+
+            GameObject bar = Make("HealthBar", turret.transform, new Vector3(0f, 0.9f, -0.3f));
+            Add<MeshRenderer>(Make("BarMesh", bar.transform)).sharedMaterial = new Material((Shader)null) { name = "HealthBar" };
+            Add<HealthBar>(bar, ("FillType", FillType.Horizontal), ("ShownHealthChangeRate", 25f));
+        }
+
         private static TurretTerrorWaveData Wave(PlayVO startVO, PlayVO endVO, params (WaveEnemyType Type, int Courage)[] enemies)
         {
             TurretTerrorWaveEnemyData[] data = new TurretTerrorWaveEnemyData[enemies.Length];
@@ -83,7 +99,7 @@ namespace Example
 
         /// <summary>The turret: yaw and pitch pivots, the ball-and-stick heading, the baton's home, the crosshair and its
         /// hit follower, the HUD material, the fold animator and the dart hit effect.</summary>
-        private static void BuildTurret()
+        private static GameObject BuildTurret()
         {
             RuntimeAnimatorController fold = new RuntimeAnimatorController { name = "Turret" }
                 .AddState("Folded", 1f, true)
@@ -134,6 +150,7 @@ namespace Example
                 ("SlottedBatonHome", batonHome.transform),
                 ("HoverOutlineRend", outlineRenderer),
                 ("HUDMaterial", new Material((Shader)null) { name = "TurretHUD" }));
+            return turret;
         }
 
         /// <summary>A raptor or compy: body collider on the dino layer, rigidbody, navmesh agent, AI input, physics,
@@ -147,6 +164,7 @@ namespace Example
                 .AddState("Turn", 0.6f).AddEvent("Turn", 0.55f, "OnFinishedTurn")
                 .AddState("HitReact", 0.5f)
                 .AddState("Pounce", 1.2f).AddEvent("Pounce", 1.15f, "OnAnimationStateFinished")
+                .AddRootMotion("Pounce", new Vector3(0f, 0f, 3f / 1.2f), "PounceDistance", new Vector3(0f, 0f, 7f / 1.2f))
                 .AddState("Callout", 2f).AddEvent("Callout", 0.4f, "PlayCalloutSound")
                 .AddState("DangerRoar", 1.5f).AddEvent("DangerRoar", 0.3f, "PlayDinoSound", (int)type, roar)
                 .AddState("CoverRoar", 1.2f).AddEvent("CoverRoar", 0.3f, "PlayDinoSound", (int)type, roar)

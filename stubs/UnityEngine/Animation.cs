@@ -100,6 +100,9 @@ namespace UnityEngine
             internal string Name;
             internal float Length;
             internal bool Loops;
+            internal Vector3 RootVelocity;
+            internal Vector3 RootVelocityAtOne;
+            internal string RootBlendParameter;
             internal readonly List<AnimationEvent> Events = new List<AnimationEvent>();
             internal readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
         }
@@ -149,6 +152,17 @@ namespace UnityEngine
             return this;
         }
 
+        /// <summary>Host side: the root motion of a state's clips, a velocity in the object's local space; with a blend
+        /// parameter, the state blends two clips by that float, from the first velocity at 0 to the second at 1.</summary>
+        public RuntimeAnimatorController AddRootMotion(string stateName, Vector3 localVelocity, string blendParameter = null, Vector3 localVelocityAtOne = default)
+        {
+            State state = FindState(stateName);
+            state.RootVelocity = localVelocity;
+            state.RootBlendParameter = blendParameter;
+            state.RootVelocityAtOne = localVelocityAtOne;
+            return this;
+        }
+
         /// <summary>Host side: a StateMachineBehaviour on a state.</summary>
         public RuntimeAnimatorController AddBehaviour(string stateName, StateMachineBehaviour behaviour)
         {
@@ -183,9 +197,13 @@ namespace UnityEngine
         private float BlendLeft;
 
         public Quaternion deltaRotation => Quaternion.identity;
+        [NonSerialized]
+        private Vector3 RootDelta;
+
+        /// <summary>Where this frame's root motion takes the object.</summary>
         public Vector3 rootPosition
         {
-            get => transform.position;
+            get => transform.position + RootDelta;
             set => transform.position = value;
         }
         public Quaternion rootRotation
@@ -260,6 +278,10 @@ namespace UnityEngine
             if (Current == null) return;
             float before = StateTime;
             StateTime += Time.deltaTime * speed;
+            Vector3 rootVelocity = Current.RootBlendParameter == null ? Current.RootVelocity
+                : Vector3.Lerp(Current.RootVelocity, Current.RootVelocityAtOne, GetFloat(Current.RootBlendParameter));
+            RootDelta = transform.rotation * (rootVelocity * (Time.deltaTime * speed));
+            MoveRoot();
             FireEvents(Current, before, StateTime);
             foreach (StateMachineBehaviour b in Current.Behaviours.ToArray()) b.OnStateUpdate(this, Info(Current, StateTime), 0);
             if (Next != null)
@@ -303,6 +325,22 @@ namespace UnityEngine
                     return;
                 }
             }
+        }
+
+        /// <summary>The object's scripts that have OnAnimatorMove apply the root motion; without one, applyRootMotion does.</summary>
+        private void MoveRoot()
+        {
+            bool handled = false;
+            foreach (Component c in gameObject.Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && mb.EnabledState && Engine.HasMethod(mb, "OnAnimatorMove"))
+                {
+                    handled = true;
+                    Engine.Call(mb, "OnAnimatorMove");
+                }
+            }
+            if (!handled && applyRootMotion) transform.position = rootPosition;
+            RootDelta = Vector3.zero;
         }
 
         private void FireEvents(RuntimeAnimatorController.State state, float from, float to)
