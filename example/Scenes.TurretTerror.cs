@@ -23,6 +23,7 @@ namespace Example
                 return;
             }
             AddCoreLoader();
+            AddPlayerStart(Vector3.zero, 0f);
 
             GameObject state = Make("GameStateTurretTerror");
             GameStateTurretTerror turretTerror = Add<GameStateTurretTerror>(state);

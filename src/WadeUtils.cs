@@ -35,6 +35,14 @@ public static class WadeUtils
     }
 
     /// <summary>
+    /// Appends every item of the array to the list.
+    /// </summary>
+    public static void Add<T>(List<T> InList, T[] InItems)
+    {
+        InList.AddRange(InItems);
+    }
+
+    /// <summary>
     /// The same colour with another alpha.
     /// </summary>
     public static Color SetA(this Color InColor, float InAlpha)

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.UI and the Canvas: graphics keep their fields; each new Text is reported as the player would see it.
+using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -41,7 +43,19 @@ namespace UnityEngine.UI
 
     public class Button : UIBehaviour
     {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
         public bool interactable { get; set; } = true;
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        /// <summary>A click runs onClick while the button is active, enabled and interactable.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (enabled && gameObject.activeInHierarchy && interactable) onClick.Invoke();
+        }
     }
 
     public class HorizontalLayoutGroup : UIBehaviour
@@ -51,12 +65,12 @@ namespace UnityEngine.UI
 
     public static class LayoutRebuilder
     {
-        /// <summary>Lays out the active children of a horizontal group left to right at their widths and the spacing.</summary>
+        /// <summary>Lays out the active children of a horizontal group left to right from the group's left edge, at their widths and the spacing.</summary>
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
             HorizontalLayoutGroup group = layoutRoot.GetComponent<HorizontalLayoutGroup>();
             if (group == null || !group.enabled) return;
-            float x = 0f;
+            float x = layoutRoot.rect.xMin;
             foreach (Transform child in layoutRoot)
             {
                 if (!child.gameObject.activeSelf || !(child is RectTransform rect)) continue;
