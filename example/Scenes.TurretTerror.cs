@@ -1,5 +1,7 @@
 // The example host's Turret Terror level: the turret the baton slots into, the arena's lane manager with its markers,
 // the wave manager with two waves of raptors and compys, their prefabs and placeholder animator controllers.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -41,7 +43,7 @@ namespace Example
             BuildHealthMeters(turret);
 
             GameObject lanes = Make("LaneManager");
-            lanes.AddComponent<TurretTerrorLaneManager>();
+            WatchTurretTerror(turret, lanes.AddComponent<TurretTerrorLaneManager>(), state);
             Vector3[] hidingSpots = { new Vector3(-7f, 0f, 9f), new Vector3(7f, 0f, 9f), new Vector3(0f, 0f, 13f), new Vector3(-10f, 0f, 5f), new Vector3(10f, 0f, 5f) };
             foreach (Vector3 p in hidingSpots) Make("HidingSpot", lanes.transform, p).AddComponent<TurretTerrorHidingSpot>();
             Vector3[] diePoints = { new Vector3(-14f, 0f, 22f), new Vector3(14f, 0f, 22f), new Vector3(0f, 0f, 25f) };
@@ -83,6 +85,32 @@ namespace Example
             GameObject bar = Make("HealthBar", turret.transform, new Vector3(0f, 0.9f, -0.3f));
             Add<MeshRenderer>(Make("BarMesh", bar.transform)).sharedMaterial = new Material((Shader)null) { name = "HealthBar" };
             Add<HealthBar>(bar, ("FillType", FillType.Horizontal), ("ShownHealthChangeRate", 25f));
+        }
+
+        private static readonly string[] TurretStates = { "Folded", "Unfold", "Unfolded", "FoldDown" };
+        private static readonly string[] DinoAnimations =
+            { "Movement", "Turn", "HitReact", "Pounce", "Callout", "DangerRoar", "CoverRoar", "SpookyIdle1", "SpookyIdle2", "Attack", "JumpPoint", "Die" };
+
+        /// <summary>What the player sees change with no text or sound: the turret folding and its crosshair, the baton's
+        /// charge pips, and each dino in the arena: what it does, in which ring, and its animation.</summary>
+        private static void WatchTurretTerror(GameObject turret, TurretTerrorLaneManager lanes, GameObject level)
+        {
+            Animator fold = turret.GetComponent<Animator>();
+            Watch(turret, "Turret", () => TurretStates.First(n => fold.GetCurrentAnimatorStateInfo(0).IsName(n))
+                + (Object.FindObjectOfType<Crosshair>() != null ? ", crosshair shown" : ""));
+            Watch(level, "Baton charges", () => JWGameController.GetActiveStunBaton().GetChargeCount().ToString());
+            HashSet<TurretTerrorGroundEnemy> watched = new HashSet<TurretTerrorGroundEnemy>();
+            Watch(lanes, "Dinos in the arena", () =>
+            {
+                foreach (TurretTerrorGroundEnemy dino in lanes.GetActiveDinos())
+                {
+                    if (!watched.Add(dino)) continue;
+                    Watch(dino, dino.name.Replace("(Clone)", "") + " " + watched.Count, () =>
+                        dino.GetPhysics().GetCurrentStateType().ToString().Replace("TurretTerror", "") + " in " + lanes.GetZoneAtPosition(dino.transform.position)
+                        + " (" + DinoAnimations.First(n => dino.animator.GetCurrentAnimatorStateInfo(0).IsName(n)) + ")");
+                }
+                return lanes.GetActiveDinos().Count.ToString();
+            });
         }
 
         private static TurretTerrorWaveData Wave(PlayVO startVO, PlayVO endVO, params (WaveEnemyType Type, int Courage)[] enemies)
