@@ -98,7 +98,8 @@ namespace Example
             Animator fold = turret.GetComponent<Animator>();
             Watch(turret, "Turret", () => TurretStates.First(n => fold.GetCurrentAnimatorStateInfo(0).IsName(n))
                 + (Object.FindObjectOfType<Crosshair>() != null ? ", crosshair shown" : ""));
-            Watch(level, "Baton charges", () => JWGameController.GetActiveStunBaton().GetChargeCount().ToString());
+            Watch(level, "Baton charges", () => JWGameController.GetActiveStunBaton().GetChargeCount()
+                + (JWGameController.GetActiveStunBaton().HasActiveLightOrb() ? ", orb held" : ""));
             HashSet<TurretTerrorGroundEnemy> watched = new HashSet<TurretTerrorGroundEnemy>();
             Watch(lanes, "Dinos in the arena", () =>
             {
