@@ -9,7 +9,8 @@ namespace Example
 {
     public static partial class Scenes
     {
-        public const int GroundLayer = 8;
+        /// <summary>The layer of the arena's ground, which dinos are snapped to and stand on.</summary>
+        public const int ArenaGroundLayer = 8;
 
         /// <summary>
         /// The player stands by the turret at the middle of the arena; the dinos come in from the spawn points beyond
@@ -33,7 +34,7 @@ namespace Example
             turretTerror.menuPlaylist = AudioManager.MusicPlaylist.MusicPlaylist_TurretTerror;
 
             GameObject ground = Make("Ground");
-            ground.layer = GroundLayer;
+            ground.layer = ArenaGroundLayer;
             ground.isStatic = true;
             BoxCollider groundBox = Add<BoxCollider>(ground);
             groundBox.size = new Vector3(80f, 1f, 80f);
@@ -66,7 +67,7 @@ namespace Example
             GameObject waves = Make("WaveManager");
             Add<TurretTerrorWaveManager>(waves,
                 ("RaptorPrefab", raptor), ("CompePrefab", compy),
-                ("GroundStickLayer", (LayerMask)(1 << GroundLayer)),
+                ("GroundStickLayer", (LayerMask)(1 << ArenaGroundLayer)),
                 ("Waves", new[] { first, last }));
             Vector3[] spawns = { new Vector3(-5f, 0.5f, 20f), new Vector3(5f, 0.5f, 20f), new Vector3(0f, 0.5f, 21f) };
             foreach (Vector3 p in spawns) Make("SpawnPoint", waves.transform, p).AddComponent<SpawnPoint>();
@@ -172,7 +173,7 @@ namespace Example
                 ("turretHeading", headingStick.transform),
                 ("turretHeadingRotation", headingBall.transform),
                 ("anim", anim),
-                ("AimRaycastingMask", (LayerMask)((1 << GroundLayer) | (1 << DinoLayer))),
+                ("AimRaycastingMask", (LayerMask)((1 << ArenaGroundLayer) | (1 << DinoLayer))),
                 ("FireRaycastMask", (LayerMask)(1 << DinoLayer)),
                 ("DartHitEffectPrefab", dartHit),
                 ("rotationSpeed", 4f),
@@ -242,8 +243,8 @@ namespace Example
             dino.AddComponent<ActorAIInput>();
             EntitySettings settings = new EntitySettings
             {
-                GroundCheckRayLayer = 1 << GroundLayer,
-                GroundCheckSphereLayer = 1 << GroundLayer
+                GroundCheckRayLayer = 1 << ArenaGroundLayer,
+                GroundCheckSphereLayer = 1 << ArenaGroundLayer
             };
             Add<TPhysics>(dino, ("EntityPhysicsSettings", settings));
             Add<TEnemy>(dino, ("EnemyType", type), ("LoopGrowlPrefab", growlSource));
