@@ -100,6 +100,9 @@ namespace UnityEngine
             internal string Name;
             internal float Length;
             internal bool Loops;
+            internal Vector3 RootVelocity;
+            internal Vector3 RootVelocityAtOne;
+            internal string RootBlendParameter;
             internal readonly List<AnimationEvent> Events = new List<AnimationEvent>();
             internal readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
         }
@@ -111,6 +114,7 @@ namespace UnityEngine
             internal string Parameter;
             internal bool BoolValue;
             internal float ExitTime = -1f;
+            internal float Duration;
         }
 
         internal readonly List<State> States = new List<State>();
@@ -123,17 +127,18 @@ namespace UnityEngine
             return this;
         }
 
-        /// <summary>Host side: from a state (or "Any") to another when a trigger is set or a bool has a value.</summary>
-        public RuntimeAnimatorController AddTransition(string from, string to, string parameter, bool boolValue = true)
+        /// <summary>Host side: from a state (or "Any") to another when a trigger is set or a bool has a value; the blend
+        /// lasts duration seconds, during which the target is the next state.</summary>
+        public RuntimeAnimatorController AddTransition(string from, string to, string parameter, bool boolValue = true, float duration = 0f)
         {
-            Transitions.Add(new Transition { From = from, To = to, Parameter = parameter, BoolValue = boolValue });
+            Transitions.Add(new Transition { From = from, To = to, Parameter = parameter, BoolValue = boolValue, Duration = duration });
             return this;
         }
 
         /// <summary>Host side: from a state to another once its normalized time reaches exitTime.</summary>
-        public RuntimeAnimatorController AddExitTransition(string from, string to, float exitTime = 1f)
+        public RuntimeAnimatorController AddExitTransition(string from, string to, float exitTime = 1f, float duration = 0f)
         {
-            Transitions.Add(new Transition { From = from, To = to, ExitTime = exitTime });
+            Transitions.Add(new Transition { From = from, To = to, ExitTime = exitTime, Duration = duration });
             return this;
         }
 
@@ -144,6 +149,17 @@ namespace UnityEngine
             {
                 functionName = functionName, time = time, intParameter = intParameter, stringParameter = stringParameter
             });
+            return this;
+        }
+
+        /// <summary>Host side: the root motion of a state's clips, a velocity in the object's local space; with a blend
+        /// parameter, the state blends two clips by that float, from the first velocity at 0 to the second at 1.</summary>
+        public RuntimeAnimatorController AddRootMotion(string stateName, Vector3 localVelocity, string blendParameter = null, Vector3 localVelocityAtOne = default)
+        {
+            State state = FindState(stateName);
+            state.RootVelocity = localVelocity;
+            state.RootBlendParameter = blendParameter;
+            state.RootVelocityAtOne = localVelocityAtOne;
             return this;
         }
 
@@ -173,11 +189,21 @@ namespace UnityEngine
         private RuntimeAnimatorController.State Current;
         [NonSerialized]
         private float StateTime;
+        [NonSerialized]
+        private RuntimeAnimatorController.State Next;
+        [NonSerialized]
+        private float NextTime;
+        [NonSerialized]
+        private float BlendLeft;
 
         public Quaternion deltaRotation => Quaternion.identity;
+        [NonSerialized]
+        private Vector3 RootDelta;
+
+        /// <summary>Where this frame's root motion takes the object.</summary>
         public Vector3 rootPosition
         {
-            get => transform.position;
+            get => transform.position + RootDelta;
             set => transform.position = value;
         }
         public Quaternion rootRotation
@@ -215,7 +241,8 @@ namespace UnityEngine
             return Info(Current, StateTime);
         }
 
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+        /// <summary>The state a transition in progress goes to; none outside a transition.</summary>
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => Info(Next, NextTime);
 
         private static AnimatorStateInfo Info(RuntimeAnimatorController.State state, float time) =>
             state == null ? new AnimatorStateInfo() : new AnimatorStateInfo
@@ -234,6 +261,7 @@ namespace UnityEngine
         private void EnterState(RuntimeAnimatorController.State next, float time)
         {
             RuntimeAnimatorController.State previous = Current;
+            Next = null;
             if (previous != null)
             {
                 foreach (StateMachineBehaviour b in previous.Behaviours) b.OnStateExit(this, Info(previous, StateTime), 0);
@@ -250,8 +278,19 @@ namespace UnityEngine
             if (Current == null) return;
             float before = StateTime;
             StateTime += Time.deltaTime * speed;
+            Vector3 rootVelocity = Current.RootBlendParameter == null ? Current.RootVelocity
+                : Vector3.Lerp(Current.RootVelocity, Current.RootVelocityAtOne, GetFloat(Current.RootBlendParameter));
+            RootDelta = transform.rotation * (rootVelocity * (Time.deltaTime * speed));
+            MoveRoot();
             FireEvents(Current, before, StateTime);
             foreach (StateMachineBehaviour b in Current.Behaviours.ToArray()) b.OnStateUpdate(this, Info(Current, StateTime), 0);
+            if (Next != null)
+            {
+                NextTime += Time.deltaTime * speed;
+                BlendLeft -= Time.deltaTime * speed;
+                if (BlendLeft <= 0f) EnterState(Next, NextTime);
+                return;
+            }
             foreach (RuntimeAnimatorController.Transition t in runtimeAnimatorController.Transitions)
             {
                 if (t.From != Current.Name && t.From != "Any") continue;
@@ -272,10 +311,36 @@ namespace UnityEngine
                 }
                 if (go)
                 {
-                    EnterState(runtimeAnimatorController.FindState(t.To), 0f);
+                    RuntimeAnimatorController.State target = runtimeAnimatorController.FindState(t.To);
+                    if (t.Duration > 0f)
+                    {
+                        Next = target;
+                        NextTime = 0f;
+                        BlendLeft = t.Duration;
+                    }
+                    else
+                    {
+                        EnterState(target, 0f);
+                    }
                     return;
                 }
             }
+        }
+
+        /// <summary>The object's scripts that have OnAnimatorMove apply the root motion; without one, applyRootMotion does.</summary>
+        private void MoveRoot()
+        {
+            bool handled = false;
+            foreach (Component c in gameObject.Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && mb.EnabledState && Engine.HasMethod(mb, "OnAnimatorMove"))
+                {
+                    handled = true;
+                    Engine.Call(mb, "OnAnimatorMove");
+                }
+            }
+            if (!handled && applyRootMotion) transform.position = rootPosition;
+            RootDelta = Vector3.zero;
         }
 
         private void FireEvents(RuntimeAnimatorController.State state, float from, float to)
