@@ -276,10 +276,10 @@ public class StunBaton : CacheBehaviour
 
     public void ShowAndActivate()
     {
-        // Activating an inactive object runs OnEnable and Initialize, which also subscribe. The
-        // extra subscribe is harmless because it unsubscribes first.
+        // Initialize again once the state is known (it also subscribes), as a scene load runs it
+        // before the new level's state has entered, and the charge depends on that state.
         this.gameObject.SetActive(true);
-        SubscribeToInput();
+        Initialize();
     }
 
     public void OnSlotted()

@@ -12,7 +12,8 @@ namespace Game.Tests
             using GameRun game = new GameRun(LevelProgression.kTRexEncounter);
             game.Run("0.5 connect\n8.0 button Primary down\n8.2 button Primary up", 10f);
 
-            // A press of the baton only fizzles here.
+            // The baton starts empty here, and a press only fizzles.
+            Assert.Equal(0, JWGameController.GetActiveStunBaton().GetComponent<Charger>().GetChargeCount());
             Assert.NotNull(GameObject.Find("FizzleVFX(Clone)"));
             Assert.True(game.IndexOf("Countdown 3") < game.IndexOf("log: Begin"));
 
