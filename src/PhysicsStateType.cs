@@ -33,5 +33,6 @@ public enum PhysicsStateType
     TensionAirSwoopUp,
     TensionAirDead,
 
-    GyroLockedOn
+    GyroLockedOn,
+    GyroGrounded
 }

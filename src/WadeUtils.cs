@@ -84,6 +84,14 @@ public static class WadeUtils
     }
 
     /// <summary>
+    /// Where InValue lies between InA and InB, as 0..1 (clamped).
+    /// </summary>
+    public static float InverseLerp(float InA, float InB, float InValue)
+    {
+        return Mathf.InverseLerp(InA, InB, InValue);
+    }
+
+    /// <summary>
     /// An element picked at random; the list must not be empty.
     /// </summary>
     public static T Random<T>(this List<T> InList)
