@@ -16,6 +16,8 @@ public class InputController : Singleton<InputController> {
 
 	private bool _inputIsBlocked = false;
 
+	private Quaternion LastControllerOrientation = Quaternion.identity;
+
 	public bool InputIsBlocked {
 		get {
 			return _inputIsBlocked; 
@@ -62,6 +64,24 @@ public class InputController : Singleton<InputController> {
 		{
 			InputEvents.FireHomeButtonReleased();
 		}
+		FireWaggleOnFlick();
+	}
+
+	/// <summary>
+	/// A flick: when the controller's pointing direction moves farther than simulatedFlickThreshold
+	/// (the distance between the two unit directions, about 47 degrees) in one frame, the frame's
+	/// change of yaw and pitch goes to InputEvents as a waggle.
+	/// </summary>
+	private void FireWaggleOnFlick()
+	{
+		Quaternion Orientation = Singleton<ToyBLE>.Instance.GetGyro();
+		Vector3 Flick = Orientation * Vector3.forward - LastControllerOrientation * Vector3.forward;
+		if (Flick.magnitude > simulatedFlickThreshold)
+		{
+			InputEvents.FireWaggle(Mathf.DeltaAngle(LastControllerOrientation.eulerAngles.y, Orientation.eulerAngles.y),
+				Mathf.DeltaAngle(LastControllerOrientation.eulerAngles.x, Orientation.eulerAngles.x));
+		}
+		LastControllerOrientation = Orientation;
 	}
 
 	private float ReadAxis(string InAxisName)
