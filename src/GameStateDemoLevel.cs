@@ -62,7 +62,7 @@ public abstract class GameStateDemoLevel : GameStateGameModeBase
 			ToysAnalytics.SendLevelCompleteEvent(LevelName, LevelCompleteCount == 0, LevelCompleteCount + 1);
 			SaveLevelCompleted();
 
-			if (SaveManager.HasGameBeenCompleted() && SaveManager.HasCompletedAllLevels())
+			if (!SaveManager.HasGameBeenCompleted() && SaveManager.HasCompletedAllLevels())
 			{
 				ToysAnalytics.SendGameCompleteEvent();
 			}
