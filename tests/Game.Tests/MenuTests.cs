@@ -86,7 +86,7 @@ namespace Game.Tests
             string save;
             using (GameRun first = new GameRun("LabDesign"))
             {
-                first.Run("", 5.5f);
+                first.Run(StoryTests.LabTutorial, 16f);
                 Assert.True(first.Logged("state: Tension Success"));
                 save = File.ReadAllText(Path.Combine(first.DataPath, "JW_SaveData"));
             }

@@ -1,0 +1,86 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StoryTests
+    {
+        private const string Trigger = "4.0 button Primary down\n4.2 button Primary up\n";
+        private const string Flick = "5.0 controller 0 60 0\n5.5 controller 0 0 0\n";
+
+        /// <summary>The lab's tutorial from its load: trigger, flick, the light on the left, four throws, then A mashed until full.</summary>
+        public static readonly string LabTutorial = Trigger + Flick + "6.0 head 0 -90 0\n7.0 head 0 0 0\n"
+            + string.Concat(Enumerable.Range(8, 4).Select(t => $"{t} button Primary down\n{t}.3 controller 0 25 0\n{t}.32 button Primary up\n{t}.6 controller 0 0 0\n"))
+            + string.Concat(Enumerable.Range(0, 9).Select(i => $"{12 + i / 2}.{i % 2 * 5} button Secondary down\n{12 + i / 2}.{i % 2 * 5 + 1} button Secondary up\n"));
+
+        private static TutorialPrompt Prompt(string name) => GameObject.Find(name + "Prompt").GetComponent<TutorialPrompt>();
+
+        private static bool Shown(string name) => GameObject.Find(name + "Text") != null;
+
+        [Fact]
+        public void APromptIgnoresOtherButtonsFinishesOnItsOwnAndDoesNotStartAgain()
+        {
+            using GameRun game = new GameRun("LabDesign");
+            game.Run("3.0 button Secondary down\n3.1 button Secondary up\n", 3.5f);
+            Assert.True(Prompt("Trigger").IsActive());
+            Assert.True(Shown("Trigger"));
+
+            game.Run(Trigger, 1f);
+            Assert.False(Prompt("Trigger").IsActive());
+            Assert.False(Shown("Trigger"));
+            Assert.True(Prompt("Waggle").IsActive());
+            Assert.True(Shown("Waggle"));
+
+            // The tutorial has finished as often as its limit allows.
+            Prompt("Trigger").StartTutorial();
+            Assert.False(Prompt("Trigger").IsActive());
+            Assert.False(Shown("Trigger"));
+
+            game.Run(Flick, 1f);
+            Assert.True(Prompt("LookAt").IsActive());
+        }
+
+        [Fact]
+        public void EachLevelsSuccessSavesItAndLoadsTheNextAndTheLastCompletesTheGame()
+        {
+            using (GameRun lab = new GameRun("LabDesign"))
+            {
+                lab.Run(LabTutorial, 28f);
+                Assert.True(lab.IndexOf("state: Tension Success") < lab.IndexOf("scene: load JeepChase_S_01"));
+                Assert.True(SaveManager.HasCompletedLevel("LabDesign"));
+                Assert.Equal("JeepChase_S_01", SaveManager.GetFirstIncompleteLevel());
+            }
+
+            string allButLast = string.Join(",", LevelProgression.LevelOrder.SkipLast(1).Select(l => "{\"LevelName\":\"" + l + "\",\"Count\":1}"));
+            using GameRun liftOff = new GameRun("Lift_Off", "{\"CompletedLevels\":[" + allButLast + "]}");
+            liftOff.Run("", 3f);
+            Assert.False(JWGameController.GetActiveStunBaton().gameObject.activeSelf);
+            liftOff.Run("", 22f);
+            Assert.Single(liftOff.Host.Log, line => line.Contains("analytics: GameComplete"));
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.Contains("\"CompletedGame\":true", File.ReadAllText(Path.Combine(liftOff.DataPath, "JW_SaveData")));
+        }
+
+        [Fact]
+        public void TheSecurityPanelStopsTheCountdownAndTheCountdownFailsTheLevel()
+        {
+            using (GameRun last = new GameRun("ActivateSecurity3"))
+            {
+                last.Run("3.0 head -30 0 0\n3.5 button Secondary down\n3.6 button Secondary up\n", 4f);
+                Assert.True(last.Logged("state: Tension Success"));
+                Assert.False(Prompt("Countdown").IsActive());
+                Assert.False(Shown("Countdown"));
+                Assert.True(SaveManager.HasCompletedLevel("ActivateSecurity"));
+            }
+
+            using GameRun slow = new GameRun("ActivateSecurity");
+            slow.Run("", 23f);
+            Assert.True(slow.IndexOf("audio: SecurityAlarm") < slow.IndexOf("scene: load MainMenu"));
+            Assert.True(slow.Logged("analytics: LevelFailed Level=ActivateSecurity"));
+            Assert.False(SaveManager.HasCompletedLevel("ActivateSecurity"));
+        }
+    }
+}
