@@ -1,5 +1,5 @@
 // The example host's story levels whose content the code leaves open: the lab's baton tutorial (LabDesign), the
-// security panels (ActivateSecurity and its parts) and the helicopter's lift-off (Lift_Off).
+// security panels and turret (ActivateSecurity and its parts) and the helicopter's lift-off (Lift_Off).
 using UnityEngine;
 
 namespace Example
@@ -25,7 +25,7 @@ namespace Example
             EngineHost.RegisterScene(LevelProgression.kLabDesign, BuildLabDesign);
             EngineHost.RegisterScene(LevelProgression.kActivateSecurity, () => BuildActivateSecurity(new Vector3(3f, 1.6f, 3f), ActivateSecurity2));
             EngineHost.RegisterScene(ActivateSecurity2, () => BuildActivateSecurity(new Vector3(-3f, 1.6f, 3f), ActivateSecurity3));
-            EngineHost.RegisterScene(ActivateSecurity3, () => BuildActivateSecurity(new Vector3(0f, 3.5f, 3f), null));
+            EngineHost.RegisterScene(ActivateSecurity3, BuildSecurityTurret);
             EngineHost.RegisterScene(LevelProgression.kLift_Off, BuildLiftOff);
         }
 
@@ -65,8 +65,8 @@ namespace Example
 
         /// <summary>
         /// A security part: the alarm counts down while the player looks at the panel and presses A. Both prompts are
-        /// one tutorial that finishes once, so whichever ends first stops the other: the panel goes on to the next part
-        /// (or succeeds the level in the last), the countdown fails the level, whose die events sound the alarm.
+        /// one tutorial that finishes once, so whichever ends first stops the other: the panel goes on to the next part,
+        /// the countdown fails the level, whose die events sound the alarm.
         /// </summary>
         private static void BuildActivateSecurity(Vector3 panelAt, string nextPart)
         {
@@ -96,16 +96,50 @@ namespace Example
             WhimsyParameters panelEnd = panelPrompt.TutorialEndWhimsy[0];
             panelEnd.HideObjects = new[] { panelEnd.HideObjects[0], countdown.TutorialStartWhimsy[0].ShowObjects[0] };
             countdown.TutorialEndWhimsy[0].Event.AddPersistentCall(remote, nameof(GameStateRemote.OnFailState));
-            if (nextPart == null)
-            {
-                panelEnd.ShowObjects = new[] { online };
-                panelEnd.Event.AddPersistentCall(remote, nameof(GameStateRemote.OnSucceedState));
-                return;
-            }
             GameObject toNextPart = Make("ToNextPart");
             Set(Add<NextScene>(toNextPart), "nextSceneName", nextPart);
             toNextPart.SetActive(false);
             panelEnd.ShowObjects = new[] { online, toNextPart };
+        }
+
+        /// <summary>
+        /// The last security part: the player slots the baton into the security turret and shoots the alarm's target;
+        /// its hit puts the target away and succeeds the level. The turret joins the baton's slots as it starts, which
+        /// needs Core, so played on its own the scene first boots: it loads Core, then itself again.
+        /// </summary>
+        private static void BuildSecurityTurret()
+        {
+            if (!Singleton<CoreManager>.DoesExist())
+            {
+                GameObject loader = Make("CoreLoader");
+                Add<PostCoreLoadSceneLoader>(loader, ("CoreLoaderScript", Add<CoreLoader>(loader)), ("SceneToLoad", ActivateSecurity3));
+                return;
+            }
+            AddCoreLoader();
+            AddPlayerStart(Vector3.zero, 0f);
+            GameStateTension state = Add<GameStateTension>(Make("GameStateTension"));
+            state.type = GameStateType.Tension;
+            state.menuPlaylist = AudioManager.MusicPlaylist.MusicPlaylist_ActivateSecurity;
+            GameStateRemote remote = Add<GameStateRemote>(Make("GameStateRemote"));
+
+            GameObject ground = Make("Ground");
+            ground.layer = ArenaGroundLayer;
+            BoxCollider groundBox = Add<BoxCollider>(ground);
+            groundBox.size = new Vector3(40f, 1f, 40f);
+            groundBox.center = new Vector3(0f, -0.5f, 0f);
+            BuildTurret();
+            GameObject sign = MakeText("TurretText", null, "Slot the baton into the turret and shoot the alarm").gameObject;
+
+            GameObject target = Make("AlarmTarget", null, new Vector3(0f, 1.3f, 12f));
+            target.layer = DinoLayer;
+            Add<BoxCollider>(target).size = Vector3.one;
+            GameObject online = MakeText("OnlineText", null, "Security online").gameObject;
+            online.SetActive(false);
+            Whimsy whimsy = Add<Whimsy>(target);
+            whimsy.OnTrigger.ShowObjects = new[] { online };
+            whimsy.OnTrigger.HideObjects = new[] { sign, target };
+            whimsy.OnTrigger.Event.AddPersistentCall(remote, nameof(GameStateRemote.OnSucceedState));
+            target.AddComponent<ProjectileHitWhimsy>();
         }
 
         /// <summary>The helicopter lifts off with the player on board, the baton put away; the end of its flight succeeds the last level.</summary>

@@ -65,14 +65,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSecurityPanelStopsTheCountdownAndTheCountdownFailsTheLevel()
+        public void ThePanelStopsTheCountdownTheTurretsHitCompletesSecurityAndTheCountdownFailsIt()
         {
-            using (GameRun last = new GameRun("ActivateSecurity3"))
+            using (GameRun panel = new GameRun("ActivateSecurity"))
             {
-                last.Run("3.0 head -30 0 0\n3.5 button Secondary down\n3.6 button Secondary up\n", 4f);
-                Assert.True(last.Logged("state: Tension Success"));
-                Assert.False(Prompt("Countdown").IsActive());
-                Assert.False(Shown("Countdown"));
+                panel.Run("", 3f);
+                TutorialPrompt countdown = Prompt("Countdown");
+                Assert.True(countdown.IsActive());
+                panel.Run("3.0 head 0 45 0\n3.5 button Secondary down\n", 1f);
+                Assert.False(countdown.IsActive());
+                Assert.Equal("ActivateSecurity2", SceneManager.GetActiveScene().name);
+            }
+
+            using (GameRun turret = new GameRun("ActivateSecurity3"))
+            {
+                turret.Run("1.0 controller 60 0 0\n2.6 dpad up\n2.8 dpad none\n3.6 button Primary down\n3.7 button Primary up\n", 4f);
+                Assert.True(turret.IndexOf("sound: PanelSlot") < turret.IndexOf("state: Tension Success"));
+                Assert.Null(GameObject.Find("AlarmTarget"));
                 Assert.True(SaveManager.HasCompletedLevel("ActivateSecurity"));
             }
 
