@@ -63,6 +63,8 @@ namespace Example
             Add<ChaseWaveManager>(manager, ("RaptorPrefab", BuildRaptorRunnerPrefab()), ("TrexPrefab", BuildTRexRunnerPrefab()), ("Waves", data));
 
             Add<ClimbVOTrigger>(Make("ClimbVOTrigger"), ("ClimbVO", ChaseVO("ClimbVO", null, "VO_ChaseClimb")));
+            Add<TutorialManager>(Make("TutorialManager"));
+            MakePrompt("Boarding", "Boarding", new Vector3(0f, 2.2f, 3f), "Raptors jump onto the jeep: stun them with the baton", true, Tracker<EnemyOnVehicleTracker>());
 
             // The map: one node a stage and one at the goal, from the first path node to the last.
             GameObject mapPath = Make("GPSPath");

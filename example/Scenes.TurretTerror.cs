@@ -42,6 +42,9 @@ namespace Example
 
             GameObject turret = BuildTurret();
             BuildHealthMeters(turret);
+            Add<TutorialManager>(Make("TutorialManager"));
+            MakePrompt("Turret", "Turret", new Vector3(0f, 2.2f, 2f), "Point the baton at the turret and press up on the D-pad", true,
+                Tracker<TurretActiveTracker>(("turret", turret.GetComponent<TurretController>())));
 
             GameObject lanes = Make("LaneManager");
             WatchTurretTerror(turret, lanes.AddComponent<TurretTerrorLaneManager>(), state);

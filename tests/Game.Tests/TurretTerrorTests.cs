@@ -28,6 +28,9 @@ namespace Game.Tests
 
             TurretController turret = Object.FindObjectOfType<TurretController>();
             Assert.True(turret.deployed);
+            // The turret prompt was shown and ends once the turret is active.
+            Assert.True(game.Logged("text: TurretText"));
+            Assert.Null(GameObject.Find("TurretText"));
             Assert.NotNull(Object.FindObjectOfType<Crosshair>());
             Material hud = (Material)typeof(Slottable).GetField("HUDMaterial", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(turret);
             Assert.Equal(1f, hud.GetFloat("_Meter"));
