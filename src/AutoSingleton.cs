@@ -16,4 +16,12 @@ public class AutoSingleton<T> : Singleton<T> where T : MonoBehaviour
             return Singleton<T>.Instance;
         }
     }
+
+    /// <summary>
+    /// Instance, under the name the subclasses use.
+    /// </summary>
+    protected static T instance
+    {
+        get { return Instance; }
+    }
 }

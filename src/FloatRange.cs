@@ -49,6 +49,14 @@ public class FloatRange
     }
 
     /// <summary>
+    /// Both ends scaled by InScale.
+    /// </summary>
+    public static FloatRange operator *(FloatRange InRange, float InScale)
+    {
+        return new FloatRange(InRange.min * InScale, InRange.max * InScale);
+    }
+
+    /// <summary>
     /// Whether InValue lies between min and max, both included.
     /// </summary>
     public bool Contains(float InValue)

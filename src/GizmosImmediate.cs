@@ -16,7 +16,7 @@ public static class GizmosImmediate
         Gizmos.DrawSphere(InCenter, InRadius);
     }
 
-    public static void DrawLine(Vector3 InFrom, Vector3 InTo, string InLabel, float InDuration = 0f)
+    public static void DrawLine(Vector3 InFrom, Vector3 InTo, string InLabel = "", float InDuration = 0f)
     {
         Gizmos.DrawLine(InFrom, InTo);
     }

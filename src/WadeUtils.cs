@@ -92,6 +92,14 @@ public static class WadeUtils
     }
 
     /// <summary>
+    /// 1 or -1, with even chances.
+    /// </summary>
+    public static int RandomSign()
+    {
+        return UnityEngine.Random.value < 0.5f ? -1 : 1;
+    }
+
+    /// <summary>
     /// Plays one of InCount animator states named InBaseName followed by a number from 1 to
     /// InCount, picked at random.
     /// </summary>
