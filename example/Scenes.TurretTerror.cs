@@ -189,6 +189,16 @@ namespace Example
         private static Enemy BuildGroundDinoPrefab<TEnemy, TPhysics>(string name, WaveEnemyType type, EnemyAttack.HurtLevel hurt)
             where TEnemy : TurretTerrorGroundEnemy where TPhysics : TurretTerrorGroundEnemyPhysics
         {
+            GameObject growl = Prefab(name + "Growl");
+            AudioSource growlSource = Add<AudioSource>(growl);
+            growlSource.loop = true;
+            return BuildDinoPrefab<TEnemy, TPhysics>(name, type, hurt, ("EnemyType", type), ("LoopGrowlPrefab", growlSource));
+        }
+
+        /// <summary>A ground dino of any mode, its enemy component given these fields.</summary>
+        internal static Enemy BuildDinoPrefab<TEnemy, TPhysics>(string name, WaveEnemyType type, EnemyAttack.HurtLevel hurt, params (string Field, object Value)[] enemyFields)
+            where TEnemy : Enemy where TPhysics : EntityPhysics
+        {
             string roar = type == WaveEnemyType.Raptor ? "SFX_Raptor_Roar" : "SFX_Compe_Roar";
             RuntimeAnimatorController controller = new RuntimeAnimatorController { name = name }
                 .AddState("Movement", 1f, true)
@@ -227,10 +237,6 @@ namespace Example
                 .AddExitTransition("JumpPoint", "Movement")
                 .AddTransition("Any", "Die", "Die");
 
-            GameObject growl = Prefab(name + "Growl");
-            AudioSource growlSource = Add<AudioSource>(growl);
-            growlSource.loop = true;
-
             GameObject dino = Prefab(name);
             dino.layer = DinoLayer;
             CapsuleCollider body = Add<CapsuleCollider>(dino);
@@ -247,7 +253,7 @@ namespace Example
                 GroundCheckSphereLayer = 1 << ArenaGroundLayer
             };
             Add<TPhysics>(dino, ("EntityPhysicsSettings", settings));
-            Add<TEnemy>(dino, ("EnemyType", type), ("LoopGrowlPrefab", growlSource));
+            Add<TEnemy>(dino, enemyFields);
             Add<Animator>(dino).runtimeAnimatorController = controller;
             Add<EnemyAttack>(dino, ("MinDamagePerHit", 8), ("MaxDamagePerHit", 13), ("HurtAmount", hurt), ("HapticID", HapticFeedbackID.JW_Hit));
             Add<SkinnedMeshRenderer>(Prefab("Mesh", dino.transform)).sharedMaterial = new Material((Shader)null) { name = name + "Skin" };

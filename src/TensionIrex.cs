@@ -373,7 +373,8 @@ public class TensionIrex : Enemy
 	}
 
 	/// <summary>
-	/// Only these three states move on when their animation ends; any other is ignored.
+	/// Only these four states move on when their animation ends; any other is ignored. The wake-up
+	/// ends hidden, as the bite and the hit react do.
 	/// </summary>
 	public void NotifyMechanimStateFinished(TensionIrexState InState)
 	{
@@ -382,6 +383,7 @@ public class TensionIrex : Enemy
 			case TensionIrexState.AttackPreGame:
 				ChangeState(TensionIrexState.AttackGame);
 				break;
+			case TensionIrexState.Awake:
 			case TensionIrexState.AttackPostGame:
 				ChangeState(TensionIrexState.Hidden);
 				break;
