@@ -243,6 +243,9 @@ namespace Example
             GameObject irex = Prefab("IRex");
             Prefab("Body", irex.transform).transform.localPosition = new Vector3(0f, 0f, 9f);
             Prefab("AttackGameMarker", irex.transform).transform.localPosition = new Vector3(0f, 2f, 4.5f);
+            Rigidbody body = Add<Rigidbody>(irex);
+            body.isKinematic = true;
+            body.useGravity = false;
             Add<Animator>(irex).runtimeAnimatorController = controller;
             HierarchyMarker marker = new HierarchyMarker();
             Set(marker, "Path", "AttackGameMarker");

@@ -58,21 +58,23 @@ public class TensionGroundEnemyBaseState : PhysicsStateBase
             return;
         }
 
-        // Time accumulates only while the lane equals PrevLane and resets otherwise. After
-        // MaxTimeInLane the enemy moves one or two lanes over, since Random.Range with int bounds
-        // excludes 3.
+        // Time accumulates only while the lane equals PrevLane; a new lane is remembered and the
+        // time restarts. After MaxTimeInLane the time restarts too and the enemy moves one or two
+        // lanes over, since Random.Range with int bounds excludes 3.
         int LaneNum = LaneManager.Instance.GetLaneAtPosition(MyPhysics.transform.position);
         if (LaneNum == PrevLane)
         {
             TimeInCurrentLane += Time.deltaTime;
             if (TimeInCurrentLane > GetTensionEnemy().MaxTimeInLane)
             {
+                TimeInCurrentLane = 0f;
                 int NewLane = GetTensionEnemy().GetNeighborLane(UnityEngine.Random.Range(1, 3));
                 GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionGoToLane, new TensionEnemyGoToLaneStateParams(NewLane));
             }
         }
         else
         {
+            PrevLane = LaneNum;
             TimeInCurrentLane = 0f;
         }
     }
