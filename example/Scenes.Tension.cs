@@ -10,9 +10,9 @@ namespace Example
     public static partial class Scenes
     {
         private static void BuildLZ1() => BuildTensionLevel(LevelProgression.kLZ1, AudioManager.MusicPlaylist.MusicPlaylist_LZ1, EndlessType.None,
-            new[] { (WaveEnemyType.Raptor, 0), (WaveEnemyType.Compe, 0) },
+            new[] { (WaveEnemyType.Raptor, 0), (WaveEnemyType.Compe, 0), (WaveEnemyType.Raptor, 0) },
             new[] { (WaveEnemyType.Ptero, 0), (WaveEnemyType.Raptor, 2), (WaveEnemyType.Compe, 1) },
-            new[] { (WaveEnemyType.IRex, 0), (WaveEnemyType.Ptero, 0), (WaveEnemyType.Raptor, 1) });
+            new[] { (WaveEnemyType.IRex, 0), (WaveEnemyType.Ptero, 0), (WaveEnemyType.Compe, 0), (WaveEnemyType.Raptor, 1) });
 
         private static void BuildLZ2() => BuildTensionLevel(LevelProgression.kLZ2, AudioManager.MusicPlaylist.MusicPlaylist_LZ2, EndlessType.None,
             new[] { (WaveEnemyType.Ptero, 0), (WaveEnemyType.Compe, 0) },
@@ -97,7 +97,7 @@ namespace Example
 
             TensionWaveManager waveManager = Add<TensionWaveManager>(waveObject,
                 ("RaptorPrefab", BuildDinoPrefab<TensionRaptor, TensionRaptorPhysics>("Raptor", WaveEnemyType.Raptor, EnemyAttack.HurtLevel.Severe,
-                    ("EnemyType", WaveEnemyType.Raptor), ("GrowlSoundGroupName", "SFX_Raptor_Growl"), ("PounceRayCheckLayer", (LayerMask)(1 << ArenaGroundLayer)))),
+                    ("EnemyType", WaveEnemyType.Raptor), ("GrowlSoundGroupName", "SFX_Raptor_Growl"), ("CalloutChancePerSecond", 0.3f), ("PounceRayCheckLayer", (LayerMask)(1 << ArenaGroundLayer)))),
                 ("CompePrefab", BuildDinoPrefab<TensionCompe, TensionCompePhysics>("Compy", WaveEnemyType.Compe, EnemyAttack.HurtLevel.Mild,
                     ("EnemyType", WaveEnemyType.Compe), ("GrowlSoundGroupName", "SFX_Compe_Growl"), ("PounceRayCheckLayer", (LayerMask)(1 << ArenaGroundLayer)))),
                 ("PteroPrefab", BuildPteroPrefab()),
