@@ -66,9 +66,10 @@ public class TensionAirEnemyOnLoopState : TensionAirEnemyBaseState
 		}
 		SwoopEndpointLoop Entrance = Loop.GetNearestSwoopEndpoint(CurAlpha, SwoopEndpointType.Entrance);
 		AudioManager.PlaySound(SwoopIntroSoundName, GetTensionEnemy().transform);
-		// Starting at 1 guarantees at least one pass of the distance loop.
+		// Starting at 1 guarantees at least one pass of the distance loop. Another ptero may have
+		// begun its swoop meanwhile; then this one flies on round the loop until its turn.
 		float alphaDist = 1f;
-		while (alphaDist > MinAlphaDistFromSwoopEntrance)
+		while (alphaDist > MinAlphaDistFromSwoopEntrance || PteroManager.AnyPteroIsAttacking())
 		{
 			float entranceAlpha = Entrance.GetLoopPointContainer().Alpha;
 			// Loop alpha wraps at 1, so an entrance behind the current alpha is measured one lap

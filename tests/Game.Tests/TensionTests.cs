@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TensionTests
+    {
+        private static string At(double time, string command) => time.ToString("0.000", CultureInfo.InvariantCulture) + " " + command + "\n";
+
+        /// <summary>Aims head and baton, grows an orb, swings the baton down in steps of 10 degrees and lets go.</summary>
+        private static string Throw(double t, float yaw, int steps = 5)
+        {
+            string s = At(t - 0.6, $"head 0 {yaw} 0") + At(t - 0.6, $"controller 60 {yaw} 0") + At(t - 0.5, "button Primary down");
+            for (int i = 1; i <= steps; i++) s += At(t + i / 60.0, $"controller {60 - 10 * i} {yaw} 0");
+            return s + At(t + (steps + 3) / 60.0, "button Primary up");
+        }
+
+        private static string Mash(double from, double to)
+        {
+            string s = "";
+            for (double t = from; t < to; t += 0.3) s += At(t, "button Secondary down") + At(t + 0.1, "button Secondary up");
+            return s;
+        }
+
+        /// <summary>Slots the baton into the turret, shoots the IRex's three targets in front, unslots.</summary>
+        private static string Turret(double t) => At(t, "head 0 0 0") + At(t, "controller 60 0 0") + At(t + 0.2, "dpad up") + At(t + 0.4, "dpad none")
+            + At(t + 1.8, "head -10.6 -9.7 0") + At(t + 1.9, "button Primary down") + At(t + 2.5, "head -10.6 9.7 0") + At(t + 3.1, "head 1.3 0 0")
+            + At(t + 3.5, "button Primary up") + At(t + 3.7, "head 0 0 0") + At(t + 3.8, "dpad up") + At(t + 4.0, "dpad none");
+
+        private static TensionWaveData Wave(params WaveEnemyType[] types)
+        {
+            TensionWaveData wave = new TensionWaveData { AutoStartNextWave = false };
+            Scenes.Set(wave, "WaveEnemies", types.Select(t => new TensionWaveEnemyData { EnemyType = t }).ToArray());
+            wave.EndEvent.WhimsyParams.SoundGroup = "RaptorCallout";
+            return wave;
+        }
+
+        /// <summary>A level whose own first wave is replaced by the given one before anything spawns; the player can take a lot.</summary>
+        private static GameRun Level(string level, TensionWaveData wave)
+        {
+            GameRun game = new GameRun(level);
+            game.Run("", 0.1f);
+            JWGameController.GetHealth().SetMaxHealth(1000);
+            JWGameController.GetHealth().Reset();
+            Object.FindObjectOfType<TensionWaveManager>().SpawnWave(wave);
+            return game;
+        }
+
+        private static bool InState(Component c, string state) => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+
+        [Fact]
+        public void LZ2IsPlayedThroughByStunningTheCompysAndPterosAndBeatingTheIRexGame()
+        {
+            using GameRun game = new GameRun(LevelProgression.kLZ2);
+            game.Run("0.5 connect\n1.0 controller 60 0 0\n" + Throw(7.0, 40) + Throw(8.6, 0) + Throw(21.9, 0, 3) + Mash(26, 30)
+                + Throw(36.0, 27) + Turret(45.8) + Throw(50.4, 0, 3), 55f);
+
+            Assert.True(game.IndexOf("SFX_Compe_Hurt") < game.IndexOf("Ptero 1: Dead"));
+            Assert.True(game.IndexOf("Ptero 1: Dead") < game.IndexOf("VO_Tension_WaveCleared"));
+            Assert.True(game.IndexOf("Compy 4: GoToJumpPoint in InnerMiddle, lane 2 (HitReact)") < game.IndexOf("Compy 4: GoDie"));
+            Assert.True(game.IndexOf("IRex 3: HitReact, health 2") < game.IndexOf("Ptero 5: Dead"));
+            Assert.True(game.IndexOf("Ptero 5: Dead") < game.IndexOf("Tension Success"));
+            Assert.Contains("\"LevelName\":\"LZ2\",\"Count\":1", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
+            game.Run("", 12f);
+            Assert.True(game.Logged("Going to " + LevelProgression.kLift_Off));
+        }
+
+        [Fact]
+        public void LanesCountTheFrontArcFromTheRightAndZonesRingThePlayer()
+        {
+            using GameRun game = new GameRun(LevelProgression.kLZ1);
+            game.Run("", 0.1f);
+            LaneManager lanes = LaneManager.Instance;
+            Vector3 At(float degrees, float distance) => new Vector3(Mathf.Cos(degrees * Mathf.Deg2Rad), 0f, Mathf.Sin(degrees * Mathf.Deg2Rad)) * distance;
+
+            Assert.Equal(new[] { 0, 2, 3, 5, 5 }, new[] { 15f, 75f, 95f, 170f, -90f }.Select(d => lanes.GetLaneAtPosition(At(d, 10f))));
+            Assert.Equal(new[] { TensionZone.Danger, TensionZone.InnerMiddle, TensionZone.InnerMiddle, TensionZone.Stalker, TensionZone.Stalker },
+                new[] { 3.9f, 4f, 11.9f, 12f, 40f }.Select(d => lanes.GetZoneAtPosition(At(90f, d))));
+            Assert.True(TensionZone.Stalker < TensionZone.InnerMiddle && TensionZone.InnerMiddle < TensionZone.InnerFront && TensionZone.InnerFront < TensionZone.Danger);
+
+            Vector3 start = lanes.GetLaneZoneStart(2, TensionZone.Stalker);
+            Assert.Equal(2, lanes.GetLaneAtPosition(start));
+            Assert.Equal(18f, start.magnitude, 3);
+            Assert.True(Vector3.Distance(At(75f, 1f), lanes.GetLaneInterpRotation(2.5f) * Vector3.right) < 1E-4f);
+            Assert.False(lanes.GetCanLoop());
+            Assert.Equal(new[] { 0, 5, 3 }, new[] { -1, 6, 3 }.Select(lanes.RepeatLaneNum));
+            Assert.Equal(new[] { 1, -1 }, new[] { lanes.GetDirectionToLane(1, 4), lanes.GetDirectionToLane(4, 1) });
+        }
+
+        [Fact]
+        public void FlightSplinesMapAlphaToPointsAndTheSwoopsStayPinnedToLoopAndAnchor()
+        {
+            using GameRun game = new GameRun(LevelProgression.kLZ1);
+            game.Run("", 0.1f);
+            FlightSplineLoop loop = Object.FindObjectOfType<FlightSplineLoop>();
+            static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual);
+
+            Near(new Vector3(10f, 10f, 16f), loop.GetWorldPointFromAlpha(0f));
+            Near(new Vector3(10f, 10f, 16f), loop.GetWorldPointFromAlpha(1f));
+            Near(new Vector3(0f, 10f, 6f), loop.GetWorldPointFromAlpha(0.25f));
+            Near(Vector3.left, loop.GetDirection(0.25f));
+            Assert.Equal(0.5f, loop.GetCorePointContainerClosestToDirection(Vector3.forward).Alpha);
+            Assert.Equal(1f / (2f * Mathf.PI * 10f), loop.GetAlphaSpeed(), 4);
+            Assert.Equal(0.75f, loop.GetNearestSwoopEndpoint(0.8f, SwoopEndpointType.Entrance).GetLoopPointContainer().Alpha);
+
+            FlightSplineSwoop down = GameObject.Find("SwoopDown").GetComponent<FlightSplineSwoop>();
+            Near(new Vector3(0f, 10f, 26f), down.GetWorldPointFromAlpha(0f));
+            Near(Vector3.right, down.GetDirection(0f));
+            GameObject.Find("SwoopAnchor").transform.position = new Vector3(1f, 2f, 4f);
+            game.Run("", 0.05f);
+            Near(new Vector3(1f, 2f, 4f), down.GetWorldPointFromAlpha(1f));
+            Near(new Vector3(1f, 2f, 4f), GameObject.Find("SwoopUpLeft").GetComponent<FlightSplineSwoop>().GetWorldPointFromAlpha(0f));
+        }
+
+        [Fact]
+        public void PterosTakeTurnsToSwoopAtThePlayer()
+        {
+            using GameRun game = Level(LevelProgression.kLZ1, Wave(WaveEnemyType.Ptero, WaveEnemyType.Ptero));
+            HashSet<TensionPtero> attacked = new HashSet<TensionPtero>();
+            for (int frame = 0; frame < 45 * 60; frame++)
+            {
+                game.Run("", 1f / 60f);
+                TensionPtero[] attacking = Object.FindObjectsOfType<TensionPtero>().Where(p => p.IsAttacking()).ToArray();
+                Assert.True(attacking.Length <= 1, "frame " + frame);
+                attacked.UnionWith(attacking);
+            }
+            Assert.Equal(2, attacked.Count);
+            Assert.True(game.Logged("sound: PlayerHurt"));
+        }
+
+        [Fact]
+        public void TheIRexBitesWhenItsGameIsMissedAndOnAHitReactsAndWaitsForTheNextWave()
+        {
+            TensionWaveData irexWave = Wave(WaveEnemyType.IRex);
+            using GameRun game = Level(LevelProgression.kLZ2, irexWave);
+            game.Run("", 11f);
+            TensionIrex irex = Object.FindObjectOfType<TensionIrex>();
+            Assert.True(game.Logged("SFX_DoorExplosion"));
+            Assert.True(InState(irex, "AttackGame"));
+            Assert.Equal(3, Object.FindObjectsOfType<ChaseTrexAttackTarget>().Length);
+
+            game.Run("", 6.5f);
+            Assert.InRange(JWGameController.GetHealth().GetCurrentHealth(), 965, 975);
+            Assert.True(InState(irex, "Hidden"));
+            Assert.Equal(3, irex.GetHealth());
+
+            game.Run("", 6f);
+            Assert.True(InState(irex, "AttackGame"));
+            foreach (ChaseTrexAttackTarget target in Object.FindObjectsOfType<ChaseTrexAttackTarget>()) target.ProjectileHit(null);
+            game.Run("", 0.1f);
+            Assert.True(InState(irex, "HitReact"));
+            Assert.Equal(2, irex.GetHealth());
+            Assert.Empty(Object.FindObjectsOfType<ChaseTrexAttackTarget>());
+            Assert.True(game.Logged("RaptorCallout"));
+
+            game.Run("", 12f);
+            Assert.True(InState(irex, "Hidden"));
+            Object.FindObjectOfType<TensionWaveManager>().SpawnWave(irexWave);
+            game.Run("", 3f);
+            Assert.Same(irex, Object.FindObjectsOfType<TensionIrex>().Single());
+            Assert.True(InState(irex, "AttackGame"));
+        }
+    }
+}
