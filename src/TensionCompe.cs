@@ -71,7 +71,7 @@ public class TensionCompe : TensionGroundEnemy
 
 	protected override void OnHealthReachedZero()
 	{
-		if (!GetPhysics().IsInState(PhysicsStateType.TurretTerrorGoToJumpPoint))
+		if (!GetPhysics().IsInState(PhysicsStateType.TensionGoToJumpPoint))
 		{
 			GetPhysics().ChangeState(PhysicsStateType.TensionGoDie);
 		}

@@ -58,11 +58,14 @@ namespace Game.Tests
         {
             using GameRun game = new GameRun(LevelProgression.kLZ2);
             game.Run("0.5 connect\n1.0 controller 60 0 0\n" + Throw(7.0, 40) + Throw(8.6, 0) + Throw(21.9, 0, 3) + Mash(26, 30)
-                + Throw(36.0, 27) + Turret(45.8) + Throw(50.4, 0, 3), 55f);
+                + At(33.6, "head 0 0 0") + At(33.6, "controller 60 0 0") + At(33.8, "dpad up") + At(34.0, "dpad none") + At(35.2, "head -1.3 26.6 0")
+                + At(35.3, "button Primary down") + At(35.9, "button Primary up") + At(36.2, "head 0 0 0") + At(36.3, "dpad up") + At(36.5, "dpad none") + Turret(45.8) + Throw(50.4, 0, 3), 55f);
 
             Assert.True(game.IndexOf("SFX_Compe_Hurt") < game.IndexOf("Ptero 1: Dead"));
             Assert.True(game.IndexOf("Ptero 1: Dead") < game.IndexOf("VO_Tension_WaveCleared"));
+            // Two darts at the perched compy: it is knocked off, and dies once down.
             Assert.True(game.IndexOf("Compy 4: GoToJumpPoint in InnerMiddle, lane 2 (HitReact)") < game.IndexOf("Compy 4: GoDie"));
+            Assert.False(game.Logged("Compy 4: GoDie in InnerMiddle, lane 2 (HitReact)"));
             Assert.True(game.IndexOf("IRex 3: HitReact, health 2") < game.IndexOf("Ptero 5: Dead"));
             Assert.True(game.IndexOf("Ptero 5: Dead") < game.IndexOf("Tension Success"));
             Assert.Contains("\"LevelName\":\"LZ2\",\"Count\":1", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
