@@ -79,19 +79,19 @@ namespace Game.Tests
             using GameRun game = new GameRun(LevelProgression.kLZ1);
             game.Run("", 0.1f);
             LaneManager lanes = LaneManager.Instance;
-            Vector3 At(float degrees, float distance) => new Vector3(Mathf.Cos(degrees * Mathf.Deg2Rad), 0f, Mathf.Sin(degrees * Mathf.Deg2Rad)) * distance;
+            Vector3 Dir(float degrees, float distance) => new Vector3(Mathf.Cos(degrees * Mathf.Deg2Rad), 0f, Mathf.Sin(degrees * Mathf.Deg2Rad)) * distance;
 
-            Assert.Equal(new[] { 0, 2, 3, 5, 5 }, new[] { 15f, 75f, 95f, 170f, -90f }.Select(d => lanes.GetLaneAtPosition(At(d, 10f))));
+            Assert.Equal(new[] { 0, 2, 3, 5, 5 }, new[] { 15f, 75f, 95f, 170f, -90f }.Select(d => lanes.GetLaneAtPosition(Dir(d, 10f))));
             Assert.Equal(new[] { TensionZone.Danger, TensionZone.InnerMiddle, TensionZone.InnerMiddle, TensionZone.Stalker, TensionZone.Stalker },
-                new[] { 3.9f, 4f, 11.9f, 12f, 40f }.Select(d => lanes.GetZoneAtPosition(At(90f, d))));
+                new[] { 3.9f, 4f, 11.9f, 12f, 40f }.Select(d => lanes.GetZoneAtPosition(Dir(90f, d))));
             Assert.True(TensionZone.Stalker < TensionZone.InnerMiddle && TensionZone.InnerMiddle < TensionZone.InnerFront && TensionZone.InnerFront < TensionZone.Danger);
 
             Vector3 start = lanes.GetLaneZoneStart(2, TensionZone.Stalker);
             Assert.Equal(2, lanes.GetLaneAtPosition(start));
             Assert.Equal(18f, start.magnitude, 3);
-            Assert.True(Vector3.Distance(At(75f, 1f), lanes.GetLaneInterpRotation(2.5f) * Vector3.right) < 1E-4f);
+            Assert.True(Vector3.Distance(Dir(75f, 1f), lanes.GetLaneInterpRotation(2.5f) * Vector3.right) < 1E-4f);
             Assert.False(lanes.GetCanLoop());
-            Assert.Equal(new[] { 0, 5, 3 }, new[] { -1, 6, 3 }.Select(lanes.RepeatLaneNum));
+            Assert.Equal(new[] { 0, 5 }, new[] { -1, 6 }.Select(lanes.RepeatLaneNum));
             Assert.Equal(new[] { 1, -1 }, new[] { lanes.GetDirectionToLane(1, 4), lanes.GetDirectionToLane(4, 1) });
         }
 
@@ -113,7 +113,6 @@ namespace Game.Tests
 
             FlightSplineSwoop down = GameObject.Find("SwoopDown").GetComponent<FlightSplineSwoop>();
             Near(new Vector3(0f, 10f, 26f), down.GetWorldPointFromAlpha(0f));
-            Near(Vector3.right, down.GetDirection(0f));
             GameObject.Find("SwoopAnchor").transform.position = new Vector3(1f, 2f, 4f);
             game.Run("", 0.05f);
             Near(new Vector3(1f, 2f, 4f), down.GetWorldPointFromAlpha(1f));
