@@ -111,7 +111,7 @@ namespace Example
 
         /// <summary>
         /// The pteros' flight: a loop of four curves high in front of the player, a swoop down from its far point to the
-        /// anchor before the player's face, and two swoops up from the anchor back to its sides.
+        /// anchor before the player's face, and two swoops up from the anchor back to it, over the player and on the left.
         /// </summary>
         private static void BuildFlightSplines()
         {
@@ -139,12 +139,14 @@ namespace Example
             GameObject anchorObject = Make("SwoopAnchor", group.transform, new Vector3(0f, 2.2f, 3.5f));
             FlightSplineAnchor anchor = anchorObject.AddComponent<FlightSplineAnchor>();
 
-            FlightSplineSwoop down = Swoop("SwoopDown", group.transform, new Vector3(0f, 5.2f, 8.5f));
+            // Each swoop's ends lie on its endpoints, the handle at a loop end on the loop's handle.
+            Vector3 a = anchorObject.transform.position;
+            FlightSplineSwoop down = Swoop("SwoopDown", group.transform, Core(3), Core(3) + Tangent(3) * handle, a + new Vector3(0f, 3f, 5f), a);
             Add<SwoopEndpointLoop>(down.gameObject, ("EndpointType", SwoopEndpointType.Entrance), ("Loop", loop), ("LoopCorePointIndex", 3));
             Add<SwoopEndpointAnchor>(down.gameObject, ("EndpointType", SwoopEndpointType.Exit), ("Anchor", anchor));
-            FlightSplineSwoop upRight = Swoop("SwoopUpRight", group.transform, new Vector3(4f, 5f, 3f));
-            FlightSplineSwoop upLeft = Swoop("SwoopUpLeft", group.transform, new Vector3(-4f, 5f, 3f));
-            foreach ((FlightSplineSwoop up, int core) in new[] { (upRight, 0), (upLeft, 2) })
+            FlightSplineSwoop upRight = Swoop("SwoopUpRight", group.transform, a, a + new Vector3(3f, 3f, 0.5f), Core(1) - Tangent(1) * handle, Core(1));
+            FlightSplineSwoop upLeft = Swoop("SwoopUpLeft", group.transform, a, a + new Vector3(-3f, 3f, 0.5f), Core(2) - Tangent(2) * handle, Core(2));
+            foreach ((FlightSplineSwoop up, int core) in new[] { (upRight, 1), (upLeft, 2) })
             {
                 Add<SwoopEndpointAnchor>(up.gameObject, ("EndpointType", SwoopEndpointType.Entrance), ("Anchor", anchor));
                 Add<SwoopEndpointLoop>(up.gameObject, ("EndpointType", SwoopEndpointType.Exit), ("Loop", loop), ("LoopCorePointIndex", core));
@@ -162,13 +164,12 @@ namespace Example
             Add<FlightSplineGroup>(group, ("Loops", new[] { loop }), ("Swoops", swoops), ("Anchors", new[] { anchor }));
         }
 
-        /// <summary>A swoop of one curve, inactive until its endpoints are set; its ends are pinned by them.</summary>
-        private static FlightSplineSwoop Swoop(string name, Transform parent, Vector3 middle)
+        /// <summary>A swoop of one curve, inactive until its endpoints are set.</summary>
+        private static FlightSplineSwoop Swoop(string name, Transform parent, params Vector3[] points)
         {
             GameObject swoop = Make(name, parent);
             swoop.SetActive(false);
-            return Add<FlightSplineSwoop>(swoop, ("Points", new[] { middle, middle, middle, middle }),
-                ("Modes", new[] { BezierControlPointMode.Mirrored, BezierControlPointMode.Mirrored }));
+            return Add<FlightSplineSwoop>(swoop, ("Points", points), ("Modes", new[] { BezierControlPointMode.Mirrored, BezierControlPointMode.Mirrored }));
         }
 
         /// <summary>A ptero: body collider on the dino layer, kinematic rigidbody, air AI input, physics, the enemy, its

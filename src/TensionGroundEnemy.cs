@@ -229,9 +229,9 @@ public abstract class TensionGroundEnemy : TensionEnemy
             return;
         }
 
-        GoDie();
-
         OnAttacked(InOrb.transform.position);
+
+        GoDie();
 
         AudioManager.PlaySound(GetHurtSoundName(), transform);
     }
