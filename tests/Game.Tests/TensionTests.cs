@@ -12,11 +12,11 @@ namespace Game.Tests
     {
         private static string At(double time, string command) => time.ToString("0.000", CultureInfo.InvariantCulture) + " " + command + "\n";
 
-        /// <summary>Aims head and baton, grows an orb, swings the baton down in steps of 10 degrees and lets go.</summary>
-        private static string Throw(double t, float yaw, int steps = 5)
+        /// <summary>Aims head and baton, grows an orb, swings the baton down frame by frame and lets go.</summary>
+        private static string Throw(double t, float yaw, int steps = 5, int step = 10)
         {
             string s = At(t - 0.6, $"head 0 {yaw} 0") + At(t - 0.6, $"controller 60 {yaw} 0") + At(t - 0.5, "button Primary down");
-            for (int i = 1; i <= steps; i++) s += At(t + i / 60.0, $"controller {60 - 10 * i} {yaw} 0");
+            for (int i = 1; i <= steps; i++) s += At(t + i / 60.0, $"controller {60 - step * i} {yaw} 0");
             return s + At(t + (steps + 3) / 60.0, "button Primary up");
         }
 
@@ -26,11 +26,6 @@ namespace Game.Tests
             for (double t = from; t < to; t += 0.3) s += At(t, "button Secondary down") + At(t + 0.1, "button Secondary up");
             return s;
         }
-
-        /// <summary>Slots the baton into the turret, shoots the IRex's three targets in front, unslots.</summary>
-        private static string Turret(double t) => At(t, "head 0 0 0") + At(t, "controller 60 0 0") + At(t + 0.2, "dpad up") + At(t + 0.4, "dpad none")
-            + At(t + 1.8, "head -10.6 -9.7 0") + At(t + 1.9, "button Primary down") + At(t + 2.5, "head -10.6 9.7 0") + At(t + 3.1, "head 1.3 0 0")
-            + At(t + 3.5, "button Primary up") + At(t + 3.7, "head 0 0 0") + At(t + 3.8, "dpad up") + At(t + 4.0, "dpad none");
 
         private static TensionWaveData Wave(params WaveEnemyType[] types)
         {
@@ -54,23 +49,26 @@ namespace Game.Tests
         private static bool InState(Component c, string state) => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
 
         [Fact]
-        public void LZ2IsPlayedThroughByStunningTheCompysAndPterosAndBeatingTheIRexGame()
+        public void LZ1IsPlayedThroughByStunningTheDinosAndPterosAndBeatingTheIRexGame()
         {
-            using GameRun game = new GameRun(LevelProgression.kLZ2);
-            game.Run("0.5 connect\n1.0 controller 60 0 0\n" + Throw(7.0, 40) + Throw(8.6, 0) + Throw(21.9, 0, 3) + Mash(26, 30)
-                + At(33.6, "head 0 0 0") + At(33.6, "controller 60 0 0") + At(33.8, "dpad up") + At(34.0, "dpad none") + At(35.2, "head -1.3 26.6 0")
-                + At(35.3, "button Primary down") + At(35.9, "button Primary up") + At(36.2, "head 0 0 0") + At(36.3, "dpad up") + At(36.5, "dpad none") + Turret(45.8) + Throw(50.4, 0, 3), 55f);
+            using GameRun game = new GameRun(LevelProgression.kLZ1);
+            game.Run("0.5 connect\n1.0 controller 60 0 0\n3.5 button Primary down\n4.1 button Primary up\n" + Throw(6.6, -14) + Throw(16.3, 45, 1, 20)
+                + Mash(20, 24) + Throw(27.2, -14) + Throw(32.99, 0, 2) + Mash(37.5, 41.5)
+                // The IRex's game straight ahead: slot into the turret, shoot its three targets, then the compy perched on the left.
+                + At(45.3, "head 0 0 0") + At(45.3, "controller 60 0 0") + At(45.5, "dpad up") + At(45.7, "dpad none") + At(47.1, "head -10.6 -9.7 0")
+                + At(47.2, "button Primary down") + At(47.8, "head -10.6 9.7 0") + At(48.4, "head 1.3 0 0") + At(48.9, "head -1.4 -29.7 0")
+                + At(49.9, "button Primary up") + At(50.0, "head 0 0 0") + At(50.1, "dpad up") + At(50.3, "dpad none")
+                + Throw(52.5, -25, 1, 20) + Throw(60.23, 0, 2), 65f);
 
-            Assert.True(game.IndexOf("SFX_Compe_Hurt") < game.IndexOf("Ptero 1: Dead"));
-            Assert.True(game.IndexOf("Ptero 1: Dead") < game.IndexOf("VO_Tension_WaveCleared"));
+            Assert.True(game.Logged("Baton charges: 4, orb held"));
+            Assert.True(game.IndexOf("Raptor 3: GoDie") < game.IndexOf("VO_Tension_WaveCleared"));
+            Assert.True(game.IndexOf("Ptero 4: Dead") < game.IndexOf("IRex 7: Awake"));
+            Assert.True(game.IndexOf("IRex 7: HitReact, health 2") < game.IndexOf("Compy 9: GoDie"));
             // Two darts at the perched compy: it is knocked off, and dies once down.
-            Assert.True(game.IndexOf("Compy 4: GoToJumpPoint in InnerMiddle, lane 2 (HitReact)") < game.IndexOf("Compy 4: GoDie"));
-            Assert.False(game.Logged("Compy 4: GoDie in InnerMiddle, lane 2 (HitReact)"));
-            Assert.True(game.IndexOf("IRex 3: HitReact, health 2") < game.IndexOf("Ptero 5: Dead"));
-            Assert.True(game.IndexOf("Ptero 5: Dead") < game.IndexOf("Tension Success"));
-            Assert.Contains("\"LevelName\":\"LZ2\",\"Count\":1", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
-            game.Run("", 12f);
-            Assert.True(game.Logged("Going to " + LevelProgression.kLift_Off));
+            Assert.True(game.IndexOf("Compy 9: GoToJumpPoint in InnerMiddle, lane 3 (HitReact)") < game.IndexOf("Compy 9: GoDie"));
+            Assert.False(game.Logged("Compy 9: GoDie in InnerMiddle, lane 3 (HitReact)"));
+            Assert.True(game.IndexOf("Ptero 8: Dead") < game.IndexOf("Tension Success"));
+            Assert.Contains("\"LevelName\":\"LZ1\",\"Count\":1", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
         }
 
         [Fact]
