@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TensionTests
+    {
+        private static string At(double time, string command) => time.ToString("0.000", CultureInfo.InvariantCulture) + " " + command + "\n";
+
+        /// <summary>Aims head and baton, grows an orb, swings the baton down frame by frame and lets go.</summary>
+        private static string Throw(double t, float yaw, int steps = 5, int step = 10)
+        {
+            string s = At(t - 0.6, $"head 0 {yaw} 0") + At(t - 0.6, $"controller 60 {yaw} 0") + At(t - 0.5, "button Primary down");
+            for (int i = 1; i <= steps; i++) s += At(t + i / 60.0, $"controller {60 - step * i} {yaw} 0");
+            return s + At(t + (steps + 3) / 60.0, "button Primary up");
+        }
+
+        private static string Mash(double from, double to)
+        {
+            string s = "";
+            for (double t = from; t < to; t += 0.3) s += At(t, "button Secondary down") + At(t + 0.1, "button Secondary up");
+            return s;
+        }
+
+        private static TensionWaveData Wave(params WaveEnemyType[] types)
+        {
+            TensionWaveData wave = new TensionWaveData { AutoStartNextWave = false };
+            Scenes.Set(wave, "WaveEnemies", types.Select(t => new TensionWaveEnemyData { EnemyType = t }).ToArray());
+            wave.EndEvent.WhimsyParams.SoundGroup = "RaptorCallout";
+            return wave;
+        }
+
+        /// <summary>A level whose own first wave is replaced by the given one before anything spawns; the player can take a lot.</summary>
+        private static GameRun Level(string level, TensionWaveData wave)
+        {
+            GameRun game = new GameRun(level);
+            game.Run("", 0.1f);
+            JWGameController.GetHealth().SetMaxHealth(1000);
+            JWGameController.GetHealth().Reset();
+            Object.FindObjectOfType<TensionWaveManager>().SpawnWave(wave);
+            return game;
+        }
+
+        private static bool InState(Component c, string state) => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+
+        [Fact]
+        public void LZ1IsPlayedThroughByStunningTheDinosAndPterosAndBeatingTheIRexGame()
+        {
+            using GameRun game = new GameRun(LevelProgression.kLZ1);
+            game.Run("0.5 connect\n1.0 controller 60 0 0\n3.5 button Primary down\n4.1 button Primary up\n" + Throw(6.6, -14) + Throw(16.3, 45, 1, 20)
+                + Mash(20, 24) + Throw(27.2, -14) + Throw(32.99, 0, 2) + Mash(37.5, 41.5)
+                // The IRex's game straight ahead: slot into the turret, shoot its three targets, then the compy perched on the left.
+                + At(45.3, "head 0 0 0") + At(45.3, "controller 60 0 0") + At(45.5, "dpad up") + At(45.7, "dpad none") + At(47.1, "head -10.6 -9.7 0")
+                + At(47.2, "button Primary down") + At(47.8, "head -10.6 9.7 0") + At(48.4, "head 1.3 0 0") + At(48.9, "head -1.4 -29.7 0")
+                + At(49.9, "button Primary up") + At(50.0, "head 0 0 0") + At(50.1, "dpad up") + At(50.3, "dpad none")
+                + Throw(52.5, -25, 1, 20) + Throw(60.23, 0, 2), 65f);
+
+            Assert.True(game.Logged("Baton charges: 4, orb held"));
+            Assert.True(game.IndexOf("Raptor 3: GoDie") < game.IndexOf("VO_Tension_WaveCleared"));
+            Assert.True(game.IndexOf("Ptero 4: Dead") < game.IndexOf("IRex 7: Awake"));
+            Assert.True(game.IndexOf("IRex 7: HitReact, health 2") < game.IndexOf("Compy 9: GoDie"));
+            // Two darts at the perched compy: it is knocked off, and dies once down.
+            Assert.True(game.IndexOf("Compy 9: GoToJumpPoint in InnerMiddle, lane 3 (HitReact)") < game.IndexOf("Compy 9: GoDie"));
+            Assert.False(game.Logged("Compy 9: GoDie in InnerMiddle, lane 3 (HitReact)"));
+            Assert.True(game.IndexOf("Ptero 8: Dead") < game.IndexOf("Tension Success"));
+            Assert.Contains("\"LevelName\":\"LZ1\",\"Count\":1", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
+        }
+
+        [Fact]
+        public void LanesCountTheFrontArcFromTheRightAndZonesRingThePlayer()
+        {
+            using GameRun game = new GameRun(LevelProgression.kLZ1);
+            game.Run("", 0.1f);
+            LaneManager lanes = LaneManager.Instance;
+            Vector3 Dir(float degrees, float distance) => new Vector3(Mathf.Cos(degrees * Mathf.Deg2Rad), 0f, Mathf.Sin(degrees * Mathf.Deg2Rad)) * distance;
+
+            Assert.Equal(new[] { 0, 2, 3, 5, 5 }, new[] { 15f, 75f, 95f, 170f, -90f }.Select(d => lanes.GetLaneAtPosition(Dir(d, 10f))));
+            Assert.Equal(new[] { TensionZone.Danger, TensionZone.InnerMiddle, TensionZone.InnerMiddle, TensionZone.Stalker, TensionZone.Stalker },
+                new[] { 3.9f, 4f, 11.9f, 12f, 40f }.Select(d => lanes.GetZoneAtPosition(Dir(90f, d))));
+            Assert.True(TensionZone.Stalker < TensionZone.InnerMiddle && TensionZone.InnerMiddle < TensionZone.InnerFront && TensionZone.InnerFront < TensionZone.Danger);
+
+            Vector3 start = lanes.GetLaneZoneStart(2, TensionZone.Stalker);
+            Assert.Equal(2, lanes.GetLaneAtPosition(start));
+            Assert.Equal(18f, start.magnitude, 3);
+            Assert.True(Vector3.Distance(Dir(75f, 1f), lanes.GetLaneInterpRotation(2.5f) * Vector3.right) < 1E-4f);
+            Assert.False(lanes.GetCanLoop());
+            Assert.Equal(new[] { 0, 5 }, new[] { -1, 6 }.Select(lanes.RepeatLaneNum));
+            Assert.Equal(new[] { 1, -1 }, new[] { lanes.GetDirectionToLane(1, 4), lanes.GetDirectionToLane(4, 1) });
+        }
+
+        [Fact]
+        public void FlightSplinesMapAlphaToPointsAndTheSwoopsStayPinnedToLoopAndAnchor()
+        {
+            using GameRun game = new GameRun(LevelProgression.kLZ1);
+            game.Run("", 0.1f);
+            FlightSplineLoop loop = Object.FindObjectOfType<FlightSplineLoop>();
+            static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual);
+
+            Near(new Vector3(10f, 10f, 16f), loop.GetWorldPointFromAlpha(0f));
+            Near(new Vector3(10f, 10f, 16f), loop.GetWorldPointFromAlpha(1f));
+            Near(new Vector3(0f, 10f, 6f), loop.GetWorldPointFromAlpha(0.25f));
+            Near(Vector3.left, loop.GetDirection(0.25f));
+            Assert.Equal(0.5f, loop.GetCorePointContainerClosestToDirection(Vector3.forward).Alpha);
+            Assert.Equal(1f / (2f * Mathf.PI * 10f), loop.GetAlphaSpeed(), 4);
+            Assert.Equal(0.75f, loop.GetNearestSwoopEndpoint(0.8f, SwoopEndpointType.Entrance).GetLoopPointContainer().Alpha);
+
+            FlightSplineSwoop down = GameObject.Find("SwoopDown").GetComponent<FlightSplineSwoop>();
+            Near(new Vector3(0f, 10f, 26f), down.GetWorldPointFromAlpha(0f));
+            GameObject.Find("SwoopAnchor").transform.position = new Vector3(1f, 2f, 4f);
+            game.Run("", 0.05f);
+            Near(new Vector3(1f, 2f, 4f), down.GetWorldPointFromAlpha(1f));
+            Near(new Vector3(1f, 2f, 4f), GameObject.Find("SwoopUpLeft").GetComponent<FlightSplineSwoop>().GetWorldPointFromAlpha(0f));
+        }
+
+        [Fact]
+        public void PterosTakeTurnsToSwoopAtThePlayer()
+        {
+            using GameRun game = Level(LevelProgression.kLZ1, Wave(WaveEnemyType.Ptero, WaveEnemyType.Ptero));
+            HashSet<TensionPtero> attacked = new HashSet<TensionPtero>();
+            for (int frame = 0; frame < 45 * 60; frame++)
+            {
+                game.Run("", 1f / 60f);
+                TensionPtero[] attacking = Object.FindObjectsOfType<TensionPtero>().Where(p => p.IsAttacking()).ToArray();
+                Assert.True(attacking.Length <= 1, "frame " + frame);
+                attacked.UnionWith(attacking);
+            }
+            Assert.Equal(2, attacked.Count);
+            Assert.True(game.Logged("sound: PlayerHurt"));
+        }
+
+        [Fact]
+        public void TheIRexBitesWhenItsGameIsMissedAndOnAHitReactsAndWaitsForTheNextWave()
+        {
+            TensionWaveData irexWave = Wave(WaveEnemyType.IRex);
+            using GameRun game = Level(LevelProgression.kLZ2, irexWave);
+            game.Run("", 11f);
+            TensionIrex irex = Object.FindObjectOfType<TensionIrex>();
+            Assert.True(game.Logged("SFX_DoorExplosion"));
+            Assert.True(InState(irex, "AttackGame"));
+            Assert.Equal(3, Object.FindObjectsOfType<ChaseTrexAttackTarget>().Length);
+
+            game.Run("", 6.5f);
+            Assert.InRange(JWGameController.GetHealth().GetCurrentHealth(), 965, 975);
+            Assert.True(InState(irex, "Hidden"));
+            Assert.Equal(3, irex.GetHealth());
+
+            game.Run("", 6f);
+            Assert.True(InState(irex, "AttackGame"));
+            foreach (ChaseTrexAttackTarget target in Object.FindObjectsOfType<ChaseTrexAttackTarget>()) target.ProjectileHit(null);
+            game.Run("", 0.1f);
+            Assert.True(InState(irex, "HitReact"));
+            Assert.Equal(2, irex.GetHealth());
+            Assert.Empty(Object.FindObjectsOfType<ChaseTrexAttackTarget>());
+            Assert.True(game.Logged("RaptorCallout"));
+
+            game.Run("", 12f);
+            Assert.True(InState(irex, "Hidden"));
+            Object.FindObjectOfType<TensionWaveManager>().SpawnWave(irexWave);
+            game.Run("", 3f);
+            Assert.Same(irex, Object.FindObjectsOfType<TensionIrex>().Single());
+            Assert.True(InState(irex, "AttackGame"));
+        }
+    }
+}
