@@ -13,18 +13,18 @@ namespace Example
         public const float ChaseTileLength = 120f;
 
         /// <summary>The first chase: two stages, two raptors, then the T-Rex with a third raptor.</summary>
-        private static void BuildJeepChase1() => BuildChaseLevel(AudioManager.MusicPlaylist.JeepChasePlaylist, false,
+        private static void BuildJeepChase1() => BuildChaseLevel(AudioManager.MusicPlaylist.JeepChasePlaylist, false, EndlessType.None,
             new[] { "JeepChase_A_1", "JeepChase_B_1" },
             new[] { (WaveEnemyType.Raptor, 2), (WaveEnemyType.Raptor, -1) },
             new[] { (WaveEnemyType.TRex, -1), (WaveEnemyType.Raptor, -1) });
 
-        private static void BuildJeepChase2() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase2_Alternate, false,
+        private static void BuildJeepChase2() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase2_Alternate, false, EndlessType.None,
             new[] { "JeepChase_A_2", "JeepChase_B_2" },
             new[] { (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1) },
             new[] { (WaveEnemyType.TRex, -1), (WaveEnemyType.Raptor, 2) });
 
         /// <summary>The third chase starts its second wave as soon as the first is cleared.</summary>
-        private static void BuildJeepChase3() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase3, true,
+        private static void BuildJeepChase3() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JeepChase3, true, EndlessType.None,
             new[] { "JeepChase_A_3", "JeepChase_B_3" },
             new[] { (WaveEnemyType.Raptor, 2), (WaveEnemyType.Raptor, 2) },
             new[] { (WaveEnemyType.TRex, -1), (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1) });
@@ -34,7 +34,7 @@ namespace Example
 
         /// <summary>A chase level: its state, the scenario with the scenes it loads, the wave manager and its waves
         /// (type and start health, -1 for the prefab's), the ground mask, the GPS map's data and the boarding line.</summary>
-        private static void BuildChaseLevel(AudioManager.MusicPlaylist playlist, bool autoStartNextWave, string[] stages, params (WaveEnemyType Type, int Health)[][] waves)
+        private static void BuildChaseLevel(AudioManager.MusicPlaylist playlist, bool autoStartNextWave, EndlessType endless, string[] stages, params (WaveEnemyType Type, int Health)[][] waves)
         {
             AddCoreLoader();
             GameStateChase state = Add<GameStateChase>(Make("GameStateChase"));
@@ -42,14 +42,15 @@ namespace Example
             state.menuPlaylist = playlist;
 
             List<string> scenes = new List<string> { ChaseBase };
-            scenes.AddRange(stages);
+            scenes.AddRange(stages.Distinct());
             scenes.AddRange(stages.Select(ChaseEnvironmentOf).Distinct());
             GameObject scenario = Make("ChaseScenario");
             Add<MultiSceneLoader>(scenario, ("Scenes", scenes));
-            Add<ChaseScenario>(scenario, ("Stages", stages.ToList()));
+            Add<ChaseScenario>(scenario, ("Stages", stages.ToList()), ("Endless", endless != EndlessType.None));
 
             Add<ChaseEnemyManager>(Make("ChaseEnemyManager"), ("GroundCollisionMask", (LayerMask)(1 << GroundLayer)));
-            Make("EndlessScoreManager").AddComponent<EndlessScoreManager>();
+            if (endless != EndlessType.None) BuildEndless(state);
+            else Make("EndlessScoreManager").AddComponent<EndlessScoreManager>();
 
             GameObject manager = Make("ChaseWaveManager");
             PlayVO startVO = ChaseVO("WaveStartVO", manager.transform, "VO_ChaseWaveStart");

@@ -41,7 +41,7 @@ namespace Example
             state.type = GameStateType.Tension;
             state.menuPlaylist = music;
             state.SetEndlessType(endless);
-            if (endless != EndlessType.None) Make("EndlessScoreManager").AddComponent<EndlessScoreManager>();
+            if (endless != EndlessType.None) BuildEndless(state);
 
             GameObject ground = Make("Ground");
             ground.layer = ArenaGroundLayer;
