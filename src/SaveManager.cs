@@ -37,6 +37,7 @@ public class SaveManager : Singleton<SaveManager>
     public static void SubmitScore(EndlessType endlessType, int Score)
     {
         SaveData.SubmitScore(endlessType, Score);
+        Instance.Save();
     }
 
     public static void OnLevelCompleted(string InLevelName)
