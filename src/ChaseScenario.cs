@@ -536,9 +536,9 @@ public class ChaseScenario : Singleton<ChaseScenario>
         var GameState = GameStateManager.GetCurrentState();
         if (GameState != null)
         {
-            // The scoring type is registered before the tiles are set up, and only endless chases
-            // score by distance.
-            EndlessType EndlessType = Endless ? EndlessType.Distance : EndlessType.None;
+            // The scoring type is registered before the tiles are set up; an endless chase scores
+            // and files its leaderboard as JeepChase.
+            EndlessType EndlessType = Endless ? EndlessType.JeepChase : EndlessType.None;
             GameState.SetEndlessType(EndlessType);
             EndlessScoreManager.Instance.StartScoring(EndlessType);
         }
