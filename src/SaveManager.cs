@@ -32,6 +32,7 @@ public class SaveManager : Singleton<SaveManager>
     public static void ClearAllLeaderboardScores()
     {
         SaveData.ClearAllScores();
+        Instance.Save();
     }
 
     public static void SubmitScore(EndlessType endlessType, int Score)
