@@ -59,7 +59,7 @@ namespace Example
                 modes.SetValue(mode, m);
             }
             Set(scoreManager, "EndlessScoring", modes);
-            Watch(scoreManager, "Score", () => scoreManager.GetCurrentScore() + ", wave " + WaveNumber());
+            Watch(scoreManager, "Score", () => WaveNumber() is string wave ? scoreManager.GetCurrentScore() + ", wave " + wave : null);
 
             GameObject panels = Make("EndlessPanels");
             if (Singleton<CoreManager>.DoesExist()) Add<FollowDummy>(panels).dummy = GameController.GetCamTransform();
@@ -81,11 +81,11 @@ namespace Example
             Set(state, "EndlessPanelManager", panelManager);
         }
 
-        /// <summary>The wave the level's wave manager is at (the next one it starts).</summary>
+        /// <summary>The wave the level's wave manager is at (the last one it started) of its waves; null once they are cleared.</summary>
         private static string WaveNumber()
         {
             WaveManager waves = Singleton<WaveManager>.DoesExist() ? Singleton<WaveManager>.Instance : null;
-            if (waves == null) return "-";
+            if (waves == null || waves.GetWaveData().Length == 0) return null;
             FieldInfo field = waves.GetType().GetField("WaveIndex", BindingFlags.NonPublic | BindingFlags.Instance)
                 ?? typeof(WaveManager).GetField("CurrentWave", BindingFlags.NonPublic | BindingFlags.Instance);
             return field.GetValue(waves) + " of " + waves.GetWaveData().Length;
