@@ -43,12 +43,7 @@ namespace Example
             state.SetEndlessType(endless);
             if (endless != EndlessType.None) BuildEndless(state);
 
-            GameObject ground = Make("Ground");
-            ground.layer = ArenaGroundLayer;
-            ground.isStatic = true;
-            BoxCollider groundBox = Add<BoxCollider>(ground);
-            groundBox.size = new Vector3(80f, 1f, 80f);
-            groundBox.center = new Vector3(0f, -0.5f, 0f);
+            BuildArenaGround();
 
             GameObject turret = BuildTurret();
             BuildHealthMeters(turret);

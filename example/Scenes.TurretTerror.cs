@@ -33,12 +33,7 @@ namespace Example
             turretTerror.type = GameStateType.TurretTerror;
             turretTerror.menuPlaylist = AudioManager.MusicPlaylist.MusicPlaylist_TurretTerror;
 
-            GameObject ground = Make("Ground");
-            ground.layer = ArenaGroundLayer;
-            ground.isStatic = true;
-            BoxCollider groundBox = Add<BoxCollider>(ground);
-            groundBox.size = new Vector3(80f, 1f, 80f);
-            groundBox.center = new Vector3(0f, -0.5f, 0f);
+            BuildArenaGround();
 
             GameObject turret = BuildTurret();
             BuildHealthMeters(turret);
@@ -185,6 +180,17 @@ namespace Example
                 ("HoverOutlineRend", outlineRenderer),
                 ("HUDMaterial", new Material((Shader)null) { name = "TurretHUD" }));
             return turret;
+        }
+
+        /// <summary>The arena's flat ground, on which the dinos walk.</summary>
+        internal static void BuildArenaGround()
+        {
+            GameObject ground = Make("Ground");
+            ground.layer = ArenaGroundLayer;
+            ground.isStatic = true;
+            BoxCollider groundBox = Add<BoxCollider>(ground);
+            groundBox.size = new Vector3(80f, 1f, 80f);
+            groundBox.center = new Vector3(0f, -0.5f, 0f);
         }
 
         /// <summary>A raptor or compy: body collider on the dino layer, rigidbody, navmesh agent, AI input, physics,
