@@ -16,13 +16,16 @@ namespace Example
         /// The player stands by the turret at the middle of the arena; the dinos come in from the spawn points beyond
         /// the outer ring, two waves of them; the last wave's end succeeds the level. The level's scripts need Core from
         /// their first frame, so played on its own the scene first boots: it loads Core, then itself again.
+        /// The debug scene "DebugKillZone" is the same arena with a kill zone across the dinos' way in.
         /// </summary>
-        private static void BuildTurretTerror()
+        private static void BuildTurretTerror() => BuildTurretTerror(LevelProgression.kTurretTerror, false);
+
+        private static void BuildTurretTerror(string sceneName, bool killZone)
         {
             if (!Singleton<CoreManager>.DoesExist())
             {
                 GameObject loader = Make("CoreLoader");
-                Add<PostCoreLoadSceneLoader>(loader, ("CoreLoaderScript", Add<CoreLoader>(loader)), ("SceneToLoad", LevelProgression.kTurretTerror));
+                Add<PostCoreLoadSceneLoader>(loader, ("CoreLoaderScript", Add<CoreLoader>(loader)), ("SceneToLoad", sceneName));
                 return;
             }
             AddCoreLoader();
@@ -47,6 +50,13 @@ namespace Example
             foreach (Vector3 p in hidingSpots) Make("HidingSpot", lanes.transform, p).AddComponent<TurretTerrorHidingSpot>();
             Vector3[] diePoints = { new Vector3(-14f, 0f, 22f), new Vector3(14f, 0f, 22f), new Vector3(0f, 0f, 25f) };
             foreach (Vector3 p in diePoints) Make("DiePoint", lanes.transform, p).AddComponent<TurretTerrorDiePoint>();
+            if (killZone)
+            {
+                BoxCollider zone = Add<BoxCollider>(Make("KillZone", null, new Vector3(0f, 1f, 12f)));
+                zone.isTrigger = true;
+                zone.size = new Vector3(30f, 2f, 1f);
+                zone.gameObject.AddComponent<DestroyEnemyOnContact>();
+            }
             Vector3[] jumpPoints = { new Vector3(4f, 1f, 8f), new Vector3(-4f, 1f, 7f) };
             foreach (Vector3 p in jumpPoints) Make("JumpPoint", lanes.transform, p).AddComponent<TurretTerrorJumpPoint>();
             Vector3[] exitPoints = { new Vector3(-12f, 0f, 14f), new Vector3(12f, 0f, 14f) };
