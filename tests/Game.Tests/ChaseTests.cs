@@ -44,6 +44,9 @@ namespace Game.Tests
             Assert.Equal(ChaseVehicle.Instance.transform.position + new Vector3(0f, 0.5f, 0f), GameController.GetCamTransform().position);
             Assert.True(game.IndexOf("OrbMelee") < game.IndexOf("Raptor_Die"));
             Assert.True(game.IndexOf("Raptor_Die") < game.IndexOf("VO_ChaseWaveCleared"));
+            // The boarding prompt showed from the start and ended when the first runner boarded.
+            Assert.True(game.Logged("text: BoardingText"));
+            Assert.Null(GameObject.Find("BoardingText"));
             Assert.Equal(2, game.Host.Log.Count(line => line.Contains("VO_ChaseWaveStart")));
             Transform indicator = GameObject.Find("Indicator").transform;
             Assert.InRange(indicator.localPosition.y, 0.11f, 0.13f);
