@@ -19,12 +19,7 @@ namespace Example
         /// </summary>
         private static void BuildJeepCruiseDesign()
         {
-            if (!Singleton<CoreManager>.DoesExist())
-            {
-                GameObject loader = Make("CoreLoader");
-                Add<PostCoreLoadSceneLoader>(loader, ("CoreLoaderScript", Add<CoreLoader>(loader)), ("SceneToLoad", LevelProgression.kJeepCruiseDesign));
-                return;
-            }
+            if (BootsCoreFirst(LevelProgression.kJeepCruiseDesign)) return;
             AddCoreLoader();
 
             GameStateGyrosphere state = Add<GameStateGyrosphere>(Make("GameStateGyrosphere"));

@@ -109,12 +109,7 @@ namespace Example
         /// </summary>
         private static void BuildSecurityTurret()
         {
-            if (!Singleton<CoreManager>.DoesExist())
-            {
-                GameObject loader = Make("CoreLoader");
-                Add<PostCoreLoadSceneLoader>(loader, ("CoreLoaderScript", Add<CoreLoader>(loader)), ("SceneToLoad", ActivateSecurity3));
-                return;
-            }
+            if (BootsCoreFirst(ActivateSecurity3)) return;
             AddCoreLoader();
             AddPlayerStart(Vector3.zero, 0f);
             GameStateTension state = Add<GameStateTension>(Make("GameStateTension"));

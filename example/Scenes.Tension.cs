@@ -27,12 +27,7 @@ namespace Example
         /// </summary>
         internal static void BuildTensionLevel(string level, AudioManager.MusicPlaylist music, EndlessType endless, params (WaveEnemyType Type, int Courage)[][] waves)
         {
-            if (!Singleton<CoreManager>.DoesExist())
-            {
-                GameObject loader = Make("CoreLoader");
-                Add<PostCoreLoadSceneLoader>(loader, ("CoreLoaderScript", Add<CoreLoader>(loader)), ("SceneToLoad", level));
-                return;
-            }
+            if (BootsCoreFirst(level)) return;
             AddCoreLoader();
             AddPlayerStart(Vector3.zero, 0f);
 

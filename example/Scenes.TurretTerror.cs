@@ -22,12 +22,7 @@ namespace Example
 
         private static void BuildTurretTerror(string sceneName, bool killZone)
         {
-            if (!Singleton<CoreManager>.DoesExist())
-            {
-                GameObject loader = Make("CoreLoader");
-                Add<PostCoreLoadSceneLoader>(loader, ("CoreLoaderScript", Add<CoreLoader>(loader)), ("SceneToLoad", sceneName));
-                return;
-            }
+            if (BootsCoreFirst(sceneName)) return;
             AddCoreLoader();
             AddPlayerStart(Vector3.zero, 0f);
 
