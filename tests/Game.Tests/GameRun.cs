@@ -35,9 +35,11 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            // The pause flags are statics that outlive a run, as they would outlive a scene.
+            // The pause flags and the raptors' callout cooldown are statics that outlive a run, as they would outlive a scene.
             PauseController.Resume();
             PauseController.AllowPause(false);
+            typeof(TurretTerrorRaptor).GetField("LastCalloutTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, float.NegativeInfinity);
             EngineHost.Reset();
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
         }

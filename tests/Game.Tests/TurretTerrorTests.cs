@@ -44,7 +44,7 @@ namespace Game.Tests
             Assert.Equal(5, Dino("Raptor").GetHealth());
             Assert.NotNull(GameObject.Find("DartHitEffect(Clone)"));
 
-            game.Run(From(Turret, 3.8f), 28f);
+            game.Run(From(Turret, 3.8f), 30f);
             Assert.Equal(2, game.Host.Log.Count(line => line.Contains("sound: VO_TurretTerror_WaveCleared")));
             Assert.True(game.IndexOf("SFX_Compe_Hurt at Compy") < game.IndexOf("TurretTerror Success"));
             Assert.Contains("\"LevelName\":\"TurretTerror\",\"Count\":1", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
@@ -168,6 +168,22 @@ namespace Game.Tests
             Assert.Equal(new[] { "Wait enter", "Wait exit", "Pounce enter with params", "Pounce tick" }, calls);
             Assert.Equal(PhysicsStateType.TurretTerrorPounce, physics.GetCurrentStateType());
             Assert.Equal("Wait", physics.GetState<RecordingState>(PhysicsStateType.TurretTerrorWait).Name);
+        }
+
+        [Fact]
+        public void ARaptorsCalloutHoldsTheOtherDinosAndCoolsDownForAllRaptors()
+        {
+            using GameRun game = new GameRun(LevelProgression.kTurretTerror);
+            game.Run("", 5.5f);
+            TurretTerrorRaptor raptor = (TurretTerrorRaptor)Dino("Raptor");
+            Assert.True(raptor.CanCallout());
+
+            raptor.DoCallout();
+            Assert.False(raptor.CanCallout());
+            game.Run("", 2.5f);
+            Assert.True(game.Logged("sound: RaptorCallout at Raptor"));
+            Assert.Equal(PhysicsStateType.TurretTerrorWait, Dino("Compy").GetPhysics().GetCurrentStateType());
+            Assert.True(Dino("Compy").animator.GetCurrentAnimatorStateInfo(0).IsName("Callout"));
         }
 
         [Fact]
