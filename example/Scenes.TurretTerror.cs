@@ -57,8 +57,10 @@ namespace Example
             Vector3[] exitPoints = { new Vector3(-12f, 0f, 14f), new Vector3(12f, 0f, 14f) };
             foreach (Vector3 p in exitPoints) Make("OuterEdgeExitPoint", lanes.transform, p).AddComponent<OuterEdgeExitPoint>();
 
+            Enemy raptor = BuildGroundDinoPrefab<TurretTerrorRaptor, TurretTerrorRaptorPhysics>("Raptor", WaveEnemyType.Raptor, EnemyAttack.HurtLevel.Severe);
             // The waves hold two dinos, so a raptor calls out with one other in the arena, at the slider's top chance.
-            Enemy raptor = BuildGroundDinoPrefab<TurretTerrorRaptor, TurretTerrorRaptorPhysics>("Raptor", WaveEnemyType.Raptor, EnemyAttack.HurtLevel.Severe, ("CalloutChancePerSecond", 2f), ("MinDinosForCallout", 2));
+            Set(raptor, "CalloutChancePerSecond", 2f);
+            Set(raptor, "MinDinosForCallout", 2);
             Enemy compy = BuildGroundDinoPrefab<TurretTerrorCompe, TurretTerrorCompePhysics>("Compy", WaveEnemyType.Compe, EnemyAttack.HurtLevel.Mild);
 
             PlayVO startVO = Add<PlayVO>(Make("WaveStartVO"), ("Lines", new[] { "VO_TurretTerror_Start" }));
@@ -201,13 +203,13 @@ namespace Example
 
         /// <summary>A raptor or compy: body collider on the dino layer, rigidbody, navmesh agent, AI input, physics,
         /// the enemy, its attack, a placeholder controller and a skinned mesh to fade.</summary>
-        private static Enemy BuildGroundDinoPrefab<TEnemy, TPhysics>(string name, WaveEnemyType type, EnemyAttack.HurtLevel hurt, params (string Field, object Value)[] extra)
+        private static Enemy BuildGroundDinoPrefab<TEnemy, TPhysics>(string name, WaveEnemyType type, EnemyAttack.HurtLevel hurt)
             where TEnemy : TurretTerrorGroundEnemy where TPhysics : TurretTerrorGroundEnemyPhysics
         {
             GameObject growl = Prefab(name + "Growl");
             AudioSource growlSource = Add<AudioSource>(growl);
             growlSource.loop = true;
-            return BuildDinoPrefab<TEnemy, TPhysics>(name, type, hurt, extra.Prepend(("LoopGrowlPrefab", growlSource)).Prepend(("EnemyType", type)).ToArray());
+            return BuildDinoPrefab<TEnemy, TPhysics>(name, type, hurt, ("EnemyType", type), ("LoopGrowlPrefab", growlSource));
         }
 
         /// <summary>A ground dino of any mode, its enemy component given these fields.</summary>

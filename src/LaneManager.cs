@@ -18,7 +18,8 @@ public class LaneManager : Singleton<LaneManager>
 
     /// <summary>
     /// Ring widths, not radii: each ring starts where the next one in ends. With the defaults,
-    /// Danger is 0–4, InnerMiddle 4–12 and Stalker from 12 on; the Stalker zone starts at 18.
+    /// Danger is 0–4, InnerMiddle 4–12 and Stalker from 12 on; a dino enters the Stalker ring at its
+    /// outer edge, 18.
     /// </summary>
     [SerializeField]
     private float DangerZoneRadius = 4f;
