@@ -134,7 +134,8 @@ namespace Example
                     Press(KeyCode.Escape);
                     break;
                 case "key":
-                    Press((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+                    if (Enum.TryParse(w[1], out KeyCode key)) Press(key);
+                    else Print("error", "unknown key " + w[1]);
                     break;
                 case "head":
                     UnityEngine.Object.FindObjectOfType<ALPSController>()?.HostSetHeadRotation(Euler(w));
@@ -235,6 +236,12 @@ namespace Example
                 if (!Fading)
                 {
                     Fading = true;
+                    FadeFrom = LastFade;
+                    FadeStart = LastFadeTime;
+                }
+                else if ((now.a - LastFade.a) * (LastFade.a - FadeFrom.a) < 0f)
+                {
+                    // It turned back after its first step: that step was a cut, where the fade starts.
                     FadeFrom = LastFade;
                     FadeStart = LastFadeTime;
                 }

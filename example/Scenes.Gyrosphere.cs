@@ -166,9 +166,14 @@ namespace Example
         }
 
         /// <summary>A drone hovering over the ground toward its follow point, its lean and powerup box, and the explosion it
-        /// leaves; the watch tells where it is and how many explosions went off.</summary>
+        /// leaves, in a Tension state where a swing throws an orb at it, with Core booted first for the baton; the watch tells
+        /// where it is and how many explosions went off.</summary>
         private static void BuildPowerupDrone()
         {
+            if (BootsCoreFirst(PowerupDroneScene)) return;
+            AddCoreLoader();
+            Add<GameStateTension>(Make("GameStateTension")).type = GameStateType.Tension;
+
             GameObject ground = Make("Ground", null, new Vector3(0f, -0.5f, 0f));
             ground.layer = GroundLayer;
             ground.isStatic = true;
@@ -178,6 +183,7 @@ namespace Example
             Add<ParticleSystem>(explosion);
             GameObject follow = Make("FollowPoint", null, new Vector3(0f, 2f, 5f));
             GameObject drone = Make("PowerupDrone", null, new Vector3(3f, 3f, 8f));
+            Add<Rigidbody>(drone).isKinematic = true;
             GameObject body = Make("Body", drone.transform);
             GameObject box = Make("PowerupBox", body.transform);
             BoxCollider trigger = Add<BoxCollider>(box);

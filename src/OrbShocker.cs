@@ -250,6 +250,7 @@ public class OrbShocker : StunBatonComponent
         if (ActiveLightOrb == Orb)
         {
             ActiveLightOrb = null;
+            StunBaton.DisableCollider();
         }
     }
 

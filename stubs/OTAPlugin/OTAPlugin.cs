@@ -106,19 +106,15 @@ public class OTAPlugin : MonoBehaviour
                     DeviceAddress = DfuDeviceAddress;
                 }
                 if (elapsed < ScanSeconds) break;
-                if (DeviceName == "")
-                {
-                    ErrorCode = ErrorCodeDeviceNotFound;
-                    Enter(OTAPluginState.State_error);
-                }
-                else
-                {
-                    Enter(OTAPluginState.State_scanForDevicesFinished);
-                }
+                // A scan that found nothing finishes with the device-not-found code.
+                if (DeviceName == "") ErrorCode = ErrorCodeDeviceNotFound;
+                Enter(OTAPluginState.State_scanForDevicesFinished);
                 break;
             case OTAPluginState.State_scanForDevicesFinished:
-                // Connects to the device, then flashes only an image of the shipped firmware.
-                if (elapsed >= ConnectSeconds && CheckFirmwareVersion(VRSEFirmwareFilename.Name)) Enter(OTAPluginState.State_firmwareUpdateStart);
+                // With no device the plugin is idle once it has reported the scan; else it connects to the
+                // device, then flashes only an image of the shipped firmware.
+                if (DeviceName == "") Enter(OTAPluginState.State_doNothing);
+                else if (elapsed >= ConnectSeconds && CheckFirmwareVersion(VRSEFirmwareFilename.Name)) Enter(OTAPluginState.State_firmwareUpdateStart);
                 break;
             case OTAPluginState.State_firmwareUpdateStart:
                 EngineHost.Report("controller", "flashing " + FirmwarePath + FileName + " (" + OriginalName + ")");

@@ -79,5 +79,17 @@ namespace Game.Tests
             Assert.Equal(target.position, Sphere.transform.position);
             Assert.Equal(40f, Heading, 1);
         }
+
+        [Fact]
+        public void AnOrbThrownIntoThePowerupDroneGivesThePowerupAndTheDroneFallsAndGoes()
+        {
+            using GameRun game = new GameRun(Scenes.PowerupDroneScene);
+            game.Run("0.5 connect\n1.0 controller 80 0 0\n3.0 button Primary down\n3.5 controller 20 0 0\n3.55 button Primary up", 3.8f);
+            Assert.False(game.Logged("POWERUP"));
+
+            game.Run("", 1f);
+            Assert.True(game.IndexOf("sound: OrbThrow") < game.IndexOf("log: POWERUP"));
+            Assert.Null(Object.FindObjectOfType<PowerupDrone>());
+        }
     }
 }

@@ -51,6 +51,13 @@ namespace Game.Tests
             Assert.False(failedOta.DidFinishSuccesfully());
             Assert.True(failed.Logged("OriginalFirmwareName: GameFirmware"));
             Assert.True(failed.Logged("OTAPlugin state changed to error. Code:1 String: Device not found"));
+
+            // No baton in boot mode: the scan finds nothing, the button comes back and it scans again.
+            using GameRun notFound = new GameRun(Scenes.FirmwareUpdate);
+            notFound.Run("1.0 click UpdateButton", 8f);
+            Assert.True(notFound.IndexOf("OutputText: No valid device was found.") < notFound.Host.Log.FindLastIndex(line => line.Contains("SwitchControllerToBootMode")));
+            Assert.True(GameObject.Find("UpdateButton").GetComponent<Button>().interactable);
+            Assert.False(UnityEngine.Object.FindObjectOfType<OTAController>().IsFinished());
         }
 
         [Fact]

@@ -73,19 +73,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnOrbHeldAgainstADinoShocksItInMelee()
+        public void AnOrbHeldAgainstADinoShocksItInMeleeAndOneThatFadedLeavesNoMelee()
         {
             using GameRun game = new GameRun(LevelProgression.kTurretTerror);
-            game.Run("0.5 connect\n1.0 controller 0 40 0", 3.5f);
+            game.Run("0.5 connect\n1.0 controller 0 40 0\n1.1 button Primary down", 6f);
             TurretTerrorGroundEnemy raptor = Raptor();
+            Assert.False(JWGameController.GetActiveStunBaton().HasActiveLightOrb());
             raptor.transform.position = new Vector3(0.9f, 0f, 0.8f);
+            game.Run("", 0.5f);
+            Assert.False(game.Logged("sound: OrbMelee"));
 
-            game.Run("3.6 button Primary down", 0.5f);
+            raptor.transform.position = new Vector3(0.9f, 0f, 0.8f);
+            game.Run("6.6 button Primary up\n6.7 button Primary down", 0.6f);
 
             Assert.True(game.IndexOf("haptic: JW_Hit") < game.IndexOf("sound: OrbMelee"));
             Assert.True(game.Logged("SFX_Raptor_Hurt"));
             Assert.Equal(1, raptor.Courage);
-            Assert.Equal(3, JWGameController.GetActiveStunBaton().GetChargeCount());
+            Assert.Equal(2, JWGameController.GetActiveStunBaton().GetChargeCount());
         }
 
         [Fact]
