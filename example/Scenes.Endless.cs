@@ -27,7 +27,7 @@ namespace Example
             new[] { (WaveEnemyType.Raptor, 0), (WaveEnemyType.Raptor, 0) },
             new[] { (WaveEnemyType.Compe, 0), (WaveEnemyType.Raptor, 0) });
 
-        /// <summary>The two stages taken in turn, each laid after the last, a wave on each; past the last wave, the last ones come again.</summary>
+        /// <summary>The two stages taken in turn, each laid after the last, a wave on each; past the last wave, they all come again.</summary>
         private static void BuildJeepChaseEndless() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JC_Endless, false, EndlessType.JeepChase,
             new[] { "JeepChase_A_1", "JeepChase_B_1", "JeepChase_A_1", "JeepChase_B_1", "JeepChase_A_1", "JeepChase_B_1", "JeepChase_A_1", "JeepChase_B_1" },
             new[] { (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1) },
@@ -36,8 +36,8 @@ namespace Example
             new[] { (WaveEnemyType.Raptor, 2), (WaveEnemyType.Raptor, -1) });
 
         /// <summary>
-        /// An endless level's score manager with its scoring table, and its panels, which follow the camera rig: the
-        /// in-game panel (never shown) and the end panel, hidden until the player dies. The game state knows the panels.
+        /// An endless level's score manager with its scoring table, and its end panel, which follows the camera rig,
+        /// hidden until the player dies. The game state knows the panel manager.
         /// </summary>
         private static void BuildEndless(GameStateBase state)
         {
@@ -63,9 +63,6 @@ namespace Example
 
             GameObject panels = Make("EndlessPanels");
             if (Singleton<CoreManager>.DoesExist()) Add<FollowDummy>(panels).dummy = GameController.GetCamTransform();
-            GameObject inGame = MakeRect("EndlessInGamePanel", panels.transform, 100f, 40f);
-            inGame.SetActive(false);
-
             MenuCardDeckManager endGame = MakeMenuCanvas("EndlessEndGamePanel", panels.transform, new Vector3(0f, 1.6f, 0f), MenuCardDeckType.EndlessEndGamePanel);
             Leaderboard board = MakeLeaderboard("Leaderboard", endGame.transform, new Vector3(0f, 110f, 200f));
             MenuCardDeck deck = MakeDeck(endGame, MenuCardDeckType.EndlessEndGamePanel, MenuNavType.RaycastSelect, localPosition: new Vector3(0f, 0f, 200f));
@@ -76,8 +73,7 @@ namespace Example
             Add<EndlessEndGamePanel>(endGame.gameObject, ("Leaderboard", board));
             endGame.gameObject.SetActive(false);
 
-            EndlessPanelManager panelManager = Add<EndlessPanelManager>(panels,
-                ("InGamePanel", inGame.AddComponent<EndlessInGamePanel>()), ("EndGamePanel", endGame.GetComponent<EndlessEndGamePanel>()));
+            EndlessPanelManager panelManager = Add<EndlessPanelManager>(panels, ("EndGamePanel", endGame.GetComponent<EndlessEndGamePanel>()));
             Set(state, "EndlessPanelManager", panelManager);
         }
 

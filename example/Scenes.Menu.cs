@@ -1,5 +1,5 @@
-// The example host's menu scenes: the main menu and its decks, the pause menu, the credits, the menu's Resources
-// assets, and a placeholder scene for each level that the menu loads.
+// The example host's menu scenes: the main menu and its decks, the pause menu, the credits and the menu's Resources
+// assets.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -15,29 +15,6 @@ namespace Example
         private const float CardSpacing = 10f;
         /// <summary>World-space menus are laid out in canvas units, a hundredth of a metre each.</summary>
         private const float CanvasScale = 0.01f;
-
-        /// <summary>
-        /// Each level scene the menu loads: the game state the code ties to it, its endless mode and its music. A level's own builder, registered later, replaces its placeholder.
-        /// </summary>
-        private static readonly (string Level, Type State, EndlessType Endless, AudioManager.MusicPlaylist Music)[] LevelPlaceholders =
-        {
-            (LevelProgression.kLabDesign, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_TheLab),
-            (LevelProgression.kJeepChase_S_01, typeof(GameStateChase), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase_Alternate),
-            (LevelProgression.kLZ1, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_LZ1),
-            (LevelProgression.kJeepChase_S_02, typeof(GameStateChase), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase2_Alternate),
-            (LevelProgression.kTRexEncounter, typeof(GameStateStillness), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Stillness),
-            (LevelProgression.kJeepCruiseDesign, typeof(GameStateGyrosphere), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Gyrosphere),
-            (LevelProgression.kActivateSecurity, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_ActivateSecurity),
-            (LevelProgression.kTurretTerror, typeof(GameStateTurretTerror), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_TurretTerror),
-            (LevelProgression.kJeepChase_S_03, typeof(GameStateChase), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_JeepChase3),
-            (LevelProgression.kLZ2, typeof(GameStateTension), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_LZ2),
-            (LevelProgression.kLift_Off, typeof(GameStateLiftoff), EndlessType.None, AudioManager.MusicPlaylist.MusicPlaylist_Liftoff),
-            (LevelProgression.kLZ_Endless, typeof(GameStateTension), EndlessType.Tension, AudioManager.MusicPlaylist.MusicPlaylist_Tension_Endless),
-            (LevelProgression.kJeepChase_S_Endless, typeof(GameStateChase), EndlessType.JeepChase, AudioManager.MusicPlaylist.MusicPlaylist_JC_Endless),
-        };
-
-        /// <summary>Seconds a placeholder level plays before its timeline event succeeds it.</summary>
-        public const float PlaceholderLevelLength = 5f;
 
         // ------------------------------------------------------------------ helpers
 
@@ -198,30 +175,6 @@ namespace Example
             MakeLevelCard(endless, LevelType.JeepChase_S_Endless, infoHex);
             manager.gameObject.SetActive(false);
             return manager.gameObject;
-        }
-
-        /// <summary>
-        /// A level whose content comes later: its game state, and a timeline whose event at the end succeeds the state,
-        /// so the level can be played through. An endless level has its score manager instead, as it never succeeds.
-        /// </summary>
-        private static void BuildLevelPlaceholder((string Level, Type State, EndlessType Endless, AudioManager.MusicPlaylist Music) level)
-        {
-            AddCoreLoader();
-            AddPlayerStart(new Vector3(5f, 0f, 5f), 90f);
-            GameStateGameModeBase state = (GameStateGameModeBase)Make(level.State.Name).AddComponent(level.State);
-            state.menuPlaylist = level.Music;
-            state.SetEndlessType(level.Endless);
-            if (level.Endless != EndlessType.None)
-            {
-                Make("EndlessScoreManager").AddComponent<EndlessScoreManager>();
-                return;
-            }
-            GameObject timeline = Make("LevelTimeline");
-            GameStateRemote remote = timeline.AddComponent<GameStateRemote>();
-            Add<AnimationTimelineEvent>(timeline, ("timelineEvents", Calls(remote, "OnSucceedState")));
-            Add<Animator>(timeline).runtimeAnimatorController = new RuntimeAnimatorController()
-                .AddState("Play", PlaceholderLevelLength)
-                .AddEvent("Play", PlaceholderLevelLength, "PlayEvent");
         }
 
         /// <summary>The credits, placed and started by the state's enter event, scrolling the credits asset's names.</summary>

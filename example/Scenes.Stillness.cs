@@ -10,10 +10,12 @@ namespace Example
     {
         /// <summary>
         /// The player sits in the stalled truck while the T-Rex comes up, sniffs and roars, until the player has kept
-        /// still long enough and it wanders off; moving too much makes it attack.
+        /// still long enough and it wanders off; moving too much makes it attack. The level's state looks up the game
+        /// controller in its Start, so played on its own the scene first boots: it loads Core, then itself again.
         /// </summary>
         private static void BuildTRexEncounter()
         {
+            if (BootsCoreFirst(LevelProgression.kTRexEncounter)) return;
             AddCoreLoader();
 
             StillnessAnimStepMecanimBehaviour approach = AnimStepBehaviour("Approach");

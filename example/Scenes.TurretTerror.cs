@@ -54,8 +54,6 @@ namespace Example
             }
             Vector3[] jumpPoints = { new Vector3(4f, 1f, 8f), new Vector3(-4f, 1f, 7f) };
             foreach (Vector3 p in jumpPoints) Make("JumpPoint", lanes.transform, p).AddComponent<TurretTerrorJumpPoint>();
-            Vector3[] exitPoints = { new Vector3(-12f, 0f, 14f), new Vector3(12f, 0f, 14f) };
-            foreach (Vector3 p in exitPoints) Make("OuterEdgeExitPoint", lanes.transform, p).AddComponent<OuterEdgeExitPoint>();
 
             Enemy raptor = BuildGroundDinoPrefab<TurretTerrorRaptor, TurretTerrorRaptorPhysics>("Raptor", WaveEnemyType.Raptor, EnemyAttack.HurtLevel.Severe);
             // The waves hold two dinos, so a raptor calls out with one other in the arena, at the slider's top chance.
@@ -153,8 +151,6 @@ namespace Example
             anim.runtimeAnimatorController = fold;
             GameObject horizontal = Make("HorizontalPivot", turret.transform, new Vector3(0f, 1.2f, 0f));
             GameObject vertical = Make("VerticalPivot", horizontal.transform, new Vector3(0f, 0.1f, 0f));
-            GameObject axisX = Make("AxisX", vertical.transform);
-            GameObject dartSpawn = Make("DartSpawn", vertical.transform, new Vector3(0f, 0f, 0.8f));
             GameObject batonHome = Make("BatonHome", vertical.transform, new Vector3(0f, 0.05f, 0f));
             GameObject headingBall = Make("HeadingBall", turret.transform, new Vector3(0f, 1.2f, 0f));
             GameObject headingStick = Make("HeadingStick", headingBall.transform, new Vector3(0f, 1f, 0f));
@@ -173,9 +169,7 @@ namespace Example
             Add<TurretController>(turret,
                 ("turretRotationHorizontal", horizontal.transform),
                 ("turretRotationVertical", vertical.transform),
-                ("turretAxisXLocal", axisX.transform),
                 ("hitFollower", hitFollower.transform),
-                ("dartSpawnPosition", dartSpawn.transform),
                 ("turretHeading", headingStick.transform),
                 ("turretHeadingRotation", headingBall.transform),
                 ("anim", anim),

@@ -76,6 +76,8 @@ public class GameStateStillness : GameStateDemoLevel
     {
         Instance = this;
 
+        controller = GameController.Instance;
+
         InitAnimStepDict();
 
         TRexAnimator = TRex.GetComponent<Animator>();
@@ -118,8 +120,6 @@ public class GameStateStillness : GameStateDemoLevel
     void Begin()
     {
         StillnessLog("Begin");
-        // Core may load after Start (a level started on its own), so the controller is looked up here.
-        controller = GameController.Instance;
         BeginEvent.Invoke();
         // Previous and current are set equal, so the first check compares each direction with
         // itself.

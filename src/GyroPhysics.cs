@@ -39,7 +39,7 @@ public class GyroPhysics : EntityPhysics
     /// </summary>
     public override void HandleMovement(Vector2 input, float? speed = null, float overrideTurnSpeed = -1)
     {
-        Vector3 TargetVelocity = new Vector3(input.x, 0.0f, input.y) * (speed ?? Settings.MoveSpeed);
+        Vector3 TargetVelocity = new Vector3(input.x, 0.0f, input.y) * (speed.HasValue ? speed.Value : Settings.MoveSpeed);
         float Rate = input == Vector2.zero ? Settings.Deceleration : Settings.Acceleration;
         if (!IsGrounded)
         {

@@ -174,11 +174,6 @@ public class LaneManager : Singleton<LaneManager>
         return DiePoints;
     }
 
-    public List<TensionIrexAttackPoint> GetIrexAttackPoints()
-    {
-        return IrexAttackPoints;
-    }
-
     /// <summary>
     /// Markers register while enabled; deregistering is skipped once the manager is gone.
     /// </summary>

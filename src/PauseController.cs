@@ -59,7 +59,10 @@ public static class PauseController
         Time.timeScale = 0.0f;
         AudioListener.pause = true;
         ShowPauseMenu();
-        StateChanged?.Invoke(PauseControllerState.Paused);
+        if (StateChanged != null)
+        {
+            StateChanged(PauseControllerState.Paused);
+        }
     }
 
     /// <summary>
@@ -76,7 +79,10 @@ public static class PauseController
         Time.timeScale = 1.0f;
         AudioListener.pause = false;
         Object.Destroy(PauseMenu);
-        StateChanged?.Invoke(PauseControllerState.Resumed);
+        if (StateChanged != null)
+        {
+            StateChanged(PauseControllerState.Resumed);
+        }
     }
 
     /// <summary>

@@ -3,7 +3,6 @@
 /// </summary>
 public enum VOPriority
 {
-    VOP_Low,
     VOP_Medium,
     VOP_High,
 }

@@ -8,30 +8,17 @@ public static class WadeUtils
 {
     public enum ResetType
     {
-        All,
-        Position,
-        Rotation,
-        Scale
+        All
     }
 
     /// <summary>
-    /// Zeroes the local position and rotation and sets the local scale to one; a type other than
-    /// All resets only that part.
+    /// Zeroes the local position and rotation and sets the local scale to one.
     /// </summary>
     public static void ResetLocals(this Transform InTransform, ResetType InType = ResetType.All)
     {
-        if (InType == ResetType.All || InType == ResetType.Position)
-        {
-            InTransform.localPosition = Vector3.zero;
-        }
-        if (InType == ResetType.All || InType == ResetType.Rotation)
-        {
-            InTransform.localRotation = Quaternion.identity;
-        }
-        if (InType == ResetType.All || InType == ResetType.Scale)
-        {
-            InTransform.localScale = Vector3.one;
-        }
+        InTransform.localPosition = Vector3.zero;
+        InTransform.localRotation = Quaternion.identity;
+        InTransform.localScale = Vector3.one;
     }
 
     /// <summary>

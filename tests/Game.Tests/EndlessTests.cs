@@ -17,16 +17,19 @@ namespace Game.Tests
         private static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
         /// <summary>
-        /// From the main menu, Endless and then the level's card (at the given yaw); the fight's input scores 100 and the
-        /// level's dinos kill the player at about 37 s: the score is saved under the level's endless type and shown
-        /// bracketed on the end panel's board, whose Retry card loads the level again with a fresh score.
+        /// From the main menu, Endless and then the chase's card; two swings score 100 and the chase's dinos kill the player
+        /// at about 37 s: the score is saved under JeepChase, the type the endless chase registers as, and shown bracketed on
+        /// the end panel's board, whose Retry card loads the level again with a fresh score.
         /// </summary>
-        private static void PlayToDeathAndRetry(string level, float cardYaw, string fight, EndlessType type)
+        [Fact]
+        public void JeepChaseEndlessScoresAStunnedRaptorAndRetriesFromItsBoard()
         {
+            string fight = "";
+            for (int t = 8; t < 12; t += 2) fight += $"{t} button Primary down\n{t + 0.2} controller 0 90 0\n{t + 0.5} controller 0 0 0\n{t + 0.7} button Primary up\n";
             using GameRun game = new GameRun("MainMenu");
-            game.Run("0.5 connect\n" + Press(3.0, -10) + Press(4.5, cardYaw) + fight, 14f);
-            Assert.True(game.Logged("scene: load " + level));
-            Assert.Equal(type, GameStateManager.GetCurrentState().GetEndlessType());
+            game.Run("0.5 connect\n" + Press(3.0, -10) + Press(4.5, 35) + fight, 14f);
+            Assert.True(game.Logged("scene: load " + LevelProgression.kJeepChase_S_Endless));
+            Assert.Equal(EndlessType.JeepChase, GameStateManager.GetCurrentState().GetEndlessType());
             Assert.Equal(100, EndlessScoreManager.Instance.GetCurrentScore());
 
             game.Run("", 26f);
@@ -36,31 +39,13 @@ namespace Game.Tests
             Transform brackets = GameObject.Find("Brackets").transform;
             Assert.Equal("LeaderboardRow1", brackets.parent.name);
             Assert.Equal(1.2f, brackets.parent.localScale.x, 3);
-            Assert.Contains("{\"Type\":" + (int)type + ",\"Scores\":[100,0,0,0,0]}", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
+            Assert.Contains("{\"Type\":" + (int)EndlessType.JeepChase + ",\"Scores\":[100,0,0,0,0]}", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
 
             game.Run(Press(42.0, -10), 4f);
             Assert.True(game.Logged("analytics: EndlessRetry Score=100"));
-            Assert.Equal(2, game.Host.Log.Count(line => line.Contains("scene: load " + level + " ")));
+            Assert.Equal(2, game.Host.Log.Count(line => line.Contains("scene: load " + LevelProgression.kJeepChase_S_Endless + " ")));
             Assert.Equal(0, EndlessScoreManager.Instance.GetCurrentScore());
             Assert.False(game.Logged("exception"));
-        }
-
-        [Fact]
-        public void LZEndlessScoresAStunnedRaptorAndRetriesFromItsBoard()
-        {
-            // An orb straight at the first raptor as it stops in the cover of the left lane.
-            string fight = At(11.7, "head 0 -14 0") + At(11.7, "controller 60 -14 0") + At(11.8, "button Primary down")
-                + string.Concat(Enumerable.Range(1, 5).Select(i => At(12.3 + i / 60.0, $"controller {60 - 10 * i} -14 0"))) + At(12.3 + 8 / 60.0, "button Primary up");
-            PlayToDeathAndRetry(LevelProgression.kLZ_Endless, -10, fight, EndlessType.Tension);
-        }
-
-        [Fact]
-        public void JeepChaseEndlessScoresAStunnedRaptorAndRetriesFromItsBoard()
-        {
-            // Two swings of a charged baton at the raptor that boarded the jeep.
-            string fight = "";
-            for (int t = 8; t < 12; t += 2) fight += $"{t} button Primary down\n{t + 0.2} controller 0 90 0\n{t + 0.5} controller 0 0 0\n{t + 0.7} button Primary up\n";
-            PlayToDeathAndRetry(LevelProgression.kJeepChase_S_Endless, 35, fight, EndlessType.JeepChase);
         }
 
         [Fact]

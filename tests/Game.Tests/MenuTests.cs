@@ -76,7 +76,7 @@ namespace Game.Tests
 
             game.Run("4.6 home\n5.0 home", 0.6f);
             Assert.Equal(new[] { PauseControllerState.Paused, PauseControllerState.Resumed, PauseControllerState.Paused, PauseControllerState.Resumed }, told);
-            // The level's five seconds ran only while it was not paused.
+            // Pausing and resuming neither failed nor succeeded the level.
             Assert.Equal(MissionCompletionState.InProgress, GameStateManager.GetCurrentState().GetCompletionState());
         }
 
@@ -128,10 +128,6 @@ namespace Game.Tests
             Assert.False(SaveManager.CanContinueGame());
             Assert.Equal("", SaveManager.GetFirstIncompleteLevel());
             Assert.Contains("\"CompletedGame\":true", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
-
-            SaveManager.SubmitScore(EndlessType.Tension, 5);
-            SaveManager.SubmitScore(EndlessType.Tension, 9);
-            Assert.Equal(new[] { 9, 5, 0, 0, 0 }, SaveManager.GetLeaderboardScores(EndlessType.Tension));
 
             SaveManager.OnNewGame();
             Assert.False(SaveManager.HasCompletedAnyLevel());

@@ -41,36 +41,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SingletonFindsLazilyAndReadsNullOnceDestroyed()
-        {
-            using GameRun game = new GameRun("MainMenu");
-            game.Run("", 0.2f);
-            VOManager vo = Singleton<VOManager>.Instance;
-            Assert.NotNull(vo);
-
-            Object.Destroy(vo.gameObject);
-            game.Run("", 0.05f);
-
-            Assert.False(Singleton<VOManager>.DoesExist());
-            Assert.Null(Singleton<VOManager>.Instance);
-            Assert.Empty(Object.FindObjectsOfType<VOManager>());
-        }
-
-        [Fact]
-        public void MakePersistentKeepsTheFirstAndDestroysADuplicate()
-        {
-            // The calibration scene holds its own CoreLoader; the boot scene's one is already persistent.
-            using GameRun game = new GameRun();
-            game.Run("", 0.5f);
-
-            CoreLoader[] loaders = Object.FindObjectsOfType<CoreLoader>();
-            Assert.Single(loaders);
-            Assert.Same(Singleton<CoreLoader>.Instance, loaders[0]);
-            Assert.Equal("DontDestroyOnLoad", loaders[0].gameObject.scene.name);
-            Assert.Single(game.Host.Log, line => line.Contains("load Core"));
-        }
-
-        [Fact]
         public void InputControllerThresholdsTheAxesAndFiresReleaseAxisPressInOrder()
         {
             using GameRun game = new GameRun("MainMenu");

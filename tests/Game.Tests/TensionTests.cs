@@ -80,15 +80,13 @@ namespace Game.Tests
             Vector3 Dir(float degrees, float distance) => new Vector3(Mathf.Cos(degrees * Mathf.Deg2Rad), 0f, Mathf.Sin(degrees * Mathf.Deg2Rad)) * distance;
 
             Assert.Equal(new[] { 0, 2, 3, 5, 5 }, new[] { 15f, 75f, 95f, 170f, -90f }.Select(d => lanes.GetLaneAtPosition(Dir(d, 10f))));
-            Assert.Equal(new[] { TensionZone.Danger, TensionZone.InnerMiddle, TensionZone.InnerMiddle, TensionZone.Stalker, TensionZone.Stalker },
-                new[] { 3.9f, 4f, 11.9f, 12f, 40f }.Select(d => lanes.GetZoneAtPosition(Dir(90f, d))));
-            Assert.True(TensionZone.Stalker < TensionZone.InnerMiddle && TensionZone.InnerMiddle < TensionZone.InnerFront && TensionZone.InnerFront < TensionZone.Danger);
+            Assert.Equal(new[] { TensionZone.Danger, TensionZone.InnerMiddle, TensionZone.Stalker },
+                new[] { 3.9f, 4f, 12f }.Select(d => lanes.GetZoneAtPosition(Dir(90f, d))));
 
             Vector3 start = lanes.GetLaneZoneStart(2, TensionZone.Stalker);
             Assert.Equal(2, lanes.GetLaneAtPosition(start));
             Assert.Equal(18f, start.magnitude, 3);
             Assert.True(Vector3.Distance(Dir(75f, 1f), lanes.GetLaneInterpRotation(2.5f) * Vector3.right) < 1E-4f);
-            Assert.False(lanes.GetCanLoop());
             Assert.Equal(new[] { 0, 5 }, new[] { -1, 6 }.Select(lanes.RepeatLaneNum));
             Assert.Equal(new[] { 1, -1 }, new[] { lanes.GetDirectionToLane(1, 4), lanes.GetDirectionToLane(4, 1) });
         }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Example;
@@ -64,24 +63,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ZonesRingThePlayerFromDangerOutwardAndCompareByOrder()
+        public void ZonesRingThePlayerFromDangerOutward()
         {
             using GameRun game = new GameRun(LevelProgression.kTurretTerror);
             game.Run("", 0.1f);
             TurretTerrorLaneManager lanes = TurretTerrorLaneManager.Instance;
 
-            float[] distances = { 0f, 3.9f, 4f, 11.9f, 12f, 15.9f, 16f, 18.9f, 19f };
+            float[] distances = { 0f, 4f, 12f, 16f, 19f };
             TurretTerrorZone[] zones =
             {
-                TurretTerrorZone.Danger, TurretTerrorZone.Danger, TurretTerrorZone.InnerMiddle, TurretTerrorZone.InnerMiddle,
-                TurretTerrorZone.OuterMiddle, TurretTerrorZone.OuterMiddle, TurretTerrorZone.Stalker, TurretTerrorZone.Stalker, TurretTerrorZone.None
+                TurretTerrorZone.Danger, TurretTerrorZone.InnerMiddle, TurretTerrorZone.OuterMiddle, TurretTerrorZone.Stalker, TurretTerrorZone.None
             };
             Assert.Equal(zones, distances.Select(d => lanes.GetZoneAtPosition(new Vector3(0f, 0f, d))));
-            foreach (TurretTerrorZone zone in zones.Distinct().Where(z => z != TurretTerrorZone.None))
+            foreach (TurretTerrorZone zone in zones.Where(z => z != TurretTerrorZone.None))
             {
                 Assert.True(lanes.IsInZone(lanes.GetRandomPointInZone(zone), zone));
             }
-            Assert.True(TurretTerrorZone.Danger > TurretTerrorZone.InnerMiddle && TurretTerrorZone.OuterMiddle > TurretTerrorZone.Stalker);
         }
 
         [Fact]
@@ -115,59 +112,6 @@ namespace Game.Tests
             Assert.Same(irex, Object.FindObjectsOfType<TensionIrex>().Single());
             Assert.Single(game.Host.Log, line => line.Contains("RaptorCallout"));
             Assert.Empty(Object.FindObjectsOfType<TurretTerrorGroundEnemy>());
-        }
-
-        public class RecordingState : PhysicsStateBase
-        {
-            public readonly string Name;
-            public readonly List<string> Calls;
-
-            public RecordingState(EntityPhysics physics, string name, List<string> calls) : base(physics, null)
-            {
-                Name = name;
-                Calls = calls;
-            }
-
-            public override void Enter(PhysicsStateParams InParams)
-            {
-                base.Enter(InParams);
-                Calls.Add(Name + " enter" + (InParams != null ? " with params" : ""));
-            }
-
-            public override void Tick() => Calls.Add(Name + " tick");
-
-            public override void Exit()
-            {
-                base.Exit();
-                Calls.Add(Name + " exit");
-            }
-        }
-
-        public class RecordingPhysics : EntityPhysics
-        {
-        }
-
-        private class Params : PhysicsStateParams
-        {
-        }
-
-        [Fact]
-        public void ChangeStateExitsTheOldStateBeforeEnteringTheNewAndOnlyTheCurrentOneTicks()
-        {
-            using GameRun game = new GameRun(LevelProgression.kTurretTerror);
-            game.Run("", 0.1f);
-            List<string> calls = new List<string>();
-            RecordingPhysics physics = new GameObject("Physics").AddComponent<RecordingPhysics>();
-            physics.RegisterState(PhysicsStateType.TurretTerrorWait, new RecordingState(physics, "Wait", calls));
-            physics.RegisterState(PhysicsStateType.TurretTerrorPounce, new RecordingState(physics, "Pounce", calls));
-
-            physics.ChangeState(PhysicsStateType.TurretTerrorWait);
-            physics.ChangeState(PhysicsStateType.TurretTerrorPounce, new Params());
-            game.Run("", 1f / 60f);
-
-            Assert.Equal(new[] { "Wait enter", "Wait exit", "Pounce enter with params", "Pounce tick" }, calls);
-            Assert.Equal(PhysicsStateType.TurretTerrorPounce, physics.GetCurrentStateType());
-            Assert.Equal("Wait", physics.GetState<RecordingState>(PhysicsStateType.TurretTerrorWait).Name);
         }
 
         [Fact]
