@@ -185,7 +185,6 @@ namespace DarkTonic.MasterAudio
         private float FadeSeconds;
         private float FadeElapsed = -1f;
 
-        internal string PlaylistName => CurrentPlaylist?.playlistName;
         private string CurrentSongName;
 
         private void Awake() => Instances.Add(this);

@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { Data = data; }
 
         public string name => Data?.Name;
-        public string path => Data?.Path;
         public bool isLoaded => Data != null && Data.IsLoaded;
         public int rootCount => Data != null ? Data.Roots.Count : 0;
 
@@ -27,11 +26,6 @@ namespace UnityEngine.SceneManagement
             rootGameObjects.Clear();
             if (Data != null) rootGameObjects.AddRange(Data.Roots);
         }
-
-        public static bool operator ==(Scene a, Scene b) => a.Data == b.Data;
-        public static bool operator !=(Scene a, Scene b) => a.Data != b.Data;
-        public override bool Equals(object other) => other is Scene s && s.Data == Data;
-        public override int GetHashCode() => Data != null ? Data.Handle : 0;
     }
 
     public static class SceneManager

@@ -33,8 +33,6 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
-        public int length => keys.Length;
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
@@ -81,7 +79,6 @@ namespace UnityEngine
 
         public bool IsName(string name) => name == Name || name.EndsWith("." + Name, StringComparison.Ordinal);
         public float normalizedTime => Length > 0f ? Time / Length : 1f;
-        public float length => Length;
         public bool loop => Loops;
     }
 

@@ -39,7 +39,6 @@ namespace UnityEngine
         internal enum WaitKind { None, NextFrame, Seconds, FixedUpdate, Custom, Routine }
 
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal bool Done;
         internal WaitKind Wait;
@@ -51,7 +50,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
             Owner = owner;
-            Root = root;
             Stack.Push(root);
         }
     }
@@ -83,14 +81,6 @@ namespace UnityEngine
         {
             if (routine == null || routine.Owner != owner) return;
             Finish(routine, false);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in Running.ToArray())
-            {
-                if (c.Owner == owner && c.Root == routine) Finish(c, false);
-            }
         }
 
         internal static void StopAll(MonoBehaviour owner)

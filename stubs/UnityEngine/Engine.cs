@@ -11,8 +11,6 @@ namespace UnityEngine
     /// <summary>A loaded (or loading) scene.</summary>
     internal sealed class SceneData
     {
-        private static int NextHandle = 1;
-        internal readonly int Handle = NextHandle++;
         internal readonly string Name;
         internal readonly string Path;
         internal bool IsLoaded;

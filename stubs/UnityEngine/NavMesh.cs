@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public Vector3 velocity => enabled ? Velocity : Vector3.zero;
         public NavMeshPath path => Path;
-        public Vector3 destination => Destination ?? transform.position;
-        public float remainingDistance => Destination.HasValue ? (Destination.Value - transform.position).magnitude : 0f;
 
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy && NavMesh.SamplePosition(transform.position, out _, 0.5f, NavMesh.AllAreas);
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float farClipPlane { get; set; } = 1000f;
         public float aspect { get; set; } = 16f / 9f;
-        public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public int pixelWidth => (int)(Screen.width * rect.width);
         public int pixelHeight => (int)(Screen.height * rect.height);
@@ -43,7 +42,6 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
     }
 
@@ -87,7 +85,6 @@ namespace UnityEngine
         }
 
         public void Stop() => Playing = false;
-        public void Pause() => Playing = false;
 
         internal override void EngineUpdate()
         {
@@ -104,13 +101,10 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public Color color { get; set; } = Color.white;
     }
 
     public class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Texture : Object
@@ -156,7 +150,6 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Bounds bounds { get; set; }
     }
 
     public class MeshFilter : Component
@@ -173,11 +166,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
-        public Material[] sharedMaterials
-        {
-            get => sharedMaterial != null ? new[] { sharedMaterial } : new Material[0];
-            set => sharedMaterial = value != null && value.Length > 0 ? value[0] : null;
-        }
         [NonSerialized]
         private Material InstanceMaterial;
 
@@ -201,12 +189,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] materials
-        {
-            get => new[] { material };
-            set => material = value != null && value.Length > 0 ? value[0] : null;
-        }
-
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
@@ -224,27 +206,13 @@ namespace UnityEngine
         [NonSerialized]
         private Vector3[] Positions = new Vector3[2];
 
-        public int positionCount
-        {
-            get => Positions.Length;
-            set => Array.Resize(ref Positions, value);
-        }
-
         public void SetPosition(int index, Vector3 position) => Positions[index] = position;
     }
 
     public class ParticleSystem : Component
     {
-        [NonSerialized]
-        private bool Playing;
-
-        public bool isPlaying => Playing;
-
         public void Play() => Play(true);
-        public void Play(bool withChildren) => Playing = true;
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) => Playing = false;
-        public void Clear() { }
+        public void Play(bool withChildren) { }
     }
 
     public class LODGroup : Component
@@ -271,7 +239,6 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
