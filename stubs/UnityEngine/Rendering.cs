@@ -211,8 +211,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public void Play() => Play(true);
-        public void Play(bool withChildren) { }
+        // Draws nothing: playing leaves no state that the game reads.
+        public void Play() { }
     }
 
     public class LODGroup : Component
