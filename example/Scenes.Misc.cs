@@ -118,7 +118,8 @@ namespace Example
                 .AddTransition("Any", "Movement", "Movement")
                 .AddTransition("Any", "Turn", "Turn")
                 .AddExitTransition("Movement", "Idle")
-                .AddExitTransition("Turn", "Idle");
+                .AddExitTransition("Turn", "Idle")
+                .AddRootTurn("Turn", 90f, "TurnRightness");
             GameObject raptor = Make("Raptor", null, new Vector3(0f, 0f, 6f));
             Animator animator = Add<Animator>(raptor);
             animator.runtimeAnimatorController = raptorController;
@@ -126,7 +127,8 @@ namespace Example
             Watch(animator, "Raptor", () =>
             {
                 AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
-                return raptorStates.First(s => info.IsName(s)) + ", TurnRightness " + Format(animator.GetFloat("TurnRightness"));
+                return raptorStates.First(s => info.IsName(s)) + ", TurnRightness " + Format(animator.GetFloat("TurnRightness"))
+                    + ", heading " + Format(Mathf.Round(raptor.transform.eulerAngles.y / 15f) * 15f);
             });
 
             SkinnedMeshRenderer[] lods = { Add<SkinnedMeshRenderer>(Make("LOD0", raptor.transform)), Add<SkinnedMeshRenderer>(Make("LOD1", raptor.transform)) };

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Singleton that creates its own object the first time Instance is asked for and none exists.
+/// Singleton that creates its own object the first time its instance is asked for and none exists.
 /// </summary>
 public class AutoSingleton<T> : Singleton<T> where T : MonoBehaviour
 {
-    public static new T Instance
+    protected static T instance
     {
         get
         {
@@ -13,15 +13,7 @@ public class AutoSingleton<T> : Singleton<T> where T : MonoBehaviour
             {
                 new GameObject(typeof(T).Name).AddComponent<T>();
             }
-            return Singleton<T>.Instance;
+            return Instance;
         }
-    }
-
-    /// <summary>
-    /// Instance, under the name the subclasses use.
-    /// </summary>
-    protected static T instance
-    {
-        get { return Instance; }
     }
 }

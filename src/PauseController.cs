@@ -31,11 +31,6 @@ public static class PauseController
         StateChanged += InHandler;
     }
 
-    public static bool IsPaused()
-    {
-        return Paused;
-    }
-
     public static void AllowPause(bool InAllowed)
     {
         PauseAllowed = InAllowed;

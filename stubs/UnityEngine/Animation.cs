@@ -75,11 +75,9 @@ namespace UnityEngine
         internal string Name;
         internal float Length;
         internal float Time;
-        internal bool Loops;
 
         public bool IsName(string name) => name == Name || name.EndsWith("." + Name, StringComparison.Ordinal);
         public float normalizedTime => Length > 0f ? Time / Length : 1f;
-        public bool loop => Loops;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -100,6 +98,8 @@ namespace UnityEngine
             internal Vector3 RootVelocity;
             internal Vector3 RootVelocityAtOne;
             internal string RootBlendParameter;
+            internal float RootTurn;
+            internal string RootTurnParameter;
             internal readonly List<AnimationEvent> Events = new List<AnimationEvent>();
             internal readonly List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
         }
@@ -160,6 +160,16 @@ namespace UnityEngine
             return this;
         }
 
+        /// <summary>Host side: the root turn of a state's clips, in degrees a second about the object's up axis; with a
+        /// parameter, scaled by that float (a blend from a left turn at -1 to a right turn at 1).</summary>
+        public RuntimeAnimatorController AddRootTurn(string stateName, float degreesPerSecond, string parameter = null)
+        {
+            State state = FindState(stateName);
+            state.RootTurn = degreesPerSecond;
+            state.RootTurnParameter = parameter;
+            return this;
+        }
+
         /// <summary>Host side: a StateMachineBehaviour on a state.</summary>
         public RuntimeAnimatorController AddBehaviour(string stateName, StateMachineBehaviour behaviour)
         {
@@ -193,20 +203,22 @@ namespace UnityEngine
         [NonSerialized]
         private float BlendLeft;
 
-        public Quaternion deltaRotation => Quaternion.identity;
         [NonSerialized]
         private Vector3 RootDelta;
+        [NonSerialized]
+        private Quaternion RootTurn = Quaternion.identity;
+
+        /// <summary>This frame's root turn.</summary>
+        public Quaternion deltaRotation => RootTurn;
 
         /// <summary>Where this frame's root motion takes the object.</summary>
         public Vector3 rootPosition
         {
             get => transform.position + RootDelta;
-            set => transform.position = value;
         }
         public Quaternion rootRotation
         {
-            get => transform.rotation;
-            set => transform.rotation = value;
+            get => transform.rotation * RootTurn;
         }
 
         public void SetTrigger(string name) => Triggers.Add(name);
@@ -244,7 +256,7 @@ namespace UnityEngine
         private static AnimatorStateInfo Info(RuntimeAnimatorController.State state, float time) =>
             state == null ? new AnimatorStateInfo() : new AnimatorStateInfo
             {
-                Name = state.Name, Length = state.Length, Time = time, Loops = state.Loops
+                Name = state.Name, Length = state.Length, Time = time
             };
 
         private void EnsureState()
@@ -278,6 +290,8 @@ namespace UnityEngine
             Vector3 rootVelocity = Current.RootBlendParameter == null ? Current.RootVelocity
                 : Vector3.Lerp(Current.RootVelocity, Current.RootVelocityAtOne, GetFloat(Current.RootBlendParameter));
             RootDelta = transform.rotation * (rootVelocity * (Time.deltaTime * speed));
+            float turn = Current.RootTurnParameter == null ? Current.RootTurn : Current.RootTurn * GetFloat(Current.RootTurnParameter);
+            RootTurn = Quaternion.Euler(0f, turn * Time.deltaTime * speed, 0f);
             MoveRoot();
             FireEvents(Current, before, StateTime);
             foreach (StateMachineBehaviour b in Current.Behaviours.ToArray()) b.OnStateUpdate(this, Info(Current, StateTime), 0);
@@ -336,8 +350,13 @@ namespace UnityEngine
                     Engine.Call(mb, "OnAnimatorMove");
                 }
             }
-            if (!handled && applyRootMotion) transform.position = rootPosition;
+            if (!handled && applyRootMotion)
+            {
+                transform.position = rootPosition;
+                transform.rotation = rootRotation;
+            }
             RootDelta = Vector3.zero;
+            RootTurn = Quaternion.identity;
         }
 
         private void FireEvents(RuntimeAnimatorController.State state, float from, float to)

@@ -354,15 +354,7 @@ namespace UnityEngine
                 if (!optional) Debug.LogError("Method " + name + " not found on " + target);
                 return null;
             }
-            try
-            {
-                return m.Invoke(target, m.GetParameters().Length == 0 ? Array.Empty<object>() : new[] { value });
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException ?? e);
-                return null;
-            }
+            return Invoke(target, m, new[] { value });
         }
 
         /// <summary>Sends a message to every enabled, started-or-not script of an object (collisions, animation events).</summary>

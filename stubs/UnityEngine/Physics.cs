@@ -91,7 +91,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public Transform transform => collider != null ? collider.transform : null;
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
@@ -190,14 +189,6 @@ namespace UnityEngine
 
         /// <summary>The first hit of a ray, inflated by a radius for sphere casts.</summary>
         internal abstract bool Cast(Ray ray, float inflate, float maxDistance, out float distance, out Vector3 normal);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            if (!Cast(ray, 0f, maxDistance, out float d, out Vector3 n)) return false;
-            hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = this };
-            return true;
-        }
 
         internal bool IsActive => enabled && !IsDestroyed && gameObject != null && gameObject.IsLive && gameObject.activeInHierarchy;
 
@@ -449,10 +440,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
             Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Raycast(ray, out _, maxDistance, layerMask, queryTriggerInteraction);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

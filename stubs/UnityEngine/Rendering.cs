@@ -65,11 +65,6 @@ namespace UnityEngine
         private bool Playing;
 
         public bool isPlaying => Playing;
-        public float time
-        {
-            get => PlayedSeconds;
-            set => PlayedSeconds = value;
-        }
 
         public void Play()
         {
@@ -211,13 +206,10 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        // Draws nothing: playing leaves no state that the game reads.
-        public void Play() { }
     }
 
     public class LODGroup : Component
     {
-        public bool enabled { get; set; } = true;
     }
 
     public class TextMesh : Component

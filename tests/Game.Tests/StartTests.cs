@@ -70,13 +70,12 @@ namespace Game.Tests
 
             // The Home button pauses only once the fade up has finished.
             game.Run("0 home", 0.5f);
-            Assert.False(PauseController.IsPaused());
+            Assert.Equal(1f, Time.timeScale);
             game.Run("2.3 home", 1.5f);
             Assert.True(game.Logged("fade: black -> clear over 2.00 s"));
-            Assert.True(PauseController.IsPaused());
             Assert.Equal(0f, Time.timeScale);
             game.Run("0 home", 0.1f);
-            Assert.False(PauseController.IsPaused());
+            Assert.Equal(1f, Time.timeScale);
         }
     }
 }
