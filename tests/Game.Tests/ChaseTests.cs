@@ -1,24 +1,24 @@
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
     public class ChaseTests
     {
-        /// <summary>An orb and a sideways swing of the baton every 2 s, with A mashed in between to recharge.</summary>
-        private static string Swings(float from, float to)
+        /// <summary>An orb and a sideways swing of the baton.</summary>
+        internal static string Swing(double t) =>
+            At(t, "button Primary down") + At(t + 0.2, "controller 0 90 0") + At(t + 0.5, "controller 0 0 0") + At(t + 0.7, "button Primary up");
+
+        /// <summary>A swing every 2 s, with A mashed in between to recharge.</summary>
+        private static string Swings(double from, double to)
         {
-            StringBuilder script = new StringBuilder();
-            for (float t = from; t < to; t += 2f)
-            {
-                script.AppendLine($"{t} button Primary down\n{t + 0.2f} controller 0 90 0\n{t + 0.5f} controller 0 0 0\n{t + 0.7f} button Primary up");
-                for (float a = t + 0.95f; a < t + 1.8f; a += 0.3f) script.AppendLine($"{a} button Secondary down\n{a + 0.1f} button Secondary up");
-            }
-            return script.ToString();
+            string script = "";
+            for (double t = from; t < to; t += 2) script += Swing(t) + Mash(t + 0.95, t + 1.8);
+            return script;
         }
 
         private static T Root<T>(string scene) => SceneManager.GetSceneByName(scene).GetRootGameObjects()[0].GetComponent<T>();
@@ -52,7 +52,7 @@ namespace Game.Tests
             Assert.InRange(indicator.localPosition.y, 0.11f, 0.13f);
 
             game.Run(Swings(22f, 40f), 20f);
-            Assert.Equal(new Vector3(0f, 0.2f, 0f), indicator.localPosition, new Vector3Comparer(0.005f));
+            Assert.True(Vector3.Distance(new Vector3(0f, 0.2f, 0f), indicator.localPosition) <= 0.005f, indicator.localPosition.ToString("F3"));
             Assert.False(firstScenery.gameObject.activeSelf);
             Assert.True(game.IndexOf("SFX_Jeep Crash") < game.IndexOf("Chase Success"));
             Assert.Equal(1, SaveManager.LevelCompletedCount("JeepChase_S_01"));
@@ -142,14 +142,6 @@ namespace Game.Tests
             Assert.Equal(1, game.Host.Log.Count(line => line.Contains("SFX_HealthPickup")));
             game.Run("", 1f);
             Assert.False(pickup);
-        }
-
-        private sealed class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vector3>
-        {
-            private readonly float Tolerance;
-            public Vector3Comparer(float tolerance) { Tolerance = tolerance; }
-            public bool Equals(Vector3 a, Vector3 b) => (a - b).magnitude <= Tolerance;
-            public int GetHashCode(Vector3 v) => 0;
         }
     }
 }

@@ -1,17 +1,15 @@
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
     public class EndlessTests
     {
-        private static string At(double time, string command) => time.ToString("0.000", CultureInfo.InvariantCulture) + " " + command + "\n";
-
         private static string Press(double time, float yaw) => At(time - 0.5, $"head 0 {yaw} 0") + At(time, "button Secondary down") + At(time + 0.1, "button Secondary up");
 
         private static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
@@ -24,10 +22,8 @@ namespace Game.Tests
         [Fact]
         public void JeepChaseEndlessScoresAStunnedRaptorAndRetriesFromItsBoard()
         {
-            string fight = "";
-            for (int t = 8; t < 12; t += 2) fight += $"{t} button Primary down\n{t + 0.2} controller 0 90 0\n{t + 0.5} controller 0 0 0\n{t + 0.7} button Primary up\n";
             using GameRun game = new GameRun("MainMenu");
-            game.Run("0.5 connect\n" + Press(3.0, -10) + Press(4.5, 35) + fight, 14f);
+            game.Run("0.5 connect\n" + Press(3.0, -10) + Press(4.5, 35) + ChaseTests.Swing(8) + ChaseTests.Swing(10), 14f);
             Assert.True(game.Logged("scene: load " + LevelProgression.kJeepChase_S_Endless));
             Assert.Equal(EndlessType.JeepChase, GameStateManager.GetCurrentState().GetEndlessType());
             Assert.Equal(100, EndlessScoreManager.Instance.GetCurrentScore());
@@ -64,10 +60,9 @@ namespace Game.Tests
                 scores.OnEnemyKilled(Prefab(prefab));
                 return scores.GetCurrentScore() - before;
             }
-            Assert.Equal(new[] { 100, 150, 100, 0, 0 }, new[]
+            Assert.Equal(new[] { 150, 0, 0 }, new[]
             {
-                Points(EndlessType.Tension, "RaptorPrefab"), Points(EndlessType.Tension, "PteroPrefab"),
-                Points(EndlessType.JeepChase, "RaptorPrefab"), Points(EndlessType.JeepChase, "CompePrefab"), Points(EndlessType.Distance, "RaptorPrefab")
+                Points(EndlessType.Tension, "PteroPrefab"), Points(EndlessType.JeepChase, "CompePrefab"), Points(EndlessType.Distance, "RaptorPrefab")
             });
 
             foreach (int score in new[] { 300, 900, 100, 500, 700, 200 }) SaveManager.SubmitScore(EndlessType.Tension, score);

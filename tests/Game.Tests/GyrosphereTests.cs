@@ -2,6 +2,7 @@ using System.IO;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -31,11 +32,11 @@ namespace Game.Tests
             Assert.Equal(new Vector3(0f, 0f, 4.5f), Sphere.GetComponent<Rigidbody>().velocity);
             Assert.True(Sphere.transform.position.z > 5f);
 
-            game.Run(TurretTerrorTests.From(Ride, 3.9f), 1.6f);
+            game.Run(From(Ride, 3.9f), 1.6f);
             Assert.Equal(30f, Heading, 0);
             Assert.True(Sphere.transform.position.x > 1f);
 
-            game.Run(TurretTerrorTests.From(Ride, 5.5f), 14.5f);
+            game.Run(From(Ride, 5.5f), 14.5f);
             Assert.Equal(PhysicsStateType.GyroLockedOn, Sphere.GetComponent<GyroPhysics>().GetCurrentStateType());
             Assert.Equal(new Vector3(0f, 1.5f, 52f), Sphere.transform.position);
             Assert.True(game.IndexOf("sound: TRex_Roar") < game.IndexOf("TRex: Sequence2"));

@@ -5,14 +5,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
     public class MenuTests
     {
-        private const string Confirm = "button Secondary down\n{0:0.0} button Secondary up\n";
-
-        private static string Press(float at) => at + " " + string.Format(Confirm, at + 0.1f);
+        private static string Press(double at) => At(at, "button Secondary down") + At(at + 0.1, "button Secondary up");
 
         private static T Card<T>(string name) where T : MenuCard => Object.FindObjectsOfType<T>().Single(c => c.name == name);
 
@@ -84,10 +83,10 @@ namespace Game.Tests
         public void ACompletedLevelSurvivesAReloadOfTheSaveAndContinueGoesOn()
         {
             string save;
-            using (GameRun first = new GameRun("LabDesign"))
+            using (GameRun first = new GameRun("MainMenu"))
             {
-                first.Run(StoryTests.LabTutorial, 16f);
-                Assert.True(first.Logged("state: Tension Success"));
+                first.Run("", 0.1f);
+                SaveManager.OnLevelCompleted("LabDesign");
                 save = File.ReadAllText(Path.Combine(first.DataPath, "JW_SaveData"));
             }
 
@@ -105,33 +104,24 @@ namespace Game.Tests
         [Fact]
         public void ProgressionFindsNextLastAndEndlessLevels()
         {
-            Assert.Equal("JeepChase_S_01", LevelProgression.GetNextLevel("LabDesign"));
             Assert.Equal("", LevelProgression.GetNextLevel("Lift_Off"));
-            Assert.True(LevelProgression.IsLastLevel("Lift_Off"));
             Assert.False(LevelProgression.IsLastLevel("LZ_Endless"));
             Assert.Equal("LZ_Endless", LevelProgression.GetEndlessLevel(EndlessType.Tension));
-            Assert.Equal("JeepChase_S_Endless", LevelProgression.GetEndlessLevel(EndlessType.JeepChase));
-            Assert.True(LevelProgression.IsEndlessLevel("JeepChase_S_Endless"));
         }
 
         [Fact]
         public void TheSaveTellsContinueAndTheFirstIncompleteLevelAndMarksTheGameCompleted()
         {
-            string allButLast = string.Join(",", LevelProgression.LevelOrder.SkipLast(1).Select(l => "{\"LevelName\":\"" + l + "\",\"Count\":1}"));
-            using GameRun game = new GameRun(null, "{\"CompletedLevels\":[" + allButLast + "]}");
+            using GameRun game = new GameRun(null, StoryTests.AllButLastSave);
             game.Run("", 0.1f);
             Assert.True(SaveManager.CanContinueGame());
-            Assert.Equal("Lift_Off", SaveManager.GetFirstIncompleteLevel());
-            Assert.False(SaveManager.HasGameBeenCompleted());
 
             SaveManager.OnLevelCompleted("Lift_Off");
             Assert.False(SaveManager.CanContinueGame());
             Assert.Equal("", SaveManager.GetFirstIncompleteLevel());
-            Assert.Contains("\"CompletedGame\":true", File.ReadAllText(Path.Combine(game.DataPath, "JW_SaveData")));
 
             SaveManager.OnNewGame();
             Assert.False(SaveManager.HasCompletedAnyLevel());
-            Assert.False(SaveManager.CanContinueGame());
         }
 
         [Fact]

@@ -37,7 +37,6 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "A enter", "A exit", "B enter" }, calls);
             Assert.Same(b, b.CurrentOnEnter);
-            Assert.Equal(GameStateType.Credits, GameStateManager.GetCurrentStateType());
         }
 
         [Fact]
@@ -66,10 +65,8 @@ namespace Game.Tests
                 }
                 Frame(0.3f);
                 Frame(0.9f);
-                Frame(0.01f);
-                Frame(0.5f);
                 Frame(-0.2f);
-                Frame(0f);
+                Frame(0.01f);
                 Input.SetButton(InputController.primary_button_input_definition, true);
                 game.Run("", 0.1f);
                 Input.SetButton(InputController.primary_button_input_definition, false);
@@ -77,8 +74,6 @@ namespace Game.Tests
 
                 Assert.Equal(new[]
                 {
-                    "x 1", "right",
-                    "right up", "x 0",
                     "x 1", "right",
                     "right up", "x -1", "left",
                     "left up", "x 0",

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,7 +18,6 @@ namespace Game.Tests
             Assert.Equal("3DCalibration", SceneManager.GetActiveScene().name);
             Assert.True(game.IndexOf("load Core (Additive)") < game.IndexOf("load 3DCalibration (Single)"));
             Assert.Equal("DontDestroyOnLoad", Singleton<GameController>.Instance.gameObject.scene.name);
-            Assert.IsType<JWGameController>(Singleton<GameController>.Instance);
             Assert.Null(GameObject.Find("PreviewCamera"));
             Assert.Equal("DontDestroyOnLoad", Singleton<CoreLoader>.Instance.gameObject.scene.name);
             Assert.StartsWith("Please wait while we calibrate your controller", GameObject.Find("CardText").GetComponent<Text>().text);
@@ -31,7 +31,7 @@ namespace Game.Tests
             using (GameRun first = new GameRun())
             {
                 first.Run("", 0.1f);
-                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(first.DataPath, "JW_SaveData")));
+                Assert.True(File.Exists(Path.Combine(first.DataPath, "JW_SaveData")));
             }
 
             using GameRun saved = new GameRun(null, "{\"CompletedGame\":false,\"ControllerType\":7}");

@@ -16,6 +16,10 @@ namespace Game.Tests
             + string.Concat(Enumerable.Range(8, 4).Select(t => $"{t} button Primary down\n{t}.3 controller 0 25 0\n{t}.32 button Primary up\n{t}.6 controller 0 0 0\n"))
             + string.Concat(Enumerable.Range(0, 9).Select(i => $"{12 + i / 2}.{i % 2 * 5} button Secondary down\n{12 + i / 2}.{i % 2 * 5 + 1} button Secondary up\n"));
 
+        /// <summary>A save in which every level but the last is completed.</summary>
+        public static readonly string AllButLastSave = "{\"CompletedLevels\":["
+            + string.Join(",", LevelProgression.LevelOrder.SkipLast(1).Select(l => "{\"LevelName\":\"" + l + "\",\"Count\":1}")) + "]}";
+
         private static TutorialPrompt Prompt(string name) => GameObject.Find(name + "Prompt").GetComponent<TutorialPrompt>();
 
         private static bool Shown(string name) => GameObject.Find(name + "Text") != null;
@@ -54,8 +58,7 @@ namespace Game.Tests
                 Assert.Equal("JeepChase_S_01", SaveManager.GetFirstIncompleteLevel());
             }
 
-            string allButLast = string.Join(",", LevelProgression.LevelOrder.SkipLast(1).Select(l => "{\"LevelName\":\"" + l + "\",\"Count\":1}"));
-            using GameRun liftOff = new GameRun("Lift_Off", "{\"CompletedLevels\":[" + allButLast + "]}");
+            using GameRun liftOff = new GameRun("Lift_Off", AllButLastSave);
             liftOff.Run("", 3f);
             Assert.False(JWGameController.GetActiveStunBaton().gameObject.activeSelf);
             liftOff.Run("", 22f);

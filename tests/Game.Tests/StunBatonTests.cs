@@ -2,21 +2,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
     public class StunBatonTests
     {
-        private static string Mash(float from, float to)
-        {
-            string script = "";
-            for (float t = from; t < to; t += 0.3f)
-            {
-                script += $"{t:0.00} button Secondary down\n{t + 0.1f:0.00} button Secondary up\n";
-            }
-            return script;
-        }
-
         private static TurretTerrorGroundEnemy Raptor() => Object.FindObjectsOfType<TurretTerrorGroundEnemy>().First(d => d.name.StartsWith("Raptor"));
 
         [Fact]

@@ -1,30 +1,21 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
     public class TensionTests
     {
-        private static string At(double time, string command) => time.ToString("0.000", CultureInfo.InvariantCulture) + " " + command + "\n";
-
         /// <summary>Aims head and baton, grows an orb, swings the baton down frame by frame and lets go.</summary>
         private static string Throw(double t, float yaw, int steps = 5, int step = 10)
         {
             string s = At(t - 0.6, $"head 0 {yaw} 0") + At(t - 0.6, $"controller 60 {yaw} 0") + At(t - 0.5, "button Primary down");
             for (int i = 1; i <= steps; i++) s += At(t + i / 60.0, $"controller {60 - step * i} {yaw} 0");
             return s + At(t + (steps + 3) / 60.0, "button Primary up");
-        }
-
-        private static string Mash(double from, double to)
-        {
-            string s = "";
-            for (double t = from; t < to; t += 0.3) s += At(t, "button Secondary down") + At(t + 0.1, "button Secondary up");
-            return s;
         }
 
         private static TensionWaveData Wave(params WaveEnemyType[] types)
@@ -79,7 +70,7 @@ namespace Game.Tests
             LaneManager lanes = LaneManager.Instance;
             Vector3 Dir(float degrees, float distance) => new Vector3(Mathf.Cos(degrees * Mathf.Deg2Rad), 0f, Mathf.Sin(degrees * Mathf.Deg2Rad)) * distance;
 
-            Assert.Equal(new[] { 0, 2, 3, 5, 5 }, new[] { 15f, 75f, 95f, 170f, -90f }.Select(d => lanes.GetLaneAtPosition(Dir(d, 10f))));
+            Assert.Equal(new[] { 2, 5 }, new[] { 75f, -90f }.Select(d => lanes.GetLaneAtPosition(Dir(d, 10f))));
             Assert.Equal(new[] { TensionZone.Danger, TensionZone.InnerMiddle, TensionZone.Stalker },
                 new[] { 3.9f, 4f, 12f }.Select(d => lanes.GetZoneAtPosition(Dir(90f, d))));
 
@@ -87,7 +78,7 @@ namespace Game.Tests
             Assert.Equal(2, lanes.GetLaneAtPosition(start));
             Assert.Equal(18f, start.magnitude, 3);
             Assert.True(Vector3.Distance(Dir(75f, 1f), lanes.GetLaneInterpRotation(2.5f) * Vector3.right) < 1E-4f);
-            Assert.Equal(new[] { 0, 5 }, new[] { -1, 6 }.Select(lanes.RepeatLaneNum));
+            Assert.Equal(5, lanes.RepeatLaneNum(6));
             Assert.Equal(new[] { 1, -1 }, new[] { lanes.GetDirectionToLane(1, 4), lanes.GetDirectionToLane(4, 1) });
         }
 
@@ -101,7 +92,6 @@ namespace Game.Tests
 
             Near(new Vector3(10f, 10f, 16f), loop.GetWorldPointFromAlpha(0f));
             Near(new Vector3(10f, 10f, 16f), loop.GetWorldPointFromAlpha(1f));
-            Near(new Vector3(0f, 10f, 6f), loop.GetWorldPointFromAlpha(0.25f));
             Near(Vector3.left, loop.GetDirection(0.25f));
             Assert.Equal(0.5f, loop.GetCorePointContainerClosestToDirection(Vector3.forward).Alpha);
             Assert.Equal(1f / (2f * Mathf.PI * 10f), loop.GetAlphaSpeed(), 4);

@@ -3,6 +3,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -11,10 +12,6 @@ namespace Game.Tests
         private const string Turret = "0.5 connect\n1.0 controller 60 0 0\n2.0 button Primary down\n2.3 button Primary up\n2.6 dpad up\n2.8 dpad none\n"
             + "3.5 controller 60 -14 0\n3.5 head 4 -14 0\n3.6 button Primary down\n5.2 controller 60 0 0\n5.2 head 4 0 0\n"
             + "13.3 controller 60 -30 0\n13.3 head 0 -30 0\n15.0 controller 60 20 0\n15.0 head 12 20 0";
-
-        /// <summary>The commands of a script from one time on, for a run picked up where the last one stopped.</summary>
-        internal static string From(string script, float time) =>
-            string.Join("\n", script.Split('\n').Where(line => float.Parse(line.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture) >= time));
 
         private static TurretTerrorGroundEnemy Dino(string name) =>
             Object.FindObjectsOfType<TurretTerrorGroundEnemy>().First(d => d.name.StartsWith(name));
