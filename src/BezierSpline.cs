@@ -50,28 +50,12 @@ public class BezierSpline : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds a curve of unit steps along x after the last point; on an empty spline, the first
-    /// curve from the origin.
+    /// Gives an empty spline its first curve, unit steps along x from the origin.
     /// </summary>
     public void AddCurve()
     {
-        if (Points.Length == 0)
-        {
-            Points = new Vector3[] { Vector3.zero, Vector3.right, Vector3.right * 2f, Vector3.right * 3f };
-            Modes = new BezierControlPointMode[2];
-        }
-        else
-        {
-            Vector3 Last = Points[Points.Length - 1];
-            System.Array.Resize(ref Points, Points.Length + 3);
-            for (int i = 1; i <= 3; i++)
-            {
-                Points[Points.Length - 4 + i] = Last + Vector3.right * i;
-            }
-            System.Array.Resize(ref Modes, Modes.Length + 1);
-            Modes[Modes.Length - 1] = Modes[Modes.Length - 2];
-            EnforceMode(Points.Length - 4);
-        }
+        Points = new Vector3[] { Vector3.zero, Vector3.right, Vector3.right * 2f, Vector3.right * 3f };
+        Modes = new BezierControlPointMode[2];
 
         if (IsLoop)
         {
@@ -98,25 +82,15 @@ public class BezierSpline : MonoBehaviour
     {
         int Index = InCoreIndex * 3;
         Vector3 Delta = InLocalPoint - Points[Index];
-        if (IsLoop && (Index == 0 || Index == Points.Length - 1))
+        if (Index > 0)
         {
-            Points[1] += Delta;
-            Points[Points.Length - 2] += Delta;
-            Points[0] = InLocalPoint;
-            Points[Points.Length - 1] = InLocalPoint;
+            Points[Index - 1] += Delta;
         }
-        else
+        if (Index + 1 < Points.Length)
         {
-            if (Index > 0)
-            {
-                Points[Index - 1] += Delta;
-            }
-            if (Index + 1 < Points.Length)
-            {
-                Points[Index + 1] += Delta;
-            }
-            Points[Index] = InLocalPoint;
+            Points[Index + 1] += Delta;
         }
+        Points[Index] = InLocalPoint;
         EnforceMode(Index);
     }
 
@@ -137,17 +111,6 @@ public class BezierSpline : MonoBehaviour
     public void SetCorePointMode(int InCoreIndex, BezierControlPointMode InMode)
     {
         Modes[InCoreIndex] = InMode;
-        if (IsLoop)
-        {
-            if (InCoreIndex == 0)
-            {
-                Modes[Modes.Length - 1] = InMode;
-            }
-            else if (InCoreIndex == Modes.Length - 1)
-            {
-                Modes[0] = InMode;
-            }
-        }
         EnforceMode(InCoreIndex * 3);
     }
 

@@ -5,6 +5,5 @@ public enum EndlessType
 {
     None = 0,
     Tension,
-    JeepChase,
-    Distance
+    JeepChase
 }

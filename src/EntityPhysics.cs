@@ -91,54 +91,6 @@ public abstract class EntityPhysics : ActorPhysics
         }
     }
 
-    protected virtual void OnCollisionEnter(Collision InCollision)
-    {
-        if (CurrentState != null)
-        {
-            CurrentState.CollisionEnter(InCollision);
-        }
-    }
-
-    protected virtual void OnCollisionStay(Collision InCollision)
-    {
-        if (CurrentState != null)
-        {
-            CurrentState.CollisionStay(InCollision);
-        }
-    }
-
-    protected virtual void OnCollisionExit(Collision InCollision)
-    {
-        if (CurrentState != null)
-        {
-            CurrentState.CollisionExit(InCollision);
-        }
-    }
-
-    protected virtual void OnTriggerEnter(Collider InCollider)
-    {
-        if (CurrentState != null)
-        {
-            CurrentState.TriggerEnter(InCollider);
-        }
-    }
-
-    protected virtual void OnTriggerStay(Collider InCollider)
-    {
-        if (CurrentState != null)
-        {
-            CurrentState.TriggerStay(InCollider);
-        }
-    }
-
-    protected virtual void OnTriggerExit(Collider InCollider)
-    {
-        if (CurrentState != null)
-        {
-            CurrentState.TriggerExit(InCollider);
-        }
-    }
-
     /// <summary>
     /// The state is dropped without Exit: its game state subscriptions go, nothing else runs.
     /// </summary>

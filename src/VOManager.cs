@@ -29,18 +29,17 @@ public class VOManager : Singleton<VOManager>
         }
 
         PreChangeScene();
-        PlaySoundResult result = AudioManager.PlayFollowSound(InSoundGroup, GameController.GetAlpsHead());
-        if (result == null || result.ActingVariation == null)
+        PlaySoundResult Result = AudioManager.PlayFollowSound(InSoundGroup, GameController.GetAlpsHead());
+        if (Result == null || Result.ActingVariation == null)
         {
             return false;
         }
 
-        string line = InSoundGroup;
-        PlayingLine = line;
+        PlayingLine = InSoundGroup;
         PlayingPriority = InPriority;
-        result.ActingVariation.SoundFinished += () =>
+        Result.ActingVariation.SoundFinished += () =>
         {
-            if (PlayingLine == line)
+            if (PlayingLine == InSoundGroup)
             {
                 PlayingLine = null;
             }

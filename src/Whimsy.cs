@@ -9,9 +9,6 @@ public class Whimsy : MonoBehaviour
 
     public void TriggerWhimsy(WhimsyEventType InType, string InLabel)
     {
-        if (InType == WhimsyEventType.WhimsyTrigger)
-        {
-            OnTrigger.HandleWhimsyEvent(gameObject, this);
-        }
+        OnTrigger.HandleWhimsyEvent(gameObject, this);
     }
 }

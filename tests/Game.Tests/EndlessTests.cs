@@ -62,7 +62,7 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { 150, 0, 0 }, new[]
             {
-                Points(EndlessType.Tension, "PteroPrefab"), Points(EndlessType.JeepChase, "CompePrefab"), Points(EndlessType.Distance, "RaptorPrefab")
+                Points(EndlessType.Tension, "PteroPrefab"), Points(EndlessType.JeepChase, "CompePrefab"), Points(EndlessType.None, "RaptorPrefab")
             });
 
             foreach (int score in new[] { 300, 900, 100, 500, 700, 200 }) SaveManager.SubmitScore(EndlessType.Tension, score);
