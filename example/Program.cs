@@ -83,6 +83,7 @@ namespace Example
         private Color FadeFrom;
         private float FadeStart;
         private float FadeEnd;
+        private float? ApplyingTime;
 
         public Host(TextWriter output, int seed = 1)
         {
@@ -179,8 +180,6 @@ namespace Example
 
         private static Quaternion Euler(string[] w) => Quaternion.Euler(
             float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture));
-
-        private float? ApplyingTime;
 
         private void Print(string category, string text) => Print(category, text, ApplyingTime ?? Time.time);
 

@@ -7,7 +7,6 @@ namespace Example
 {
     public static partial class Scenes
     {
-        public const int GroundLayer = 8;
         public const int VehicleLayer = 10;
         public const string ChaseBase = "JeepChase_Base";
         public const float ChaseTileLength = 120f;
@@ -93,9 +92,7 @@ namespace Example
         {
             GameObject jeep = Make("Jeep");
             jeep.layer = VehicleLayer;
-            Rigidbody body = Add<Rigidbody>(jeep);
-            body.isKinematic = true;
-            body.useGravity = false;
+            AddKinematicBody(jeep);
             BoxCollider box = Add<BoxCollider>(jeep);
             box.center = new Vector3(0f, 0.75f, 0f);
             box.size = new Vector3(2f, 1.5f, 4f);
@@ -145,21 +142,20 @@ namespace Example
             if (pickup)
             {
                 GameObject pickupSpawner = Make("PickupSpawner", tile.transform, new Vector3(3f, 1f, 70f));
-                Add<PickupSpawner>(pickupSpawner, ("PickupPrefab", BuildPickupPrefab()));
-                Add<ChasePickupSpawnTrigger>(ChaseTrigger("PickupSpawnTrigger", tile, 30f), ("PickupSpawners", new[] { pickupSpawner.GetComponent<PickupSpawner>() }));
+                PickupSpawner spawner = Add<PickupSpawner>(pickupSpawner, ("PickupPrefab", BuildPickupPrefab()));
+                Add<ChasePickupSpawnTrigger>(ChaseTrigger("PickupSpawnTrigger", tile, 30f), ("PickupSpawners", new[] { spawner }));
             }
             if (runner)
             {
                 GameObject enemySpawner = Make("EnemySpawner", tile.transform, new Vector3(10f, 1f, 85f));
                 enemySpawner.transform.localScale = new Vector3(2f, 2f, 2f);
-                Add<EnemySpawner>(enemySpawner, ("EnemyPrefab", BuildRaptorRunnerPrefab()), ("NumToSpawn", 1));
-                Add<ChaseRunnerSpawnTrigger>(ChaseTrigger("RunnerSpawnTrigger", tile, 40f), ("EnemySpawners", new[] { enemySpawner.GetComponent<EnemySpawner>() }));
+                EnemySpawner spawner = Add<EnemySpawner>(enemySpawner, ("EnemyPrefab", BuildRaptorRunnerPrefab()), ("NumToSpawn", 1));
+                Add<ChaseRunnerSpawnTrigger>(ChaseTrigger("RunnerSpawnTrigger", tile, 40f), ("EnemySpawners", new[] { spawner }));
             }
             if (voiceLine)
             {
-                UnityEngine.Events.UnityEvent events = new UnityEngine.Events.UnityEvent();
-                events.AddPersistentCall(ChaseVO("HoldOnVO", tile.transform, "VO_ChaseHoldOn"), "TriggerPlayMediumPriority");
-                Add<ChaseBasicTrigger>(ChaseTrigger("HoldOnTrigger", tile, 100f), ("Events", events));
+                PlayVO holdOn = ChaseVO("HoldOnVO", tile.transform, "VO_ChaseHoldOn");
+                Add<ChaseBasicTrigger>(ChaseTrigger("HoldOnTrigger", tile, 100f), ("Events", Calls(holdOn, "TriggerPlayMediumPriority")));
             }
             if (teleport)
             {
@@ -213,9 +209,7 @@ namespace Example
         {
             GameObject runner = Prefab(name);
             runner.layer = DinoLayer;
-            Rigidbody body = Add<Rigidbody>(runner);
-            body.isKinematic = true;
-            body.useGravity = false;
+            AddKinematicBody(runner);
             SphereCollider collider = Add<SphereCollider>(runner);
             collider.center = new Vector3(0f, radius + 0.1f, 0f);
             collider.radius = radius;

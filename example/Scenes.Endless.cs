@@ -70,10 +70,10 @@ namespace Example
             Add<HorizontalLayoutGroup>(deck.gameObject).spacing = CardSpacing;
             MakeTextCard(deck, TextMenuCardType.EndlessRetry);
             MakeTextCard(deck, TextMenuCardType.EndlessGoToMainMenu);
-            Add<EndlessEndGamePanel>(endGame.gameObject, ("Leaderboard", board));
+            EndlessEndGamePanel endGamePanel = Add<EndlessEndGamePanel>(endGame.gameObject, ("Leaderboard", board));
             endGame.gameObject.SetActive(false);
 
-            EndlessPanelManager panelManager = Add<EndlessPanelManager>(panels, ("EndGamePanel", endGame.GetComponent<EndlessEndGamePanel>()));
+            EndlessPanelManager panelManager = Add<EndlessPanelManager>(panels, ("EndGamePanel", endGamePanel));
             Set(state, "EndlessPanelManager", panelManager);
         }
 

@@ -180,7 +180,7 @@ namespace Example
             Add<BoxCollider>(ground).size = new Vector3(40f, 1f, 40f);
 
             GameObject explosion = Prefab("DroneExplosion");
-            Add<ParticleSystem>(explosion);
+            ParticleSystem explosionSystem = Add<ParticleSystem>(explosion);
             GameObject follow = Make("FollowPoint", null, new Vector3(0f, 2f, 5f));
             GameObject drone = Make("PowerupDrone", null, new Vector3(3f, 3f, 8f));
             Add<Rigidbody>(drone).isKinematic = true;
@@ -190,7 +190,7 @@ namespace Example
             trigger.isTrigger = true;
             trigger.size = new Vector3(0.6f, 0.4f, 0.6f);
             Add<PowerupDrone>(drone, ("FollowPoint", follow.transform), ("Leaners", new[] { body.transform }),
-                ("DieHitLayer", (LayerMask)(1 << GroundLayer)), ("ExplosionPrefab", explosion.GetComponent<ParticleSystem>()),
+                ("DieHitLayer", (LayerMask)(1 << GroundLayer)), ("ExplosionPrefab", explosionSystem),
                 ("DieFallHeightCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, -0.2f), new Keyframe(1f, 1f))));
 
             Watch(drone, "Drone", () => drone.transform.position.ToString("F1"), 0.5f);

@@ -32,9 +32,7 @@ namespace Example
             for (int i = 0; i < entries.Length; i++)
             {
                 object indicator = Activator.CreateInstance(indicatorType);
-                Set(indicator, "ControllerStatus", Enum.Parse(statusType, entries[i].Status));
-                Set(indicator, "Image", new Sprite { name = entries[i].Sprite });
-                Set(indicator, "Text", entries[i].Text);
+                SetFields(indicator, ("ControllerStatus", Enum.Parse(statusType, entries[i].Status)), ("Image", new Sprite { name = entries[i].Sprite }), ("Text", entries[i].Text));
                 indicators.SetValue(indicator, i);
             }
             Add<BatteryDisplayController>(display, ("Indicators", indicators), ("ControllerText", text),

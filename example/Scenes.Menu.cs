@@ -84,11 +84,6 @@ namespace Example
             return textCard;
         }
 
-        private static void SetFields(object target, params (string Field, object Value)[] fields)
-        {
-            foreach ((string field, object value) in fields) Set(target, field, value);
-        }
-
         private static LevelMenuCard MakeLevelCard(MenuCardDeck deck, LevelType level, InfoHex hexPrefab)
         {
             (GameObject card, (string, object)[] outline) = MakeCard(level + "Card", deck.transform);
@@ -183,7 +178,6 @@ namespace Example
             AddCoreLoader();
             GameStateCredits state = Add<GameStateCredits>(Make("GameStateCredits"));
             state.type = GameStateType.Credits;
-            state.menuPlaylist = AudioManager.MusicPlaylist.MenuPlaylist;
 
             CreditsScriptableObject data = ScriptableObject.CreateInstance<CreditsScriptableObject>();
             data.name = "Credits";

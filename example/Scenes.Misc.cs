@@ -24,9 +24,6 @@ namespace Example
             EngineHost.RegisterScene(DebugTools, BuildDebugTools);
         }
 
-        /// <summary>Core's eye cameras see as far as the level's vistas.</summary>
-        private static void AddFarClipExtender(GameObject alpsHead) => alpsHead.AddComponent<FarClipExtender>();
-
         /// <summary>Prints a value each time it changes, looked at no more often than every interval seconds, while its owner lives.</summary>
         private static void Watch(UnityEngine.Object owner, string label, Func<string> read, float interval = 0f)
         {
@@ -143,14 +140,13 @@ namespace Example
                 .AddState("Run", 4f, true).AddEvent("Run", 2f, "PlayEvent");
             AudioSource buttonLight = Add<AudioSource>(Make("ConveyorButton", conveyor.transform, new Vector3(0.5f, 1f, 0f)));
             buttonLight.clip = AudioClip.Create("ConveyorButtonLight", 0.5f);
-            UnityEngine.Events.UnityEvent lightButton = new UnityEngine.Events.UnityEvent();
-            lightButton.AddPersistentCall(buttonLight, "Play");
-            Add<AnimationTimelineEvent>(conveyor, ("timelineEvents", lightButton));
+            Add<AnimationTimelineEvent>(conveyor, ("timelineEvents", Calls(buttonLight, "Play")));
 
             GameObject bigGuy = Make("BigGuy", null, new Vector3(-3f, 0f, 4f));
-            Add<BoxCollider>(bigGuy).isTrigger = true;
+            BoxCollider bigBox = Add<BoxCollider>(bigGuy);
+            bigBox.isTrigger = true;
             bigGuy.AddComponent<Guy>();
-            bigGuy.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+            bigBox.size = new Vector3(2f, 2f, 2f);
             GameObject smallGuy = Make("SmallGuy", null, new Vector3(-3f, 3f, 4f));
             Add<BoxCollider>(smallGuy).size = new Vector3(0.5f, 0.5f, 0.5f);
             Add<Rigidbody>(smallGuy);

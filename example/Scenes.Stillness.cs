@@ -84,8 +84,7 @@ namespace Example
         private static object Threshold(float warnThreshold, float failThreshold)
         {
             object threshold = Activator.CreateInstance(typeof(GameStateStillness).GetNestedType("StillnessThreshold", BindingFlags.NonPublic));
-            Set(threshold, "warnThreshold", warnThreshold);
-            Set(threshold, "failThreshold", failThreshold);
+            SetFields(threshold, ("warnThreshold", warnThreshold), ("failThreshold", failThreshold));
             return threshold;
         }
 
@@ -97,9 +96,7 @@ namespace Example
             for (int i = 0; i < steps.Length; i++)
             {
                 object step = Activator.CreateInstance(stepType, true);
-                Set(step, "AnimStepBehaviour", steps[i].Behaviour);
-                Set(step, "DoPassFailCheck", steps[i].DoPassFailCheck);
-                Set(step, "ShowWarnings", steps[i].ShowWarnings);
+                SetFields(step, ("AnimStepBehaviour", steps[i].Behaviour), ("DoPassFailCheck", steps[i].DoPassFailCheck), ("ShowWarnings", steps[i].ShowWarnings));
                 array.SetValue(step, i);
             }
             return array;

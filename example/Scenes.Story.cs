@@ -118,7 +118,7 @@ namespace Example
             GameStateRemote remote = Add<GameStateRemote>(Make("GameStateRemote"));
 
             GameObject ground = Make("Ground");
-            ground.layer = ArenaGroundLayer;
+            ground.layer = GroundLayer;
             BoxCollider groundBox = Add<BoxCollider>(ground);
             groundBox.size = new Vector3(40f, 1f, 40f);
             groundBox.center = new Vector3(0f, -0.5f, 0f);

@@ -44,7 +44,7 @@ namespace Example
             BuildHealthMeters(turret);
 
             GameObject lanes = Make("LaneManager");
-            Add<LaneManager>(lanes, ("NumLanes", 6), ("DegreeRange", 180f));
+            LaneManager laneManager = Add<LaneManager>(lanes, ("NumLanes", 6), ("DegreeRange", 180f));
             Vector3[] hidingSpots = { new Vector3(-7f, 0f, 9f), new Vector3(7f, 0f, 9f), new Vector3(0f, 0f, 13f), new Vector3(-10f, 0f, 6f), new Vector3(10f, 0f, 6f) };
             foreach (Vector3 p in hidingSpots) Make("HidingSpot", lanes.transform, p).AddComponent<TensionHidingSpot>();
             Vector3[] diePoints = { new Vector3(-15f, 0f, 22f), new Vector3(15f, 0f, 22f), new Vector3(0f, 0f, 26f) };
@@ -76,8 +76,7 @@ namespace Example
                     OverrideSpawnPoint = e.Type == WaveEnemyType.Ptero ? sky : e.Type == WaveEnemyType.IRex ? irexSpawn : null
                 }).ToArray();
                 data[w] = new TensionWaveData { StartVO = w == 0 ? startVO : null, EndVO = clearedVO };
-                Set(data[w], "WaveEnemies", enemies);
-                Set(data[w], "SpawnCooldownTimeRange", new FloatRange(1.5f, 2.5f));
+                SetFields(data[w], ("WaveEnemies", enemies), ("SpawnCooldownTimeRange", new FloatRange(1.5f, 2.5f)));
             }
             if (endless == EndlessType.None)
             {
@@ -87,16 +86,15 @@ namespace Example
 
             TensionWaveManager waveManager = Add<TensionWaveManager>(waveObject,
                 ("RaptorPrefab", BuildDinoPrefab<TensionRaptor, TensionRaptorPhysics>("Raptor", WaveEnemyType.Raptor, EnemyAttack.HurtLevel.Severe,
-                    ("EnemyType", WaveEnemyType.Raptor), ("GrowlSoundGroupName", "SFX_Raptor_Growl"), ("CalloutChancePerSecond", 0.3f), ("PounceRayCheckLayer", (LayerMask)(1 << ArenaGroundLayer)))),
+                    ("GrowlSoundGroupName", "SFX_Raptor_Growl"), ("CalloutChancePerSecond", 0.3f), ("PounceRayCheckLayer", (LayerMask)(1 << GroundLayer)))),
                 ("CompePrefab", BuildDinoPrefab<TensionCompe, TensionCompePhysics>("Compy", WaveEnemyType.Compe, EnemyAttack.HurtLevel.Mild,
-                    ("EnemyType", WaveEnemyType.Compe), ("GrowlSoundGroupName", "SFX_Compe_Growl"), ("PounceRayCheckLayer", (LayerMask)(1 << ArenaGroundLayer)))),
+                    ("GrowlSoundGroupName", "SFX_Compe_Growl"), ("PounceRayCheckLayer", (LayerMask)(1 << GroundLayer)))),
                 ("PteroPrefab", BuildPteroPrefab()),
                 ("IrexPrefab", BuildIrexPrefab()),
-                ("GroundStickLayer", (LayerMask)(1 << ArenaGroundLayer)),
+                ("GroundStickLayer", (LayerMask)(1 << GroundLayer)),
                 ("Waves", data));
-            Vector3[] spawns = { new Vector3(-5f, 0.5f, 20f), new Vector3(5f, 0.5f, 20f), new Vector3(0f, 0.5f, 21f) };
-            foreach (Vector3 p in spawns) Make("SpawnPoint", waveObject.transform, p).AddComponent<SpawnPoint>();
-            WatchTension(stateObject, lanes.GetComponent<LaneManager>(), waveManager);
+            AddSpawnPoints(waveObject.transform);
+            WatchTension(stateObject, laneManager, waveManager);
         }
 
         /// <summary>
@@ -151,7 +149,7 @@ namespace Example
             Set(loop, "Swoops", swoops);
             Set(anchor, "Swoops", swoops);
             loopObject.SetActive(true);
-            Add<FlightSplineGroup>(group, ("Loops", new[] { loop }), ("Swoops", swoops), ("Anchors", new[] { anchor }));
+            Add<FlightSplineGroup>(group, ("Loops", new[] { loop }));
         }
 
         /// <summary>A swoop of one curve, inactive until its endpoints are set.</summary>
@@ -180,16 +178,14 @@ namespace Example
             GameObject ptero = Prefab("Ptero");
             ptero.layer = DinoLayer;
             Add<SphereCollider>(ptero).radius = 1f;
-            Rigidbody body = Add<Rigidbody>(ptero);
-            body.isKinematic = true;
-            body.useGravity = false;
+            AddKinematicBody(ptero);
             ptero.AddComponent<AirActorAIInput>();
             ptero.AddComponent<TensionPteroPhysics>();
-            Add<TensionPtero>(ptero, ("EnemyType", WaveEnemyType.Ptero));
+            TensionPtero enemy = Add<TensionPtero>(ptero, ("EnemyType", WaveEnemyType.Ptero));
             Add<Animator>(ptero).runtimeAnimatorController = controller;
             Add<EnemyAttack>(ptero, ("MinDamagePerHit", 10), ("MaxDamagePerHit", 16), ("HurtAmount", EnemyAttack.HurtLevel.Severe), ("HapticID", HapticFeedbackID.JW_Hit));
             Add<SkinnedMeshRenderer>(Prefab("Mesh", ptero.transform)).sharedMaterial = new Material((Shader)null) { name = "PteroSkin" };
-            return ptero.GetComponent<TensionPtero>();
+            return enemy;
         }
 
         /// <summary>
@@ -234,9 +230,7 @@ namespace Example
             GameObject irex = Prefab("IRex");
             Prefab("Body", irex.transform).transform.localPosition = new Vector3(0f, 0f, 9f);
             Prefab("AttackGameMarker", irex.transform).transform.localPosition = new Vector3(0f, 2f, 4.5f);
-            Rigidbody body = Add<Rigidbody>(irex);
-            body.isKinematic = true;
-            body.useGravity = false;
+            AddKinematicBody(irex);
             Add<Animator>(irex).runtimeAnimatorController = controller;
             HierarchyMarker marker = new HierarchyMarker();
             Set(marker, "Path", "AttackGameMarker");
@@ -246,12 +240,13 @@ namespace Example
             return rex;
         }
 
+        private static readonly string[] PteroAnimations = { "Fly", "Swoop", "Attack", "HitReact" };
+
         /// <summary>What the player sees change with no text or sound: the baton's charges, each dino in the lanes (what it
         /// does, where, its animation), each ptero's flight and the IRex's state.</summary>
         private static void WatchTension(GameObject level, LaneManager lanes, TensionWaveManager waves)
         {
-            Watch(level, "Baton charges", () => JWGameController.GetActiveStunBaton().GetChargeCount()
-                + (JWGameController.GetActiveStunBaton().HasActiveLightOrb() ? ", orb held" : ""));
+            WatchBatonCharges(level);
             HashSet<Enemy> watched = new HashSet<Enemy>();
             Watch(waves, "Enemies", () =>
             {
@@ -281,7 +276,5 @@ namespace Example
                 return null;
             });
         }
-
-        private static readonly string[] PteroAnimations = { "Fly", "Swoop", "Attack", "HitReact" };
     }
 }

@@ -9,9 +9,6 @@ namespace Example
 {
     public static partial class Scenes
     {
-        /// <summary>The layer of the arena's ground, which dinos are snapped to and stand on.</summary>
-        public const int ArenaGroundLayer = 8;
-
         /// <summary>
         /// The player stands by the turret at the middle of the arena; the dinos come in from the spawn points beyond
         /// the outer ring, two waves of them; the last wave's end succeeds the level. The level's scripts need Core from
@@ -71,10 +68,9 @@ namespace Example
             GameObject waves = Make("WaveManager");
             Add<TurretTerrorWaveManager>(waves,
                 ("RaptorPrefab", raptor), ("CompePrefab", compy),
-                ("GroundStickLayer", (LayerMask)(1 << ArenaGroundLayer)),
+                ("GroundStickLayer", (LayerMask)(1 << GroundLayer)),
                 ("Waves", new[] { first, last }));
-            Vector3[] spawns = { new Vector3(-5f, 0.5f, 20f), new Vector3(5f, 0.5f, 20f), new Vector3(0f, 0.5f, 21f) };
-            foreach (Vector3 p in spawns) Make("SpawnPoint", waves.transform, p).AddComponent<SpawnPoint>();
+            AddSpawnPoints(waves.transform);
         }
 
         /// <summary>The player's health: a panel with its percentage before the eyes, and a bar on the turret.</summary>
@@ -103,8 +99,7 @@ namespace Example
             Animator fold = turret.GetComponent<Animator>();
             Watch(turret, "Turret", () => TurretStates.First(n => fold.GetCurrentAnimatorStateInfo(0).IsName(n))
                 + (Object.FindObjectOfType<Crosshair>() != null ? ", crosshair shown" : ""));
-            Watch(level, "Baton charges", () => JWGameController.GetActiveStunBaton().GetChargeCount()
-                + (JWGameController.GetActiveStunBaton().HasActiveLightOrb() ? ", orb held" : ""));
+            WatchBatonCharges(level);
             HashSet<TurretTerrorGroundEnemy> watched = new HashSet<TurretTerrorGroundEnemy>();
             Watch(lanes, "Dinos in the arena", () =>
             {
@@ -119,6 +114,17 @@ namespace Example
             });
         }
 
+        /// <summary>The baton's charge pips, and whether an orb is held.</summary>
+        private static void WatchBatonCharges(GameObject level) => Watch(level, "Baton charges", () => JWGameController.GetActiveStunBaton().GetChargeCount()
+            + (JWGameController.GetActiveStunBaton().HasActiveLightOrb() ? ", orb held" : ""));
+
+        /// <summary>The ground dinos' spawn points, beyond the outer ring.</summary>
+        private static void AddSpawnPoints(Transform parent)
+        {
+            Vector3[] spawns = { new Vector3(-5f, 0.5f, 20f), new Vector3(5f, 0.5f, 20f), new Vector3(0f, 0.5f, 21f) };
+            foreach (Vector3 p in spawns) Make("SpawnPoint", parent, p).AddComponent<SpawnPoint>();
+        }
+
         private static TurretTerrorWaveData Wave(PlayVO startVO, PlayVO endVO, params (WaveEnemyType Type, int Courage)[] enemies)
         {
             TurretTerrorWaveEnemyData[] data = new TurretTerrorWaveEnemyData[enemies.Length];
@@ -127,8 +133,7 @@ namespace Example
                 data[i] = new TurretTerrorWaveEnemyData { EnemyType = enemies[i].Type, StartCourage = enemies[i].Courage };
             }
             TurretTerrorWaveData wave = new TurretTerrorWaveData { StartVO = startVO, EndVO = endVO };
-            Set(wave, "WaveEnemies", data);
-            Set(wave, "SpawnCooldownTimeRange", new FloatRange(1.5f, 2.5f));
+            SetFields(wave, ("WaveEnemies", data), ("SpawnCooldownTimeRange", new FloatRange(1.5f, 2.5f)));
             return wave;
         }
 
@@ -173,7 +178,7 @@ namespace Example
                 ("turretHeading", headingStick.transform),
                 ("turretHeadingRotation", headingBall.transform),
                 ("anim", anim),
-                ("AimRaycastingMask", (LayerMask)((1 << ArenaGroundLayer) | (1 << DinoLayer))),
+                ("AimRaycastingMask", (LayerMask)((1 << GroundLayer) | (1 << DinoLayer))),
                 ("FireRaycastMask", (LayerMask)(1 << DinoLayer)),
                 ("DartHitEffectPrefab", dartHit),
                 ("rotationSpeed", 4f),
@@ -188,7 +193,7 @@ namespace Example
         internal static void BuildArenaGround()
         {
             GameObject ground = Make("Ground");
-            ground.layer = ArenaGroundLayer;
+            ground.layer = GroundLayer;
             ground.isStatic = true;
             BoxCollider groundBox = Add<BoxCollider>(ground);
             groundBox.size = new Vector3(80f, 1f, 80f);
@@ -203,10 +208,10 @@ namespace Example
             GameObject growl = Prefab(name + "Growl");
             AudioSource growlSource = Add<AudioSource>(growl);
             growlSource.loop = true;
-            return BuildDinoPrefab<TEnemy, TPhysics>(name, type, hurt, ("EnemyType", type), ("LoopGrowlPrefab", growlSource));
+            return BuildDinoPrefab<TEnemy, TPhysics>(name, type, hurt, ("LoopGrowlPrefab", growlSource));
         }
 
-        /// <summary>A ground dino of any mode, its enemy component given these fields.</summary>
+        /// <summary>A ground dino of any mode, its enemy component given its type and these fields.</summary>
         internal static Enemy BuildDinoPrefab<TEnemy, TPhysics>(string name, WaveEnemyType type, EnemyAttack.HurtLevel hurt, params (string Field, object Value)[] enemyFields)
             where TEnemy : Enemy where TPhysics : EntityPhysics
         {
@@ -260,11 +265,11 @@ namespace Example
             dino.AddComponent<ActorAIInput>();
             EntitySettings settings = new EntitySettings
             {
-                GroundCheckRayLayer = 1 << ArenaGroundLayer,
-                GroundCheckSphereLayer = 1 << ArenaGroundLayer
+                GroundCheckRayLayer = 1 << GroundLayer,
+                GroundCheckSphereLayer = 1 << GroundLayer
             };
             Add<TPhysics>(dino, ("EntityPhysicsSettings", settings));
-            Add<TEnemy>(dino, enemyFields);
+            Set(Add<TEnemy>(dino, enemyFields), "EnemyType", type);
             Add<Animator>(dino).runtimeAnimatorController = controller;
             Add<EnemyAttack>(dino, ("MinDamagePerHit", 8), ("MaxDamagePerHit", 13), ("HurtAmount", hurt), ("HapticID", HapticFeedbackID.JW_Hit));
             Add<SkinnedMeshRenderer>(Prefab("Mesh", dino.transform)).sharedMaterial = new Material((Shader)null) { name = name + "Skin" };

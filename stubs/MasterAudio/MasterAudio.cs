@@ -94,7 +94,7 @@ namespace DarkTonic.MasterAudio
                     + PlaylistController.Instances.Count + ".");
                 return;
             }
-            PlaylistController.Instances[0].ChangePlaylist(playlistName, playFirstClip);
+            PlaylistController.Instances[0].ChangePlaylist(playlistName);
         }
     }
 
@@ -121,6 +121,7 @@ namespace DarkTonic.MasterAudio
 
         internal Transform ObjectToFollow;
         private bool Following;
+        private bool WasPlaying;
 
         internal AudioSource VarAudio => GetComponent<AudioSource>();
         internal bool IsPlaying => VarAudio.isPlaying;
@@ -135,7 +136,7 @@ namespace DarkTonic.MasterAudio
             EngineHost.Report("sound", transform.parent.name + (follow ? " following " : " at ") + (sourceTrans != null ? sourceTrans.name : "listener"));
         }
 
-        public void Stop()
+        internal void Stop()
         {
             VarAudio.Stop();
             EngineHost.Report("sound", "stop " + transform.parent.name);
@@ -148,8 +149,6 @@ namespace DarkTonic.MasterAudio
             SoundFinished?.Invoke();
             SoundFinished = null;
         }
-
-        private bool WasPlaying;
 
         private void LateUpdate()
         {
@@ -191,7 +190,7 @@ namespace DarkTonic.MasterAudio
 
         private void OnDestroy() => Instances.Remove(this);
 
-        internal void ChangePlaylist(string playlistName, bool playFirstClip)
+        internal void ChangePlaylist(string playlistName)
         {
             MasterAudio.Playlist playlist = MasterAudio.FindPlaylist(playlistName);
             if (playlist == null)
@@ -201,17 +200,12 @@ namespace DarkTonic.MasterAudio
             }
             CurrentPlaylist = playlist;
             EngineHost.Report("music", "playlist " + playlistName);
-            if (playFirstClip) PlaySong(0);
+            PlaySong(0);
         }
 
         private void PlaySong(int index)
         {
             SongTime = 0f;
-            if (CurrentPlaylist.MusicSettings.Count == 0)
-            {
-                CurrentSongName = null;
-                return;
-            }
             SongIndex = index % CurrentPlaylist.MusicSettings.Count;
             CurrentSongName = CurrentPlaylist.MusicSettings[SongIndex].name;
             EngineHost.Report("music", "song " + CurrentSongName);
@@ -220,12 +214,6 @@ namespace DarkTonic.MasterAudio
         public void FadeToVolume(float targetVolume, float fadeTime)
         {
             EngineHost.Report("music", "fade to " + targetVolume.ToString("0.##") + " over " + fadeTime.ToString("0.##") + " s");
-            if (fadeTime <= 0f)
-            {
-                PlaylistVolume = targetVolume;
-                FadeElapsed = -1f;
-                return;
-            }
             FadeFrom = PlaylistVolume;
             FadeTo = targetVolume;
             FadeSeconds = fadeTime;

@@ -21,7 +21,7 @@ public static class VRSEFirmwareFilename
 
 public class OTAPlugin : MonoBehaviour
 {
-    public const int ErrorCodeDeviceNotFound = 1;
+    private const int ErrorCodeDeviceNotFound = 1;
     private const string DfuDeviceName = "DfuTarg";
     private const string DfuDeviceAddress = "C4:7F:51:0A:3E:92";
     private const float FindSeconds = 1f, ScanSeconds = 2f, ConnectSeconds = 0.5f, FlashSeconds = 5f;

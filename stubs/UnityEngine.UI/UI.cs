@@ -18,9 +18,8 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
 
-        public RectTransform rectTransform => transform as RectTransform ?? (RectTransform)gameObject.AddComponent(typeof(RectTransform));
+        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public class Text : Graphic
@@ -52,7 +51,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
         /// <summary>A click runs onClick while the button is active, enabled and interactable.</summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (enabled && gameObject.activeInHierarchy && interactable) onClick.Invoke();
         }
@@ -92,7 +91,7 @@ namespace UnityEngine.UI
             List<RaycastResult> found = new List<RaycastResult>();
             foreach (Graphic g in GetComponentsInChildren<Graphic>())
             {
-                if (!g.raycastTarget || !g.enabled) continue;
+                if (!g.enabled) continue;
                 RectTransform rt = g.rectTransform;
                 Vector3 normal = rt.forward;
                 float denom = Vector3.Dot(ray.direction, normal);

@@ -3,6 +3,6 @@ namespace UnityEngine.VR
 {
     public static class VRDevice
     {
-        public static bool isPresent { get; set; }
+        public static bool isPresent => false;
     }
 }

@@ -36,7 +36,7 @@ public class iTween : MonoBehaviour
         return hash;
     }
 
-    /// <summary>Moves the object's position (or local position with "islocal") to the given "x", "y" and "z".</summary>
+    /// <summary>Moves the object's position to the given "x", "y" and "z".</summary>
     public static void MoveTo(GameObject target, Hashtable args) => Launch(target, "move", args);
 
     /// <summary>Turns the object by the given "x", "y" and "z" degrees about its own axes; "looptype" "loop" turns it again
@@ -72,24 +72,12 @@ public class iTween : MonoBehaviour
         tween.Delay = tween.Args.Contains("delay") ? Convert.ToSingle(tween.Args["delay"]) : 0f;
     }
 
-    private bool IsLocal => Args.Contains("islocal") && (bool)Args["islocal"];
-
-    private Vector3 Position
-    {
-        get => IsLocal ? transform.localPosition : transform.position;
-        set
-        {
-            if (IsLocal) transform.localPosition = value;
-            else transform.position = value;
-        }
-    }
-
     private void Begin()
     {
         switch (Type)
         {
             case "move":
-                From = Position;
+                From = transform.position;
                 To = From;
                 break;
             case "rotateadd":
@@ -121,7 +109,7 @@ public class iTween : MonoBehaviour
         switch (Type)
         {
             case "move":
-                Position = Vector3.LerpUnclamped(From, To, eased);
+                transform.position = Vector3.LerpUnclamped(From, To, eased);
                 break;
             case "rotateadd":
                 transform.Rotate(To * (eased - Done));
@@ -151,7 +139,7 @@ public class iTween : MonoBehaviour
         if (Args.Contains("oncomplete"))
         {
             GameObject receiver = Args.Contains("oncompletetarget") ? (GameObject)Args["oncompletetarget"] : gameObject;
-            receiver.SendMessage((string)Args["oncomplete"], Args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
+            receiver.SendMessage((string)Args["oncomplete"], null, SendMessageOptions.DontRequireReceiver);
         }
     }
 
