@@ -2,6 +2,7 @@
 // (states with a length, transitions on triggers, bools or exit time, animation events, StateMachineBehaviours).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -59,7 +60,6 @@ namespace UnityEngine
             }
             return last.value;
         }
-
     }
 
     public class AnimationEvent
@@ -212,14 +212,8 @@ namespace UnityEngine
         public Quaternion deltaRotation => RootTurn;
 
         /// <summary>Where this frame's root motion takes the object.</summary>
-        public Vector3 rootPosition
-        {
-            get => transform.position + RootDelta;
-        }
-        public Quaternion rootRotation
-        {
-            get => transform.rotation * RootTurn;
-        }
+        public Vector3 rootPosition => transform.position + RootDelta;
+        public Quaternion rootRotation => transform.rotation * RootTurn;
 
         public void SetTrigger(string name) => Triggers.Add(name);
         public void ResetTrigger(string name) => Triggers.Remove(name);
@@ -232,7 +226,7 @@ namespace UnityEngine
         }
         public float GetFloat(string name) => Floats.TryGetValue(name, out float f) ? f : 0f;
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        public void Play(string stateName)
         {
             EnsureState();
             RuntimeAnimatorController.State target = runtimeAnimatorController?.FindState(stateName);
@@ -241,7 +235,7 @@ namespace UnityEngine
                 Debug.LogWarning("Animator.Play: state " + stateName + " could not be found");
                 return;
             }
-            EnterState(target, normalizedTime * target.Length);
+            EnterState(target, 0f);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -370,25 +364,20 @@ namespace UnityEngine
                 if (!crossed) continue;
                 foreach (Component c in gameObject.Components.ToArray())
                 {
-                    if (c is MonoBehaviour mb && mb.EnabledState && Engine.HasMethod(mb, e.functionName))
-                    {
-                        System.Reflection.MethodInfo m = Engine.FindMethod(mb.GetType(), e.functionName);
-                        ParameterInfoArg(m, e, out object arg);
-                        Engine.Call(mb, e.functionName, arg);
-                    }
+                    MethodInfo m = c is MonoBehaviour mb && mb.EnabledState ? Engine.FindMethod(c.GetType(), e.functionName) : null;
+                    if (m != null) Engine.Invoke(c, m, EventArgument(m, e));
                 }
             }
         }
 
-        private static void ParameterInfoArg(System.Reflection.MethodInfo m, AnimationEvent e, out object arg)
+        private static object EventArgument(MethodInfo m, AnimationEvent e)
         {
-            arg = null;
-            if (m.GetParameters().Length == 0) return;
-            Type p = m.GetParameters()[0].ParameterType;
-            if (p == typeof(AnimationEvent)) arg = e;
-            else if (p == typeof(int)) arg = e.intParameter;
-            else if (p == typeof(string)) arg = e.stringParameter;
+            ParameterInfo[] p = m.GetParameters();
+            if (p.Length == 0) return null;
+            Type t = p[0].ParameterType;
+            if (t == typeof(AnimationEvent)) return e;
+            if (t == typeof(int)) return e.intParameter;
+            return t == typeof(string) ? e.stringParameter : null;
         }
     }
-
 }

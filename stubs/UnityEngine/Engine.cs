@@ -49,7 +49,7 @@ namespace UnityEngine
         public static void Step() => Engine.Step();
 
         /// <summary>The inspector changed a value of an object: OnValidate, as in the editor.</summary>
-        public static void Validate(Object target) => Engine.InvokeByName(target, "OnValidate", null, optional: true);
+        public static void Validate(Object target) => Engine.Call(target, "OnValidate");
 
         /// <summary>The editor's scene view draws once: OnDrawGizmos to every live, active script.</summary>
         public static void DrawGizmos()
@@ -76,7 +76,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
         internal static readonly List<SceneData> LoadedScenes = new List<SceneData>();
         internal static SceneData ActiveScene;
-        internal static SceneData PersistentScene;
+        private static SceneData PersistentScene;
         private static SceneData BuildingScene;
         private static readonly List<(string, LoadSceneMode, int)> PendingLoads = new List<(string, LoadSceneMode, int)>();
 
@@ -216,8 +216,7 @@ namespace UnityEngine
             return c;
         }
 
-        private static bool CanReceiveMessages(GameObject go) =>
-            DeferDepth == 0 && !DeferredSet.Contains(go) && go.IsLive && go.activeInHierarchy;
+        private static bool CanReceiveMessages(GameObject go) => CanReceiveMessagesIgnoringActive(go) && go.activeInHierarchy;
 
         /// <summary>Awake (once) and OnEnable for a component whose object is live and active.</summary>
         private static void Awaken(Component c)
@@ -234,12 +233,14 @@ namespace UnityEngine
                 AwokenComponents.Add(b);
                 if (b is MonoBehaviour) Call(b, "Awake");
             }
-            if (b.IsDestroyed || !b.gameObject.activeInHierarchy) return;
-            if (b.enabled && !b.EnabledState)
-            {
-                b.EnabledState = true;
-                Call(b, "OnEnable");
-            }
+            if (!b.IsDestroyed && b.gameObject.activeInHierarchy) Enable(b);
+        }
+
+        private static void Enable(Behaviour b)
+        {
+            if (!b.enabled || b.EnabledState) return;
+            b.EnabledState = true;
+            if (b is MonoBehaviour) Call(b, "OnEnable");
         }
 
         internal static void OnActivationChanged(GameObject go, bool nowActive)
@@ -284,12 +285,8 @@ namespace UnityEngine
         {
             GameObject go = b.gameObject;
             if (go == null || !CanReceiveMessages(go) || !b.Awoken) return;
-            if (b.enabled && !b.EnabledState)
-            {
-                b.EnabledState = true;
-                if (b is MonoBehaviour) Call(b, "OnEnable");
-            }
-            else if (!b.enabled && b.EnabledState)
+            if (b.enabled) Enable(b);
+            else if (b.EnabledState)
             {
                 b.EnabledState = false;
                 if (b is MonoBehaviour) Call(b, "OnDisable");
@@ -319,42 +316,34 @@ namespace UnityEngine
         internal static bool HasMethod(Component c, string name) => FindMethod(c.GetType(), name) != null;
 
         /// <summary>Sends a message; an exception is logged as Unity does, and the loop goes on.</summary>
-        internal static object Call(object target, string name, params object[] args)
+        internal static void Call(object target, string name, object arg = null)
         {
             MethodInfo m = FindMethod(target.GetType(), name);
-            if (m == null) return null;
-            return Invoke(target, m, args);
+            if (m != null) Invoke(target, m, arg);
         }
 
-        private static object Invoke(object target, MethodInfo m, object[] args)
+        internal static void Invoke(object target, MethodInfo m, object arg)
         {
-            int count = m.GetParameters().Length;
-            object[] actual = count == 0 ? Array.Empty<object>() : new[] { args.Length > 0 ? args[0] : null };
+            object[] actual = m.GetParameters().Length == 0 ? Array.Empty<object>() : new[] { arg };
             try
             {
                 object result = m.Invoke(target, actual);
                 if (result is IEnumerator routine && target is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator))
                 {
-                    return mb.StartCoroutine(routine);
+                    mb.StartCoroutine(routine);
                 }
-                return result;
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e);
-                return null;
             }
         }
 
-        internal static object InvokeByName(object target, string name, object value, bool optional = false)
+        internal static void InvokeByName(object target, string name, object value)
         {
             MethodInfo m = FindMethod(target.GetType(), name);
-            if (m == null)
-            {
-                if (!optional) Debug.LogError("Method " + name + " not found on " + target);
-                return null;
-            }
-            return Invoke(target, m, new[] { value });
+            if (m == null) Debug.LogError("Method " + name + " not found on " + target);
+            else Invoke(target, m, value);
         }
 
         /// <summary>Sends a message to every enabled, started-or-not script of an object (collisions, animation events).</summary>
@@ -388,7 +377,7 @@ namespace UnityEngine
             PendingDestroy.Add(obj);
         }
 
-        internal static void DestroyNow(Object obj)
+        private static void DestroyNow(Object obj)
         {
             if (obj.IsDestroyed) return;
             if (obj is GameObject go)
@@ -483,18 +472,6 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            if (original is ScriptableObject asset)
-            {
-                ScriptableObject copy = (ScriptableObject)Activator.CreateInstance(asset.GetType(), true);
-                Serializer.CopyFields(asset, copy, new Dictionary<Object, Object>());
-                copy.name = asset.name + "(Clone)";
-                Assets.Add(copy);
-                return copy;
-            }
-            if (!(original is GameObject) && !(original is Component))
-            {
-                return original;
-            }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject clone;
@@ -511,7 +488,7 @@ namespace UnityEngine
                 }
                 clone.name = source.name + "(Clone)";
                 clone.transform.localScale = source.transform.localScale;
-                if (parent != null && !position.HasValue && !worldSpace)
+                if (parent != null && !worldSpace)
                 {
                     clone.transform.SetParent(parent, false);
                     clone.transform.localPosition = source.transform.localPosition;
@@ -543,8 +520,6 @@ namespace UnityEngine
             {
                 RectTransform rect = new RectTransform();
                 copy.ReplaceTransform(rect);
-                rect.pivot = sourceRect.pivot;
-                rect.anchoredPosition = sourceRect.anchoredPosition;
                 rect.sizeDelta = sourceRect.sizeDelta;
             }
             map[source.transform] = copy.transform;
@@ -572,7 +547,7 @@ namespace UnityEngine
         /// <summary>A load asked for in one frame happens at the start of the next, as in Unity.</summary>
         internal static void QueueLoad(string nameOrPath, LoadSceneMode mode) => PendingLoads.Add((nameOrPath, mode, Time.frameCount));
 
-        internal static string ShortName(string nameOrPath)
+        private static string ShortName(string nameOrPath)
         {
             string n = nameOrPath;
             int slash = n.LastIndexOf('/');
@@ -591,7 +566,7 @@ namespace UnityEngine
             return null;
         }
 
-        internal static void ProcessSceneLoads()
+        private static void ProcessSceneLoads()
         {
             while (PendingLoads.Count > 0 && PendingLoads[0].Item3 < Time.frameCount)
             {
@@ -770,14 +745,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (SceneData scene in LoadedScenes.ToArray())
-            {
-                foreach (GameObject root in scene.Roots.ToArray()) DestroyNow(root);
-            }
-            if (PersistentScene != null)
-            {
-                foreach (GameObject root in PersistentScene.Roots.ToArray()) DestroyNow(root);
-            }
             foreach (GameObject go in AllObjects.ToArray()) DestroyNow(go);
             foreach (ScriptableObject asset in Assets.ToArray()) DestroyNow(asset);
             SceneBuilders.Clear();

@@ -12,41 +12,30 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
             using MemoryStream stream = new MemoryStream();
-            using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
+            using (Utf8JsonWriter writer = new Utf8JsonWriter(stream))
             {
                 WriteObject(writer, obj, 0);
             }
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            object result = Activator.CreateInstance(type, true);
-            FromJsonOverwrite(json, result);
-            return result;
-        }
-
-        private static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
+            if (string.IsNullOrEmpty(json)) return default;
+            object result = Activator.CreateInstance(typeof(T), true);
             using JsonDocument doc = JsonDocument.Parse(json);
-            ReadObject(doc.RootElement, objectToOverwrite);
+            ReadObject(doc.RootElement, result);
+            return (T)result;
         }
-
-        private static IEnumerable<FieldInfo> Fields(Type type) => Serializer.SerializedFields(type);
 
         private static void WriteObject(Utf8JsonWriter writer, object obj, int depth)
         {
             writer.WriteStartObject();
-            foreach (FieldInfo f in Fields(obj.GetType()))
+            foreach (FieldInfo f in Serializer.SerializedFields(obj.GetType()))
             {
                 writer.WritePropertyName(f.Name);
                 WriteValue(writer, f.GetValue(obj), f.FieldType, depth + 1);
@@ -92,7 +81,7 @@ namespace UnityEngine
                 writer.WriteNumber("instanceID", value is Object o && o ? o.InstanceId : 0);
                 writer.WriteEndObject();
             }
-            else if (value == null || depth > 7)
+            else if (value == null || depth > Serializer.MaxDepth)
             {
                 writer.WriteStartObject();
                 writer.WriteEndObject();
@@ -106,7 +95,7 @@ namespace UnityEngine
         private static void ReadObject(JsonElement element, object target)
         {
             if (element.ValueKind != JsonValueKind.Object) return;
-            foreach (FieldInfo f in Fields(target.GetType()))
+            foreach (FieldInfo f in Serializer.SerializedFields(target.GetType()))
             {
                 if (!element.TryGetProperty(f.Name, out JsonElement value)) continue;
                 if (typeof(Object).IsAssignableFrom(f.FieldType)) continue;

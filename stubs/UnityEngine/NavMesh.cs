@@ -1,14 +1,12 @@
 // Stand-in for Unity's navigation, plain: there is no baked mesh; the walkable ground is the top of the colliders on static
 // objects, and an agent moves its transform straight toward its destination at its speed.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public float distance { get; set; }
         public bool hit { get; set; }
     }
 
@@ -34,7 +32,7 @@ namespace UnityEngine
                 if (d <= maxDistance && d < best)
                 {
                     best = d;
-                    hit = new NavMeshHit { position = p, distance = d, hit = true };
+                    hit = new NavMeshHit { position = p, hit = true };
                 }
             }
             return hit.hit;
@@ -46,7 +44,7 @@ namespace UnityEngine
     public class NavMeshAgent : Behaviour
     {
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
+        private const float AngularSpeed = 120f;
         public bool updateRotation { get; set; } = true;
         [NonSerialized]
         private Vector3? Destination;
@@ -101,7 +99,7 @@ namespace UnityEngine
             {
                 Quaternion look = Quaternion.LookRotation(flat);
                 float angle = Quaternion.Angle(transform.rotation, look);
-                float turn = angularSpeed * Time.deltaTime;
+                float turn = AngularSpeed * Time.deltaTime;
                 transform.rotation = angle <= turn ? look : Quaternion.Slerp(transform.rotation, look, turn / angle);
             }
         }

@@ -216,11 +216,9 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>(false);
             return all.Length > 0 ? all[0] : default;
         }
 
@@ -258,19 +256,10 @@ namespace UnityEngine
         {
             foreach (GameObject go in Engine.LiveObjects())
             {
-                if (!go.activeInHierarchy) continue;
-                if (name.Contains("/"))
-                {
-                    if (go.transform.GetPath().EndsWith(name.TrimStart('/'), StringComparison.Ordinal)) return go;
-                }
-                else if (go.name == name)
-                {
-                    return go;
-                }
+                if (go.activeInHierarchy && go.name == name) return go;
             }
             return null;
         }
-
     }
 
     public class Component : Object
@@ -337,16 +326,13 @@ namespace UnityEngine
         internal virtual void OnEnabledSet()
         {
         }
-
     }
 
     public class MonoBehaviour : Behaviour
     {
-
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
-
     }
 
     public class ScriptableObject : Object
@@ -358,8 +344,8 @@ namespace UnityEngine
             ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(type, true);
             asset.name = "";
             Engine.RegisterAsset(asset);
-            Engine.InvokeByName(asset, "Awake", null, optional: true);
-            Engine.InvokeByName(asset, "OnEnable", null, optional: true);
+            Engine.Call(asset, "Awake");
+            Engine.Call(asset, "OnEnable");
             return asset;
         }
     }

@@ -22,9 +22,7 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
         FreezePositionY = 4,
-        FreezePositionZ = 8,
         FreezeRotation = 112
     }
 
@@ -42,6 +40,7 @@ namespace UnityEngine
             LayerNames[4] = "Water";
             LayerNames[5] = "UI";
             LayerNames[8] = "Ground";
+            LayerNames[11] = "DeadDino";
         }
 
         public int value
@@ -83,9 +82,7 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     public class Collision
@@ -134,9 +131,7 @@ namespace UnityEngine
             if (isKinematic) return;
             float dt = Time.fixedDeltaTime;
             if (useGravity) v += Physics.gravity * dt;
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
             if ((constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation) w = Vector3.zero;
             velocity = v;
             AngularVelocity = w;
@@ -149,15 +144,9 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
+        public PhysicMaterial material { get; set; }
 
         protected Collider() { Physics.Register(this); }
-
-        public PhysicMaterial material
-        {
-            get => sharedMaterial;
-            set => sharedMaterial = value;
-        }
 
         public Rigidbody attachedRigidbody
         {
@@ -442,12 +431,8 @@ namespace UnityEngine
             Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            List<RaycastHit> hits = CastAll(ray, 0f, maxDistance, layerMask, queryTriggerInteraction);
-            hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
-            return hits.Count > 0;
-        }
+            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
+            SphereCast(ray, 0f, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
 
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -487,7 +472,7 @@ namespace UnityEngine
         }
 
         /// <summary>Overlap of two colliders, from each one's point nearest the other's.</summary>
-        private static bool Overlaps(Collider a, Collider b, out Vector3 point, out Vector3 normal)
+        private static bool Overlaps(Collider a, Collider b, out Vector3 normal)
         {
             Vector3 ca = a.WorldCenter();
             Vector3 onB = b.ClosestPoint(ca);
@@ -497,7 +482,6 @@ namespace UnityEngine
                 onB = b.ClosestPoint(onA);
                 onA = a.ClosestPoint(onB);
             }
-            point = onB;
             normal = (ca - onB).sqrMagnitude > 1E-10f ? (ca - onB).normalized : (ca - b.WorldCenter()).normalized;
             return (onA - onB).magnitude <= 1E-3f;
         }
@@ -505,12 +489,7 @@ namespace UnityEngine
         /// <summary>One fixed step of contact detection: enter, stay and exit messages.</summary>
         internal static void Simulate()
         {
-            Colliders.RemoveAll(c => c.IsDestroyed);
-            List<Collider> active = new List<Collider>();
-            foreach (Collider c in Colliders)
-            {
-                if (c.IsActive) active.Add(c);
-            }
+            List<Collider> active = new List<Collider>(Active(AllLayers, QueryTriggerInteraction.UseGlobal));
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < active.Count; i++)
             {
@@ -519,25 +498,25 @@ namespace UnityEngine
                     Collider a = active[i], b = active[j];
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if (ra == null && rb == null || ra == rb) continue;
-                    if (!Overlaps(a, b, out Vector3 point, out Vector3 normal)) continue;
+                    if (!Overlaps(a, b, out Vector3 normal)) continue;
                     (Collider, Collider) pair = a.InstanceId < b.InstanceId ? (a, b) : (b, a);
                     now.Add(pair);
                     bool entered = !Touching.Contains(pair);
-                    Notify(a, b, entered ? "Enter" : "Stay", point, normal);
+                    Notify(a, b, entered ? "Enter" : "Stay", normal);
                 }
             }
             foreach ((Collider, Collider) pair in Touching)
             {
                 if (!now.Contains(pair) && !pair.Item1.IsDestroyed && !pair.Item2.IsDestroyed)
                 {
-                    Notify(pair.Item1, pair.Item2, "Exit", pair.Item1.WorldCenter(), Vector3.zero);
+                    Notify(pair.Item1, pair.Item2, "Exit", Vector3.zero);
                 }
             }
             Touching.Clear();
             Touching.UnionWith(now);
         }
 
-        private static void Notify(Collider a, Collider b, string phase, Vector3 point, Vector3 normal)
+        private static void Notify(Collider a, Collider b, string phase, Vector3 normal)
         {
             Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
             if (a.isTrigger || b.isTrigger)
@@ -548,12 +527,12 @@ namespace UnityEngine
             }
             bool dynamicA = ra != null && !ra.isKinematic, dynamicB = rb != null && !rb.isKinematic;
             if (!dynamicA && !dynamicB) return;
-            Send(a, ra, "OnCollision" + phase, MakeCollision(b, point, normal));
-            Send(b, rb, "OnCollision" + phase, MakeCollision(a, point, -normal));
+            Send(a, ra, "OnCollision" + phase, MakeCollision(b, normal));
+            Send(b, rb, "OnCollision" + phase, MakeCollision(a, -normal));
         }
 
-        private static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal) =>
-            new Collision { collider = other, contacts = new[] { new ContactPoint { point = point, normal = normal, otherCollider = other } } };
+        private static Collision MakeCollision(Collider other, Vector3 normal) =>
+            new Collision { collider = other, contacts = new[] { new ContactPoint { normal = normal } } };
 
         private static void Send(Collider self, Rigidbody body, string message, object arg)
         {

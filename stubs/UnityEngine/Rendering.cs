@@ -8,21 +8,29 @@ namespace UnityEngine
     {
         internal override void OnEnabledSet() => EngineHost.Report("camera", name + (enabled ? " on" : " off"));
 
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView { get; } = 60f;
         public float farClipPlane { get; set; } = 1000f;
-        public float aspect { get; set; } = 16f / 9f;
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public int pixelWidth => (int)(Screen.width * rect.width);
-        public int pixelHeight => (int)(Screen.height * rect.height);
+        public float aspect => (float)pixelWidth / pixelHeight;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+
+        /// <summary>Half the width and height of the view at depth 1.</summary>
+        private Vector2 HalfView
+        {
+            get
+            {
+                float halfHeight = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+                return new Vector2(halfHeight * aspect, halfHeight);
+            }
+        }
 
         /// <summary>Viewport coordinates of a world point: (0,0) bottom left, (1,1) top right, z the depth.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float halfWidth = halfHeight * aspect;
+            Vector2 half = HalfView;
             if (Mathf.Abs(local.z) < 1E-6f) return new Vector3(0.5f, 0.5f, local.z);
-            return new Vector3(0.5f + local.x / (local.z * halfWidth) * 0.5f, 0.5f + local.y / (local.z * halfHeight) * 0.5f, local.z);
+            return new Vector3(0.5f + local.x / (local.z * half.x) * 0.5f, 0.5f + local.y / (local.z * half.y) * 0.5f, local.z);
         }
 
         public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
@@ -31,9 +39,8 @@ namespace UnityEngine
 
         public Ray ViewportPointToRay(Vector3 position)
         {
-            float halfHeight = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float halfWidth = halfHeight * aspect;
-            Vector3 local = new Vector3((position.x - 0.5f) * 2f * halfWidth, (position.y - 0.5f) * 2f * halfHeight, 1f);
+            Vector2 half = HalfView;
+            Vector3 local = new Vector3((position.x - 0.5f) * 2f * half.x, (position.y - 0.5f) * 2f * half.y, 1f);
             return new Ray(transform.position, transform.rotation * local);
         }
 
@@ -116,14 +123,11 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> Colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
 
-        public Shader shader { get; set; }
-
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             foreach (KeyValuePair<string, Color> p in source.Colors) Colors[p.Key] = p.Value;
             foreach (KeyValuePair<string, float> p in source.Floats) Floats[p.Key] = p.Value;
             mainTexture = source.mainTexture;
@@ -149,12 +153,7 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh sharedMesh { get; set; }
-        public Mesh mesh
-        {
-            get => sharedMesh;
-            set => sharedMesh = value;
-        }
+        public Mesh mesh { get; set; }
     }
 
     public class Renderer : Component
@@ -176,11 +175,6 @@ namespace UnityEngine
                     sharedMaterial = InstanceMaterial;
                 }
                 return InstanceMaterial;
-            }
-            set
-            {
-                InstanceMaterial = value;
-                sharedMaterial = value;
             }
         }
 
@@ -246,5 +240,4 @@ namespace UnityEngine
     {
         public GUIStyleState normal { get; set; } = new GUIStyleState();
     }
-
 }

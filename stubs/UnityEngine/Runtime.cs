@@ -74,7 +74,6 @@ namespace UnityEngine
         public static bool isEditor { get; set; }
         public static bool isPlaying => true;
         public static bool isMobilePlatform => !isEditor;
-
     }
 
     /// <summary>The device's language, with the values Unity gives them.</summary>
@@ -172,11 +171,10 @@ namespace UnityEngine
         private static int Level = 2;
         public static readonly string[] names = { "Low", "Medium", "High" };
 
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
+        public static void SetQualityLevel(int index)
         {
             Level = Mathf.Clamp(index, 0, names.Length - 1);
             EngineHost.Report("quality", names[Level]);
         }
-
     }
 }

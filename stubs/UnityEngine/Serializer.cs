@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Assembly EngineAssembly = typeof(Object).Assembly;
-        private const int MaxDepth = 7;
+        internal const int MaxDepth = 7;
 
         private static bool IsEngineType(Type t) => t.Assembly == EngineAssembly;
 

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Transform and RectTransform: a hierarchy of local positions, rotations and scales.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -75,23 +74,11 @@ namespace UnityEngine
 
         public Vector3 lossyScale => Parent == null ? LocalScl : Vector3.Scale(Parent.lossyScale, LocalScl);
 
-        public Vector3 forward
-        {
-            get => rotation * Vector3.forward;
-            set => rotation = Quaternion.LookRotation(value);
-        }
+        public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = Quaternion.FromToRotation(Vector3.right, value);
-        }
+        public Vector3 right => rotation * Vector3.right;
 
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
@@ -184,8 +171,6 @@ namespace UnityEngine
             return current;
         }
 
-        internal string GetPath() => Parent == null ? name : Parent.GetPath() + "/" + name;
-
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
@@ -227,7 +212,7 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; } = new Vector2(0.5f, 0.5f);
         /// <summary>With the anchors together at the parent's pivot, the local position in the rect's plane.</summary>
         public Vector2 anchoredPosition
         {
@@ -260,6 +245,5 @@ namespace UnityEngine
 
         /// <summary>Anchors that sit together: the rect is the size delta around the pivot.</summary>
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
     }
 }
