@@ -19,7 +19,7 @@ namespace Example
             (EndlessType.JeepChase, new[] { (WaveEnemyType.Raptor, 100), (WaveEnemyType.TRex, 500) }),
         };
 
-        /// <summary>Five waves of raptors and compys; past the last, the waves from the second on come again.</summary>
+        /// <summary>Five waves of raptors and compys; past the last, the waves from the third on come again.</summary>
         private static void BuildLZEndless() => BuildTensionLevel(LevelProgression.kLZ_Endless, AudioManager.MusicPlaylist.MusicPlaylist_Tension_Endless, EndlessType.Tension,
             new[] { (WaveEnemyType.Raptor, 0) },
             new[] { (WaveEnemyType.Raptor, 0), (WaveEnemyType.Compe, 0) },
@@ -27,7 +27,7 @@ namespace Example
             new[] { (WaveEnemyType.Raptor, 0), (WaveEnemyType.Raptor, 0) },
             new[] { (WaveEnemyType.Compe, 0), (WaveEnemyType.Raptor, 0) });
 
-        /// <summary>The two stages taken in turn, each laid after the last, a wave on each; past the last wave, they all come again.</summary>
+        /// <summary>The two stages taken in turn, each laid after the last, a wave on each; past the last wave, the waves from the second on come again.</summary>
         private static void BuildJeepChaseEndless() => BuildChaseLevel(AudioManager.MusicPlaylist.MusicPlaylist_JC_Endless, false, EndlessType.JeepChase,
             new[] { "JeepChase_A_1", "JeepChase_B_1", "JeepChase_A_1", "JeepChase_B_1", "JeepChase_A_1", "JeepChase_B_1", "JeepChase_A_1", "JeepChase_B_1" },
             new[] { (WaveEnemyType.Raptor, -1), (WaveEnemyType.Raptor, -1) },

@@ -325,7 +325,7 @@ public class ChaseWaveManager : WaveManager
         if (WaveIndex >= Waves.Length && State.IsEndless())
         {
             // cycle waves if we are in endless mode.
-            WaveIndex = Mathf.Max(0, Waves.Length - EndlessWaveCycle - 1);
+            WaveIndex = Mathf.Max(0, Waves.Length - EndlessWaveCycle);
         }
 
         bool bCanFail = State.CanFail();                    // if we can fail, we check to see how many times we'll advance the wave

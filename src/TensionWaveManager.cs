@@ -31,9 +31,9 @@ public class TensionWaveManager : WaveManager
 		GameStateBase State = GameStateManager.GetCurrentState();
 
 		// Endless mode jumps back near the end. Example: 10 waves and a cycle of 3 restart at
-		// index 6, replaying indices 6 to 9; Max keeps short lists at 0.
+		// index 7, replaying indices 7 to 9; Max keeps short lists at 0.
 		if (CurrentWave >= Waves.Length && State.IsEndless())
-		{ CurrentWave = Mathf.Max(0, Waves.Length - EndlessWaveCycle - 1); }
+		{ CurrentWave = Mathf.Max(0, Waves.Length - EndlessWaveCycle); }
 
 		// Outside endless mode, running past the last wave does nothing.
 		if (CurrentWave < Waves.Length)

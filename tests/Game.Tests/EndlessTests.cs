@@ -69,12 +69,12 @@ namespace Game.Tests
             Assert.Equal(new[] { 900, 700, 500, 300, 200 }, SaveManager.GetLeaderboardScores(EndlessType.Tension));
             Assert.Equal(new[] { 0, 0, 0, 0, 0 }, SaveManager.GetLeaderboardScores(EndlessType.JeepChase));
 
-            // Past the last of its five waves, an endless level goes back to the second.
+            // Past the last of its five waves, an endless level goes back to the third.
             state.SetEndlessType(EndlessType.Tension);
             FieldInfo current = typeof(WaveManager).GetField("CurrentWave", BindingFlags.NonPublic | BindingFlags.Instance);
             current.SetValue(waves, 5);
             waves.SpawnNextWave();
-            Assert.Equal(2, current.GetValue(waves));
+            Assert.Equal(3, current.GetValue(waves));
         }
     }
 }
