@@ -311,6 +311,7 @@ public abstract class ChaseRunner : ChaseEnemy
         else
         {
             GetChaseBehavior().InHitReact = true;
+            ActiveRecoverRoutine = StartCoroutine(RecoverFromProjectileHit());
         }
     }
 

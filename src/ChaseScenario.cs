@@ -102,10 +102,15 @@ public class ChaseScenario : Singleton<ChaseScenario>
         if (SuccessPlayAudio)
         {
             var Result = AudioManager.PlayRadioSound(SuccessAudioGroup);
-            if (Result.ActingVariation != null)
+            if (Result != null && Result.ActingVariation != null)
             {
                 // The wait below only ends when this callback sets SuccessAudioFinished.
                 Result.ActingVariation.SoundFinished += OnSuccessAudioFinished;
+            }
+            else
+            {
+                // No sound plays, so there is nothing to wait for.
+                SuccessAudioFinished = true;
             }
 
             yield return new WaitUntil(() => { return SuccessAudioFinished; });
@@ -756,22 +761,23 @@ public class ChaseScenario : Singleton<ChaseScenario>
             var environmentTile = environmentTiles[index];
             // Tiles shared by several stages are placed only once, by the first neighbour that
             // reaches them.
-            if (!lockedGameplayTiles.Contains(gameplayTile) && !lockedEnvironment.Contains(environmentTile))
+            if (!lockedGameplayTiles.Contains(gameplayTile))
             {
+                bool placeEnvironment = !lockedEnvironment.Contains(environmentTile);
                 if (i < 0)
                 {
                     gameplayTile.Snap(SnapSelection.End);
-                    environmentTile.Snap(SnapSelection.End);
+                    if (placeEnvironment) { environmentTile.Snap(SnapSelection.End); }
                 }
                 else if (i == 0)
                 {
                     gameplayTile.Snap(SnapSelection.Start);
-                    environmentTile.Snap(SnapSelection.Start);
+                    if (placeEnvironment) { environmentTile.Snap(SnapSelection.Start); }
                 }
                 else
                 {
                     gameplayTile.Snap(SnapSelection.Start, gameplayTiles[index - 1], SnapSelection.End);
-                    environmentTile.Snap(SnapSelection.Start, gameplayTiles[index - 1], SnapSelection.End);
+                    if (placeEnvironment) { environmentTile.Snap(SnapSelection.Start, gameplayTiles[index - 1], SnapSelection.End); }
                 }
 
                 lockedGameplayTiles.Add(gameplayTile);

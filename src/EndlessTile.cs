@@ -50,7 +50,7 @@ public class EndlessTile : CacheBehaviour
 		Vector3 sourcePoint = GetSelection(sourceSelection);
 		Vector3 delta = (target - sourcePoint);
 
-		transform.Translate(delta);
+		transform.Translate(delta, Space.World);
 
 		TileSnapEventParams eventParams;
 		eventParams.Tile = this;

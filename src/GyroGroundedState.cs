@@ -41,12 +41,13 @@ public class GyroGroundedState : GyroBaseState
 
                 MyPhysics.HandleMovement(InputDir, Speed);
 
-                // Mouse horizontal −1..1 maps to 0..1.
-                float NormalizedLeftRight = WadeUtils.InverseLerp(-1.0f, 1.0f, GetManualInput().GetMouseHorizontalVector().x);
+                // Mouse horizontal −1..1 maps to 0..1. An input other than the player's steers
+                // straight ahead (0.5).
+                float NormalizedLeftRight = GetManualInput() ? WadeUtils.InverseLerp(-1.0f, 1.0f, GetManualInput().GetMouseHorizontalVector().x) : 0.5f;
 
                 // With a controller node and a connected ToyBLE device, controller tilt replaces
                 // the mouse: up·right maps −1..1 to 0..1.
-                if (GetManualInput().GetControllerNode() && Singleton<ToyBLE>.Instance.isDeviceConnected)
+                if (GetManualInput() && GetManualInput().GetControllerNode() && Singleton<ToyBLE>.Instance.isDeviceConnected)
                 {
                     float Dot = Vector3.Dot(GetManualInput().GetControllerNode().up, Vector3.right);
                     NormalizedLeftRight = WadeUtils.InverseLerp(-1.0f, 1.0f, Dot);

@@ -25,7 +25,11 @@ public class GyroSlot : Slottable
         //Special tutorial case to turn on the gyropusher
         
 
-        GameObject.Find("Pusher").GetComponent<Gyropusher>().Activate();
+        GameObject Pusher = GameObject.Find("Pusher");
+        if (Pusher != null)
+        {
+            Pusher.GetComponent<Gyropusher>().Activate();
+        }
 
         if (firstTutorialText != null)
         {

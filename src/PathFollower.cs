@@ -164,8 +164,8 @@ public class PathFollower : CacheBehaviour
         // Update is called once per frame
         void Update()
         {
-    		// Skips a null or empty node list.
-    		if (PathNodes != null && PathNodes.Count > 0)
+    		// Skips a null node list, or one of fewer than two nodes, which Start gave no segment.
+    		if (PathNodes != null && PathNodes.Count > 1)
             {
                 VelocityBasedPathTraversal();
             }

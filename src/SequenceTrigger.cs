@@ -61,7 +61,7 @@ public class SequenceTrigger : CacheBehaviour {
                 }
 
                 // Each dino gets its own wait for its current clip before playing on.
-                if (continueToNextAtEnd)
+                if (continueToNextAtEnd && sequenceDino[i] != null)
                 {
                     StartCoroutine(WaitForContinueOn(sequenceDino[i]));
                 }

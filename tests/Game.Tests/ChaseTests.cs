@@ -92,10 +92,23 @@ namespace Game.Tests
             Assert.Equal(240f, trigger.transform.position.z - 15f);
             Assert.Same(first, snapped.Value.Tile);
             Assert.True(trigger.activeSelf);
+
+            // A turned tile meets its snap point too.
+            first.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            first.Snap(SnapSelection.Start, new Vector3(0f, 0f, 360f));
+            Assert.True(Vector3.Distance(new Vector3(0f, 0f, 360f), first.GetSelection(SnapSelection.Start)) < 0.001f);
+
+            // In the editor's design layout, a neighbour that shares the focus's scenery is still laid after it.
+            SceneManager.LoadScene("JeepChase_A_2", LoadSceneMode.Additive);
+            game.Run("", 0.1f);
+            typeof(ChaseScenario).GetField("Stages", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(ChaseScenario.Instance, new System.Collections.Generic.List<string> { "JeepChase_A_1", "JeepChase_A_2" });
+            ChaseScenario.Instance.SetEditorDesignFocus(0, false);
+            Assert.Equal(first.GetSelection(SnapSelection.End), Root<GameplayTile>("JeepChase_A_2").GetSelection(SnapSelection.Start));
         }
 
         [Fact]
-        public void ARunnerLeapsForItsNearestJumpPointOrTurnsToAFreeOneWhenItIsTaken()
+        public void ARunnerLeapsForItsNearestJumpPointOrTurnsToAFreeOneWhenItIsTakenAndRecoversFromAShot()
         {
             using GameRun game = new GameRun("JeepChase_S_01");
             game.Run("", 1.5f);
@@ -116,6 +129,26 @@ namespace Game.Tests
             game.Run("", 2f);
             Assert.Same(second, left.AtLocation);
             Assert.Equal(JeepBehaviour.Status.OnVehicle, second.GetChaseBehavior().CurrentStatus);
+
+            // A runner shot on the ground that lives runs at full speed once it has recovered.
+            ChaseRunner third = (ChaseRunner)Object.Instantiate(prefab, jeep.transform.position + new Vector3(8f, 0f, -30f), Quaternion.identity);
+            third.SetChaseVehicle(jeep);
+            third.SetHealth(2);
+            third.ProjectileHit(new ProjectileHitInfo(Vector3.zero, Vector3.zero, 1));
+            game.Run("", 1.5f);
+            Assert.Equal(1, third.GetHealth());
+            Assert.Equal(14f, third.GetComponent<FollowTarget>().MoveSpeed);
+        }
+
+        [Fact]
+        public void TheSuccessSequenceEndsInSuccessWithoutItsRadioSound()
+        {
+            using GameRun game = new GameRun("JeepChase_S_01");
+            game.Run("", 1f);
+            typeof(ChaseScenario).GetField("SuccessAudioGroup", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ChaseScenario.Instance, "NoSuchSound");
+            ChaseScenario.OnSucceedState();
+            game.Run("", 2f);
+            Assert.True(game.Logged("Chase Success"));
         }
 
         [Fact]

@@ -51,9 +51,13 @@ namespace Game.Tests
         public void SteeringStopsAtSixtyDegreesAndStrayingToTheDilophosaurusFailsTheLevel()
         {
             using GameRun game = new GameRun(LevelProgression.kJeepCruiseDesign);
-            // No baton connected: the mouse steers, pushed far past its range.
-            game.Run("1.0 head 45 0 0\n2.0 dpad up\n2.2 dpad none\n3.0 mouse -5 0", 4.5f);
+            // No baton connected: the mouse steers, pushed far past its range. A scene without the tutorial's pusher slots too.
+            game.Run("", 0.5f);
+            Object.Destroy(GameObject.Find("Pusher"));
+            game.Run("1.0 head 45 0 0\n2.0 dpad up\n2.2 dpad none\n3.0 mouse -5 0", 4f);
             Assert.Equal(-60f, Heading, 1);
+            Assert.Null(GameObject.Find("TutorialText1"));
+            Assert.True(game.Logged("audio: Gyro_EngineHum"));
 
             game.Run("", 3f);
             Assert.True(game.Logged("Dilophosaurus: Sequence2"));
