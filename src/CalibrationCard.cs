@@ -12,6 +12,7 @@ public class CalibrationCard : CacheBehaviour
   [SerializeField] private GameObject LoadMenuGO;
 
   private bool MagnetometerIsCalibrating;
+  private InputEvents.ButtonInteractDelegate CalibratePressed;
 
   private string WaitForControllerText = "Please wait while we calibrate your controller";
   private string WaitForCalibrateText = "Press the Calibrate Button to calibrate while aiming the controller forwards.";
@@ -35,6 +36,7 @@ public class CalibrationCard : CacheBehaviour
   {
     InputEvents.DPadLeftPressed -= DPadLeftPressed;
     InputEvents.DPadRightPressed -= DPadRightPressed;
+    InputEvents.DPadDownPressed -= CalibratePressed;
   }
 
   private void DPadLeftPressed()
@@ -84,12 +86,14 @@ public class CalibrationCard : CacheBehaviour
 
     CardText.text = WaitForCalibrateText;
     bool CalibrateButtonPressed = false;
-    InputEvents.DPadDownPressed += () => { CalibrateButtonPressed = true; };
+    CalibratePressed = () => { CalibrateButtonPressed = true; };
+    InputEvents.DPadDownPressed += CalibratePressed;
 
     while (!CalibrateButtonPressed)
     {
       yield return null;
     }
+    InputEvents.DPadDownPressed -= CalibratePressed;
 
     // Ends any calibration still in progress before the menu appears.
     if (MagnetometerIsCalibrating)

@@ -59,15 +59,15 @@ public class InfoHexLayout : MonoBehaviour {
 		}
 
 		if (HexIsInLevelContents(InfoHexType.VehicleGyro, InLevelContents)) {
-			AddHex(InfoHexType.VehicleGyro, RowNum, IndexInRow);
+			AddHex(InfoHexType.VehicleGyro, RowNum, IndexInRow++);
 		}
 
 		if (HexIsInLevelContents(InfoHexType.VehicleJeep, InLevelContents)) {
-			AddHex(InfoHexType.VehicleJeep, RowNum, IndexInRow);
+			AddHex(InfoHexType.VehicleJeep, RowNum, IndexInRow++);
 		}
 
 		if (HexIsInLevelContents(InfoHexType.VehicleChopper, InLevelContents)) {
-			AddHex(InfoHexType.VehicleChopper, RowNum, IndexInRow);
+			AddHex(InfoHexType.VehicleChopper, RowNum, IndexInRow++);
 		}
 	}
 

@@ -68,7 +68,7 @@ public class LevelMenuCard : MenuCard {
 	protected override void OnIsSelectableChange () {
 		base.OnIsSelectableChange();
 
-		LevelImage.color = DeckManager.GetColorWhenDisabled();
+		LevelImage.color = IsSelectable ? Color.white : DeckManager.GetColorWhenDisabled();
 	}
 
 	protected override void OnGainedFocus () {

@@ -204,7 +204,9 @@ public class MenuCard : MonoBehaviour {
 	private IEnumerator AnimateClickedRoutine () {
 		float Timer = 0f;
 		float AnimDur = 0.15f;
-		Vector3 InitialScale = transform.localScale;
+		// Clicks come only on a focused, selectable card, so the bounce starts and ends at its
+		// focused scale even if a bounce or the grow is still running.
+		Vector3 InitialScale = DeckManager.GetFocusedActiveCardScale();
 		// Bounces up to 1.2x and back over 0.15s, 0.075s each way, then confirms.
 		Vector3 BounceScale = InitialScale * 1.2f;
 

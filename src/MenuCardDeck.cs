@@ -53,6 +53,8 @@ public class MenuCardDeck : MonoBehaviour
 
     bool Interactable;
 
+    Coroutine ScaleOutCoroutine;
+
     /// <summary>
     /// Text cards are added before level or endless cards, so a deck's "back" text card sits at
     /// index 0. GetInitialFocusCardIndex relies on that.
@@ -273,6 +275,7 @@ public class MenuCardDeck : MonoBehaviour
             if(LevelCard == null)
             {
                 Debug.LogError("couldn't find MenuCard for level: " + LevelName);
+                continue;
             }
             Cards.Add(LevelCard);
             LevelCard.Initialize(this);
@@ -318,10 +321,14 @@ public class MenuCardDeck : MonoBehaviour
 
     /// <summary>
     /// Positions are set before the scale-in, so the deck appears already arranged around the
-    /// player.
+    /// player. A scale-out still running is stopped, so it cannot hide the deck again.
     /// </summary>
     public void EnableWithScaleIn()
     {
+        if(ScaleOutCoroutine != null)
+        {
+            StopCoroutine(ScaleOutCoroutine);
+        }
         gameObject.SetActive(true);
 
 
@@ -377,7 +384,7 @@ public class MenuCardDeck : MonoBehaviour
         Disable();
         if(gameObject.activeSelf)
         {
-            StartCoroutine(ScaleOutRoutine());
+            ScaleOutCoroutine = StartCoroutine(ScaleOutRoutine());
         }
     }
     /// <summary>

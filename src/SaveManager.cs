@@ -62,12 +62,12 @@ public class SaveManager : Singleton<SaveManager>
     }
 
     /// <summary>
-    /// Scans LevelOrder from the start and returns the first level it finds completed. Returns an
+    /// Scans LevelOrder from the end and returns the latest level it finds completed. Returns an
     /// empty string when none is completed.
     /// </summary>
     public static string GetLastCompletedLevel()
     {
-        for (int i = 0; i < LevelProgression.LevelOrder.Length; ++i)
+        for (int i = LevelProgression.LevelOrder.Length - 1; i >= 0; --i)
         {
             string levelName = LevelProgression.LevelOrder[i];
             if (HasCompletedLevel(levelName))

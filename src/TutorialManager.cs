@@ -4,6 +4,9 @@ using System.Collections.Generic;
 [System.Serializable]
 public class GlobalTutorialLimit {
 	public string TutorialName;
+	/// <summary>
+	/// A negative value, as the default -1, sets no limit.
+	/// </summary>
 	public int MaxFinishes = -1;
 }
 
@@ -72,7 +75,7 @@ public class GlobalTutorialState {
 	}
 	
 	public bool CanFinishTutorial() {
-		return FinishCount < MaxFinishes;
+		return MaxFinishes < 0 || FinishCount < MaxFinishes;
 	}
 	
 	public bool CanStartTutorial() {
@@ -105,7 +108,8 @@ public class GlobalTutorialState {
 	public void GlobalTutorialEnded() {
 		TutorialLog.Log("GlobalTutorialState", "GlobalTutorialEnded", TutorialName );
 
-		for( int Index = 0; Index < TutorialPrompts.Count; Index++) {
+		// Backwards, since StopTutorial removes the prompt from this list.
+		for( int Index = TutorialPrompts.Count - 1; Index >= 0; Index--) {
 			if( TutorialPrompts[Index].IsActive() ) {
 				TutorialPrompts[Index].StopTutorial();
 			}
@@ -127,12 +131,14 @@ public class TutorialManager : MonoBehaviour {
 
 	private List<GlobalTutorialState> TutorialStates = new List<GlobalTutorialState>();
 
-	private void Start() {
+	private void Awake() {
 		Instance = this;
 	}
 
-	private void Destroy() {
-		Instance = null;
+	private void OnDestroy() {
+		if( Instance == this ) {
+			Instance = null;
+		}
 	}
 
 	#region Interface

@@ -153,8 +153,11 @@ public class TutorialPrompt : MonoBehaviour {
 		UnRegisterTutorial();
 	}
 	
-	private void Destroy(){
-		UnRegisterTutorial();
+	private void OnDestroy(){
+		// The manager may already be gone when the scene unloads.
+		if( TutorialManager.Instance != null ) {
+			UnRegisterTutorial();
+		}
 	}
 	
 	private bool IsGlobalTutorial() {

@@ -47,6 +47,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLevelDeckStandsAMissingCardAndAQuickReturnAndLaysOutAndUnlocksItsCards()
+        {
+            using GameRun game = new GameRun("MainMenu");
+            // The scene's load frame, before the menu state shows the decks: a level card is left out.
+            game.Run("", 1 / 60f);
+            MenuCardDeckManager manager = SceneManager.GetActiveScene().GetRootGameObjects().Single(g => g.name == "MenuCanvas").GetComponent<MenuCardDeckManager>();
+            Example.Scenes.Set(manager.GetComponentsInChildren<LevelMenuCard>(true).Single(c => c.name == "TRexEncounterCard"), "LevelType", LevelType.LZ_Endless);
+            game.Run("", 1f);
+            Assert.True(game.Logged("couldn't find MenuCard for level: TRexEncounter"));
+
+            // The level deck shown again while it still scales out stays shown.
+            MenuCardDeck levels = manager.GetComponentsInChildren<MenuCardDeck>(true).Single(d => d.DeckType == MenuCardDeckType.LevelSelect);
+            manager.GoToLevelSelect();
+            game.Run("", 0.5f);
+            manager.GoBack();
+            game.Run("", 0.05f);
+            manager.GoToLevelSelect();
+            game.Run("", 0.5f);
+            Assert.True(levels.gameObject.activeSelf && levels.IsInteractable());
+
+            // Vehicles go along their row.
+            InfoHexLayout layout = Card<LevelMenuCard>("LabDesignCard").GetComponentInChildren<InfoHexLayout>();
+            layout.InitializeHexes(LevelContents.VehicleGyro | LevelContents.VehicleJeep | LevelContents.VehicleChopper);
+            Assert.Equal(3, layout.GetComponentsInChildren<InfoHex>().Skip(1).Select(h => h.transform.localPosition).Distinct().Count());
+
+            // A locked card unlocked by a completion shows its art again.
+            LevelMenuCard next = Card<LevelMenuCard>("JeepChase_S_01Card");
+            SaveManager.OnLevelCompleted("LabDesign");
+            next.Initialize(levels);
+            Assert.Equal(Color.white, next.GetLevelImage().color);
+            Assert.False(game.Logged("exception"));
+        }
+
+        [Fact]
         public void TheBeginCardOfTheCalibrationLoadsTheMainMenu()
         {
             using GameRun game = new GameRun();

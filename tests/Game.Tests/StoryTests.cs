@@ -48,6 +48,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGroupStopsEveryActivePromptForgetsADestroyedOneAndALimitLeftUnsetLetsItRun()
+        {
+            using (GameRun security = new GameRun("ActivateSecurity"))
+            {
+                security.Run("", 3f);
+                // A third prompt of the security tutorial: the panel's finish stops it too.
+                TutorialPrompt second = Object.Instantiate(Prompt("Countdown"));
+                security.Run("3.1 head 0 45 0\n3.6 button Secondary down\n", 1f);
+                Assert.False(second.IsActive());
+            }
+
+            using (GameRun lab = new GameRun("LabDesign"))
+            {
+                lab.Run("", 3.5f);
+                Object.Destroy(Prompt("Waggle").gameObject);
+                lab.Run(Trigger, 1f);
+                // The chained group starts without the destroyed prompt.
+                Assert.True(lab.Logged("StartGlobalTutorial: Waggle Count: 0"));
+                Assert.False(lab.Logged("exception"));
+            }
+
+            using (GameRun unset = new GameRun("LabDesign"))
+            {
+                unset.Run("", 0.1f);
+                // A limit entry left at its default.
+                Object.FindObjectOfType<TutorialManager>().TutorialLimits.Add(new GlobalTutorialLimit { TutorialName = "Again" });
+                TutorialPrompt again = Object.Instantiate(Prompt("Trigger"));
+                again.GlobalTutorialName = "Again";
+                unset.Run("", 0.1f);
+                Assert.True(again.IsActive());
+            }
+
+            // A prompt that starts before its manager.
+            using GameRun menu = new GameRun("MainMenu");
+            menu.Run("", 0.1f);
+            new GameObject("EarlyPrompt").AddComponent<TutorialPrompt>().GlobalTutorialName = "Early";
+            new GameObject("TutorialManager").AddComponent<TutorialManager>();
+            menu.Run("", 0.1f);
+            Assert.False(menu.Logged("exception"));
+        }
+
+        [Fact]
         public void EachLevelsSuccessSavesItAndLoadsTheNextAndTheLastCompletesTheGame()
         {
             using (GameRun lab = new GameRun("LabDesign"))
