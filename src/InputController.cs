@@ -23,10 +23,8 @@ public class InputController : Singleton<InputController> {
 			return _inputIsBlocked; 
 		}
 		set {
-			if (value == true) 
-			{
-				dPadIsBlocked = true;	
-			}
+			_inputIsBlocked = value;
+			dPadIsBlocked = value;
 		}
 	}
 

@@ -67,6 +67,12 @@ namespace Game.Tests
                 Frame(0.9f);
                 Frame(-0.2f);
                 Frame(0.01f);
+                // A block holds the D-pad until it is lifted; the held direction then reads as a new press.
+                InputController.Instance.InputIsBlocked = true;
+                Frame(0.5f);
+                Assert.True(InputController.Instance.InputIsBlocked);
+                InputController.Instance.InputIsBlocked = false;
+                Frame(0.5f);
                 Input.SetButton(InputController.primary_button_input_definition, true);
                 game.Run("", 0.1f);
                 Input.SetButton(InputController.primary_button_input_definition, false);
@@ -77,11 +83,13 @@ namespace Game.Tests
                     "x 1", "right",
                     "right up", "x -1", "left",
                     "left up", "x 0",
+                    "x 1", "right",
                     "primary", "primary up"
                 }, events);
             }
             finally
             {
+                InputController.dPadIsBlocked = false;
                 InputEvents.DPadRightPressed -= right;
                 InputEvents.DPadRightWasReleased -= rightUp;
                 InputEvents.DPadLeftPressed -= left;
