@@ -238,7 +238,9 @@ public class OrbShocker : StunBatonComponent
         // length is about 0.707, which scales the throw speed.
         Vector3 ThrowVec = Vector3.Lerp(CamTransform.forward, CamToSaber.normalized, ThrowDirectionBias);
 
-        ThrowVec = Quaternion.Euler(CamToThrowDirectionAngle, 0.0f, 0.0f) * ThrowVec;
+        // Pitched about the horizontal axis across the throw, so a negative angle lifts it whichever
+        // way the player faces.
+        ThrowVec = Quaternion.AngleAxis(CamToThrowDirectionAngle, Vector3.Cross(Vector3.up, ThrowVec)) * ThrowVec;
 
         return ThrowVec;
     }

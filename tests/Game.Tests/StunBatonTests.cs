@@ -47,6 +47,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnOrbThrownAlongTheWorldXAxisLeavesAsSteeplyAsOneThrownAcrossZ()
+        {
+            using GameRun game = new GameRun(LevelProgression.kTurretTerror);
+            Vector3 Throw(float start, float yaw)
+            {
+                game.Run(At(start, $"head 0 {yaw} 0") + At(start, $"controller 60 {yaw} 0") + At(start + 0.5, "button Primary down")
+                    + At(start + 1.0, $"controller 40 {yaw} 0") + At(start + 1.05, "button Primary up"), start + 1.07f - Time.time);
+                return Object.FindObjectOfType<LightOrb>().GetComponent<Rigidbody>().velocity;
+            }
+            game.Run("0.5 connect", 1f);
+
+            Vector3 acrossZ = Throw(1f, -39f);
+            Vector3 alongX = Throw(3f, 90f);
+
+            Assert.True(acrossZ.y > 1f);
+            Assert.Equal(acrossZ.y, alongX.y, 2);
+            Assert.Equal(new Vector2(acrossZ.x, acrossZ.z).magnitude, alongX.x, 2);
+        }
+
+        [Fact]
         public void ASlowReleaseRefundsTheOrbAndAnOrbHeldFourSecondsFadesWithItsCharge()
         {
             using GameRun game = new GameRun(LevelProgression.kTurretTerror);
