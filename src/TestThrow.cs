@@ -23,7 +23,7 @@ public class TestThrow : CacheBehaviour
     this.transform.rotation = Quaternion.Euler(this.transform.eulerAngles.SetX(-ThrowAngle));
     Debug.Log(-ThrowAngle);
     Vector3 LastPos = Vector3.zero;
-    float LastY = 0.0f;
+    float LastY = transform.position.y;
 
     // Number of physics steps in the flight. For example, a fixedDeltaTime of 0.02 and 1.5 s give
     // 75 segments.
@@ -55,9 +55,9 @@ public class TestThrow : CacheBehaviour
 	}
 
   /// <summary>
-  /// SpeedOvert is the vertical speed needed to reach the target height in Time, divided by Speed.
-  /// Example: g = -9.81, Time = 1.5 and a target 2 lower give a = -11.04, c = 2, and 9.04 / 37.5 ≈
-  /// 0.241.
+  /// SpeedOvert is the vertical speed needed to reach the target height in Time, divided by Speed:
+  /// the sine of the launch angle. Example: g = -9.81, Time = 1.5 and a target 2 lower give
+  /// a = -11.04, c = 2, and 9.04 / 37.5 ≈ 0.241, about 13.9 degrees.
   /// </summary>
   private float GetThrowAngle(Vector3 TargetPosition, float Time, float Speed)
   {
@@ -65,6 +65,6 @@ public class TestThrow : CacheBehaviour
     float c = this.transform.position.y - TargetPosition.y;
     float SpeedOvert = -((a) + (c)) / (Speed * Time);
 
-    return Mathf.Atan2(SpeedOvert, 1.0f - SpeedOvert) * Mathf.Rad2Deg;
+    return Mathf.Atan2(SpeedOvert, Mathf.Sqrt(1.0f - SpeedOvert * SpeedOvert)) * Mathf.Rad2Deg;
   }
 }

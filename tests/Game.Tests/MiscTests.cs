@@ -1,4 +1,5 @@
 using Example;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -17,6 +18,17 @@ namespace Game.Tests
             Assert.True(game.Logged("German TRexEncounter: TRexEncounter_de"));
             Assert.Contains(game.Host.Log, line => line.EndsWith("French TRexEncounter: TRexEncounter"));
             Assert.Contains(game.Host.Log, line => line.EndsWith("English TRexEncounter: TRexEncounter"));
+        }
+
+        [Fact]
+        public void TheThrowGizmoAimsSoAThrowAtItsSpeedFallsToTheTargetsHeightInItsTime()
+        {
+            using GameRun game = new GameRun(Scenes.DebugDinos);
+            game.Run("0.5 gizmos", 0.6f);
+
+            // The default throw: 25 m/s, 1.5 s to a target 2 m below.
+            float verticalSpeed = GameObject.Find("Thrower").transform.forward.y * 25f;
+            Assert.Equal(-2f, verticalSpeed * 1.5f + 0.5f * Physics.gravity.y * 1.5f * 1.5f, 2);
         }
     }
 }
