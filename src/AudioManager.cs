@@ -67,8 +67,9 @@ public class AudioManager : Singleton<AudioManager>
 	public static PlaySoundResult PlayRadioSound(string str)
 	{
 		// Radio sounds follow the stun baton. GetActiveStunBaton creates it if needed and returns
-		// null when no game controller exists.
-		PlaySoundResult result = MasterAudio.PlaySound3DFollowTransform(str, JWGameController.GetActiveStunBaton().transform);
+		// null when no game controller exists; the sound then has no transform to follow.
+		StunBaton Baton = JWGameController.GetActiveStunBaton();
+		PlaySoundResult result = MasterAudio.PlaySound3DFollowTransform(str, Baton != null ? Baton.transform : null);
 
 		return result;
 	}
@@ -105,9 +106,9 @@ public class AudioManager : Singleton<AudioManager>
 		float startingTime = Time.time;
 		float currentPitch = fromPitch;
 
-		// The loop ends only when the pitch equals toPitch exactly, which happens once lerpVal
-		// clamps to 1 after time seconds. Example: 1 to 2 over 0.5 s gives 1.5 at 0.25 s.
-		while (currentPitch != toPitch)
+		// The loop ends after the step at which lerpVal clamps to 1, time seconds in, whose pitch
+		// is toPitch up to rounding. Example: 1 to 2 over 0.5 s gives 1.5 at 0.25 s.
+		while (lerpVal < 1.0f)
 		{
 			lerpVal = (Time.time - startingTime) / time;
 			lerpVal = Mathf.Clamp(lerpVal, 0.0f, 1.0f);
