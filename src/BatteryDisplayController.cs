@@ -95,6 +95,8 @@ public class BatteryDisplayController : MonoBehaviour
     if (bIsLowBattery)
     {
       DisplayBatteryImages(true);
+      // The icon blinks, on and off every LowBatteryBlinkRate seconds.
+      ControllerImage.enabled = LowBatteryToggle;
       ControllerImage.sprite = CurrentIndicator.Image;
       ControllerText.text = CurrentIndicator.Text;
     }
