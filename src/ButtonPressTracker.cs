@@ -34,6 +34,15 @@ public class ButtonPressTracker : GameEventTracker {
 			InputEvents.PrimaryButtonPressed += ButtonPressed;
 	}
 
+	void OnDestroy() {
+		InputEvents.DPadUpPressed -= ButtonPressed;
+		InputEvents.DPadDownPressed -= ButtonPressed;
+		InputEvents.DPadLeftPressed -= ButtonPressed;
+		InputEvents.DPadRightPressed -= ButtonPressed;
+		InputEvents.SecondaryButtonPressed -= ButtonPressed;
+		InputEvents.PrimaryButtonPressed -= ButtonPressed;
+	}
+
 	void ButtonPressed() {
 		EventHappened = true;
 	}
