@@ -178,6 +178,8 @@ public class LightOrb : LaneInteractable
 
     private void ScaleDown()
     {
+        // A hide during the show's scale-up takes over from it.
+        StopScaleOrbRoutineIfExists();
         ActiveScaleOrbRoutine = StartCoroutine(ScaleOrbRoutine(Vector3.zero));
     }
 
