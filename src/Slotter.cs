@@ -187,7 +187,7 @@ public class Slotter : StunBatonComponent
     {
         Transform SlotTransform = Slot.GetSlottedBatonHome();
 
-        yield return StartCoroutine(FlyToTransformRoutine(SlotTransform, AnimateToSlotTime));
+        yield return FlyToTransformRoutine(SlotTransform, AnimateToSlotTime);
 
         CurrentSlot.OnFinishedSlotTween();
         ActiveSlotTweenRoutine = null;
@@ -197,7 +197,7 @@ public class Slotter : StunBatonComponent
     private IEnumerator FlyToHandRoutine()
     {
         Transform ControllerNode = GameController.GetControllerNode();
-        yield return StartCoroutine(FlyToTransformRoutine(ControllerNode, AnimateToHandTime));
+        yield return FlyToTransformRoutine(ControllerNode, AnimateToHandTime);
         ActiveSlotTweenRoutine = null;
         PlayUnslotSound();
     }
