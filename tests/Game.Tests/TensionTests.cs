@@ -10,10 +10,10 @@ namespace Game.Tests
 {
     public class TensionTests
     {
-        /// <summary>Aims head and baton, grows an orb, swings the baton down frame by frame and lets go.</summary>
-        private static string Throw(double t, float yaw, int steps = 5, int step = 10)
+        /// <summary>Aims head (looking down by pitch) and baton, grows an orb, swings the baton down frame by frame and lets go.</summary>
+        private static string Throw(double t, float yaw, int steps = 5, int step = 10, float pitch = 0f)
         {
-            string s = At(t - 0.6, $"head 0 {yaw} 0") + At(t - 0.6, $"controller 60 {yaw} 0") + At(t - 0.5, "button Primary down");
+            string s = At(t - 0.6, $"head {pitch} {yaw} 0") + At(t - 0.6, $"controller 60 {yaw} 0") + At(t - 0.5, "button Primary down");
             for (int i = 1; i <= steps; i++) s += At(t + i / 60.0, $"controller {60 - step * i} {yaw} 0");
             return s + At(t + (steps + 3) / 60.0, "button Primary up");
         }
@@ -43,13 +43,13 @@ namespace Game.Tests
         public void LZ1IsPlayedThroughByStunningTheDinosAndPterosAndBeatingTheIRexGame()
         {
             using GameRun game = new GameRun(LevelProgression.kLZ1);
-            game.Run("0.5 connect\n1.0 controller 60 0 0\n3.5 button Primary down\n4.1 button Primary up\n" + Throw(6.6, -14) + Throw(16.3, 45, 1, 20)
-                + Mash(20, 24) + Throw(27.2, -14) + Throw(32.99, 0, 2) + Mash(37.5, 41.5)
+            game.Run("0.5 connect\n1.0 controller 60 0 0\n3.5 button Primary down\n4.1 button Primary up\n" + Throw(6.6, -14.47f, pitch: 0.91f) + Throw(16.3, 45.99f, 1, 20, 8.91f)
+                + Mash(20, 24) + Throw(27.2, -14.47f, pitch: 0.91f) + Throw(32.99, 0, 2) + Mash(37.5, 41.5)
                 // The IRex's game straight ahead: slot into the turret, shoot its three targets, then the compy perched on the left.
                 + At(45.3, "head 0 0 0") + At(45.3, "controller 60 0 0") + At(45.5, "dpad up") + At(45.7, "dpad none") + At(47.1, "head -10.6 -9.7 0")
                 + At(47.2, "button Primary down") + At(47.8, "head -10.6 9.7 0") + At(48.4, "head 1.3 0 0") + At(48.9, "head -1.4 -29.7 0")
                 + At(49.9, "button Primary up") + At(50.0, "head 0 0 0") + At(50.1, "dpad up") + At(50.3, "dpad none")
-                + Throw(52.5, -25, 1, 20) + Throw(60.23, 0, 2), 65f);
+                + Throw(52.5, -25.77f, 1, 20, 2.87f) + Throw(60.23, 0, 2), 65f);
 
             Assert.True(game.Logged("Baton charges: 4, orb held"));
             Assert.True(game.IndexOf("Raptor 3: GoDie") < game.IndexOf("VO_Tension_WaveCleared"));
