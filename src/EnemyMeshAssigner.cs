@@ -20,7 +20,7 @@ public class EnemyMeshAssigner : MonoBehaviour
 			this.Renderers[RendererCounter].sharedMesh = LODMeshes[RendererCounter];
 		}
 
-		Destroy(gameObject);
+		Destroy(this);
 	}
 
 	Mesh[] GetRandomLODMeshes()

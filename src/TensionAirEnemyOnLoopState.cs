@@ -88,5 +88,11 @@ public class TensionAirEnemyOnLoopState : TensionAirEnemyBaseState
 	{
 		base.Exit();
 		RemoveSpline();
+		// A routine still waiting for its turn is stopped, so it cannot swoop from a later state.
+		if (ActiveAttackWhenAbleRoutine != null)
+		{
+			GetTensionEnemy().StopCoroutine(ActiveAttackWhenAbleRoutine);
+			ActiveAttackWhenAbleRoutine = null;
+		}
 	}
 }

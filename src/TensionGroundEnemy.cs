@@ -324,9 +324,9 @@ public abstract class TensionGroundEnemy : TensionEnemy
 
         Vector3 LaneStartPos = LaneManager.Instance.GetLaneZoneStart(GetLaneNum(), TensionZone.Stalker);
         // The flattened lane-start-to-camera offset is scaled by Courage / MaxCourage, using float
-        // division after the Vector3 multiply. For example, Courage 2 of 5 gives 40% of the
-        // offset.
-        Vector3 HideSearchPos = ((CamPos - LaneStartPos).SetY(0f) * Courage / MaxCourage);
+        // division after the Vector3 multiply, and laid from the lane start. For example, Courage 2
+        // of 5 searches 40% of the way from the lane start to the camera.
+        Vector3 HideSearchPos = LaneStartPos + ((CamPos - LaneStartPos).SetY(0f) * Courage / MaxCourage);
 
         // Up to 2 units of random jitter is added to each distance, so spots within 2 units of
         // each other may come out in either order. OrderBy computes each key once.

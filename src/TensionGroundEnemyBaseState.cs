@@ -48,7 +48,15 @@ public class TensionGroundEnemyBaseState : PhysicsStateBase
             return;
         }
 
-        ChangeLaneIfInSameLaneForTooLong();
+        if (ShouldChangeLaneIfInSameLaneForTooLong())
+        {
+            ChangeLaneIfInSameLaneForTooLong();
+        }
+    }
+
+    protected virtual bool ShouldChangeLaneIfInSameLaneForTooLong()
+    {
+        return true;
     }
 
     private void ChangeLaneIfInSameLaneForTooLong()

@@ -94,6 +94,14 @@ public class TensionGroundEnemyGoDieState : TensionGroundEnemyBaseState
         }
     }
 
+    /// <summary>
+    /// A dying enemy is not sent off to another lane.
+    /// </summary>
+    protected override bool ShouldChangeLaneIfInSameLaneForTooLong()
+    {
+        return false;
+    }
+
     public override void Exit()
     {
         base.Exit();

@@ -57,6 +57,8 @@ public class TensionRaptorSurpriseApproachState : TensionGroundEnemyApproachStat
 	private IEnumerator WaitForNearScreenEdgeRoutine() {
 		WadeUtils.PlayRandomAnim(GetTensionEnemy().animator, "SpookyIdle",
 		                         GetTensionEnemy().NumSpookyIdleAnims);
+		// Waits a frame first, so the routine cannot end inside StartCoroutine before Enter stores it.
+		yield return null;
 		
 		while (!GetTensionEnemy().IsCloseToScreenEdge()) {
 			yield return null;

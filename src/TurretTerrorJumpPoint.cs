@@ -21,7 +21,7 @@ public class TurretTerrorJumpPoint : CacheBehaviour
     
     private void OnDisable()
     {
-        TurretTerrorLaneManager.RegisterJump(this);
+        TurretTerrorLaneManager.DeregisterJump(this);
     }
 
     private void DrawGizmo(bool Selected)

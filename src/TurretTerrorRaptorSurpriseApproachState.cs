@@ -69,6 +69,8 @@ public class TurretTerrorRaptorSurpriseApproachState : TurretTerrorGroundEnemyAp
 		Animator Animator = GetTurretTerrorEnemy().animator;
 		
 		WadeUtils.PlayRandomAnim(Animator, "SpookyIdle", GetTurretTerrorEnemy().NumSpookyIdleAnims);
+		// Waits a frame first, so the routine cannot end inside StartCoroutine before Enter stores it.
+		yield return null;
 
 		while(!GetTurretTerrorEnemy().IsCloseToScreenEdge())
 		{

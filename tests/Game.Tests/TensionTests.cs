@@ -110,15 +110,73 @@ namespace Game.Tests
         {
             using GameRun game = Level(LevelProgression.kLZ1, Wave(WaveEnemyType.Ptero, WaveEnemyType.Ptero));
             HashSet<TensionPtero> attacked = new HashSet<TensionPtero>();
+            Dictionary<TensionPtero, float> onLoopSince = new Dictionary<TensionPtero, float>();
+            bool shot = false;
             for (int frame = 0; frame < 45 * 60; frame++)
             {
                 game.Run("", 1f / 60f);
                 TensionPtero[] attacking = Object.FindObjectsOfType<TensionPtero>().Where(p => p.IsAttacking()).ToArray();
                 Assert.True(attacking.Length <= 1, "frame " + frame);
                 attacked.UnionWith(attacking);
+                foreach (TensionPtero p in Object.FindObjectsOfType<TensionPtero>())
+                {
+                    if (p.GetPhysics().GetCurrentStateType() != PhysicsStateType.TensionAirOnLoop) onLoopSince.Remove(p);
+                    else if (!onLoopSince.ContainsKey(p)) onLoopSince[p] = Time.time;
+                }
+                // One on the loop past its longest dive delay is waiting for the other's swoop to end: shot then, it swoops no more.
+                TensionPtero waiting = onLoopSince.Keys.FirstOrDefault(p => Time.time - onLoopSince[p] > 8f);
+                if (!shot && attacked.Count == 2 && attacking.Length == 1 && waiting != null)
+                {
+                    shot = true;
+                    waiting.name = "ShotPtero";
+                    waiting.ProjectileHit(new ProjectileHitInfo(Vector3.zero, waiting.transform.position, 0));
+                }
             }
             Assert.Equal(2, attacked.Count);
             Assert.True(game.Logged("sound: PlayerHurt"));
+            Assert.True(shot);
+            Assert.False(game.Logged("SwoopIntro at ShotPtero"));
+        }
+
+        [Fact]
+        public void ARaptorKeepsItsSkinDashesFromTheScreenEdgeHidesAlongItsLaneAndRunsOffToDie()
+        {
+            using GameRun game = Level(LevelProgression.kLZ1, Wave(WaveEnemyType.Raptor));
+            game.Run("", 3f);
+            TensionRaptor raptor = Object.FindObjectOfType<TensionRaptor>();
+            void HitWith(int courage)
+            {
+                raptor.Courage = courage;
+                raptor.GetPhysics().GetNavMeshAgent().updateRotation = true;
+                raptor.ProjectileHit(new ProjectileHitInfo(Vector3.zero, raptor.transform.position, 0));
+            }
+            // Its mesh assigner picks its skin and goes; the raptor stays.
+            SkinnedMeshRenderer skin = raptor.GetComponentInChildren<SkinnedMeshRenderer>();
+            Mesh striped = new Mesh { name = "Raptor_Striped" };
+            EnemyMeshAssigner assigner = raptor.gameObject.AddComponent<EnemyMeshAssigner>();
+            Scenes.Set(assigner, "Renderers", new[] { skin });
+            Scenes.Set(assigner, "MeshVariants", new[] { new LODMeshGroup { LODMeshes = new[] { striped } } });
+            game.Run("", 0.1f);
+            Assert.True(raptor != null);
+            Assert.Same(striped, skin.sharedMesh);
+
+            // Already near the screen's edge, the surprise dash is on at once.
+            raptor.transform.position = new Vector3(8f, 0f, 12f);
+            raptor.GetPhysics().ChangeState(PhysicsStateType.TensionSurpriseApproach);
+            game.Run("", 0.5f);
+            Assert.InRange(raptor.transform.position.magnitude, 0f, 12f);
+
+            // Hit in the rightmost lane with courage 2, it hides on its lane's side; hit with courage 5, it runs off to die
+            // and no lane change stops it.
+            raptor.transform.position = new Vector3(12f, 0f, 6f);
+            HitWith(2);
+            game.Run("", 1f);
+            Assert.Equal(PhysicsStateType.TensionGoToPoint, raptor.GetPhysics().GetCurrentStateType());
+            Assert.True(raptor.transform.position.x > 9f, raptor.transform.position.ToString());
+            raptor.MaxTimeInLane = 0.2f;
+            HitWith(5);
+            game.Run("", 1f);
+            Assert.Equal(PhysicsStateType.TensionGoDie, raptor.GetPhysics().GetCurrentStateType());
         }
 
         [Fact]

@@ -76,6 +76,12 @@ namespace Game.Tests
             {
                 Assert.True(lanes.IsInZone(lanes.GetRandomPointInZone(zone), zone));
             }
+
+            // A jump point switched off or gone is no longer one to send a compy to.
+            GameObject.Find("JumpPoint").SetActive(false);
+            Object.Destroy(GameObject.Find("JumpPoint"));
+            game.Run("", 0.1f);
+            Assert.Empty(lanes.GetJumpPoints());
         }
 
         [Fact]
@@ -133,6 +139,12 @@ namespace Game.Tests
             using GameRun game = new GameRun(LevelProgression.kTurretTerror);
             game.Run("", 3.5f);
             TurretTerrorGroundEnemy raptor = Dino("Raptor");
+            // Already near the screen's edge, the surprise dash is on at once.
+            raptor.transform.position = new Vector3(8f, 0f, 12f);
+            raptor.GetPhysics().ChangeState(PhysicsStateType.TurretTerrorSurpriseApproach);
+            game.Run("", 0.5f);
+            Assert.InRange(raptor.transform.position.magnitude, 0f, 12f);
+
             PhysicsStateType StateAfterAHitWith(int courage)
             {
                 raptor.Courage = courage;
