@@ -115,7 +115,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 	{
 		GetTensionEnemyPhysics().GetNavMeshAgent().enabled = false;
 		Vector3 EndPos = NearJumpPoint.transform.position;
-		yield return base.MyPhysics.StartCoroutine(JumpRoutine(EndPos));
+		yield return JumpRoutine(EndPos);
 		ActiveSubJumpRoutine = null;
 	}
 
@@ -127,7 +127,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		{
 			End = NavMeshHitInfo.position;
 		}
-		yield return base.MyPhysics.StartCoroutine(JumpRoutine(End));
+		yield return JumpRoutine(End);
 		// The agent is switched back on only after landing.
 		GetTensionEnemyPhysics().GetNavMeshAgent().enabled = true;
 		ActiveSubJumpRoutine = null;
@@ -215,6 +215,18 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 			base.MyPhysics.StopCoroutine(ActiveJumpRoutine);
 			ActiveJumpRoutine = null;
 		}
+		// A hop or a hit reaction still running is stopped too, with the hop it runs inside it.
+		if (ActiveSubJumpRoutine != null)
+		{
+			base.MyPhysics.StopCoroutine(ActiveSubJumpRoutine);
+			ActiveSubJumpRoutine = null;
+		}
+		if (ActiveAttackedRoutine != null)
+		{
+			base.MyPhysics.StopCoroutine(ActiveAttackedRoutine);
+			ActiveAttackedRoutine = null;
+		}
+		GetTensionEnemy().animator.applyRootMotion = PrevRootMotion;
 		if ((bool)NearJumpPoint)
 		{
 			NearJumpPoint.BeingUsed = false;

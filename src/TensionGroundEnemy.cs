@@ -366,14 +366,14 @@ public abstract class TensionGroundEnemy : TensionEnemy
 
     public int GetNeighborLane(int MinLaneDist = 1)
     {
-        // When lanes don't loop, a step off either end reverses the direction. The final offset is
+        // When lanes don't loop, a move off either end reverses the direction. The final offset is
         // then passed through RepeatLaneNum.
         int Sign = WadeUtils.RandomSign();
         bool IsGoingUp = (Sign == 1);
         int NewLane = 0;
         if (!LaneManager.Instance.GetCanLoop())
         {
-            NewLane = GetLaneNum() + (IsGoingUp ? 1 : -1);
+            NewLane = GetLaneNum() + (IsGoingUp ? MinLaneDist : -MinLaneDist);
             if (NewLane < 0 || NewLane >= LaneManager.Instance.GetNumLanes())
             {
                 IsGoingUp = !IsGoingUp;

@@ -8,6 +8,7 @@ public class TensionGroundEnemyApproachState : TensionGroundEnemyBaseState
 {
     protected TensionZone PrevZone;
     protected Coroutine ActiveAnimationRoutine = null;
+    private Coroutine ActivePointTowardsPlayerRoutine = null;
     protected int AddedPressure = 0;
     protected GameStateTension TensionState;
 
@@ -43,6 +44,11 @@ public class TensionGroundEnemyApproachState : TensionGroundEnemyBaseState
             GetTensionEnemy().StopCoroutine(ActiveAnimationRoutine);
             ActiveAnimationRoutine = null;
         }
+        if (ActivePointTowardsPlayerRoutine != null)
+        {
+            GetTensionEnemy().StopCoroutine(ActivePointTowardsPlayerRoutine);
+            ActivePointTowardsPlayerRoutine = null;
+        }
     }
 
     protected override bool ShouldUpdateBelowMinSpeedTimer()
@@ -54,7 +60,7 @@ public class TensionGroundEnemyApproachState : TensionGroundEnemyBaseState
 
     protected IEnumerator EnterDangerZoneRoutine()
     {
-        GetTensionEnemy().StartCoroutine(PointTowardsPlayerRoutine());
+        ActivePointTowardsPlayerRoutine = GetTensionEnemy().StartCoroutine(PointTowardsPlayerRoutine());
 
         GetTensionEnemy().animator.SetTrigger("DangerRoar");
 
@@ -90,5 +96,6 @@ public class TensionGroundEnemyApproachState : TensionGroundEnemyBaseState
             t += Time.deltaTime;
             yield return null;
         }
+        GetTensionEnemy().transform.rotation = targetRot;
     }
 }

@@ -88,6 +88,11 @@ public class TensionGroundEnemyGoToPointState : TensionGroundEnemyBaseState
 		base.Exit();
 
 		GetAIInput().ClearMoveTarget();
+		if (ActiveWaitAtTargetRoutine != null)
+		{
+			GetTensionEnemy().StopCoroutine(ActiveWaitAtTargetRoutine);
+			ActiveWaitAtTargetRoutine = null;
+		}
 	}
 }
 

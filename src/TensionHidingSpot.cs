@@ -25,9 +25,9 @@ public class TensionHidingSpot : CacheBehaviour
 		Vector3 DrawPos = Vector3.up * Radius;
 		C.a = Selected ? 0.3f : 0.1f; Gizmos.color = C;
 		Gizmos.matrix = transform.localToWorldMatrix;
-		Gizmos.DrawSphere(Vector3.zero + DrawPos, transform.localScale.x * Radius);
+		Gizmos.DrawSphere(Vector3.zero + DrawPos, Radius);
 		C.a = Selected ? 0.5f : 0.2f; Gizmos.color = C;
-		Gizmos.DrawWireSphere(Vector3.zero + DrawPos, transform.localScale.x * Radius);
+		Gizmos.DrawWireSphere(Vector3.zero + DrawPos, Radius);
 	}
 
 	public void OnDrawGizmos()

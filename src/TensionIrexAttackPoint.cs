@@ -40,9 +40,9 @@ public class TensionIrexAttackPoint : MonoBehaviour
 		C.a = Selected ? 0.3f : 0.1f; Gizmos.color = C;
 		// The gizmo is drawn in the point's local space so it follows its rotation and scale.
 		Gizmos.matrix = transform.localToWorldMatrix;
-		Gizmos.DrawSphere(Vector3.zero + DrawPos, transform.localScale.x * Radius);
+		Gizmos.DrawSphere(Vector3.zero + DrawPos, Radius);
 		C.a = Selected ? 0.5f : 0.2f; Gizmos.color = C;
-		Gizmos.DrawWireSphere(Vector3.zero + DrawPos, transform.localScale.x * Radius);
+		Gizmos.DrawWireSphere(Vector3.zero + DrawPos, Radius);
 	}
 
 	public void OnDrawGizmos()

@@ -126,7 +126,7 @@ public class TurretTerrorCompeGoToJumpPointState : TurretTerrorGroundEnemyBaseSt
 		
 		Vector3 EndPos = NearJumpPoint.transform.position;
 		
-		yield return MyPhysics.StartCoroutine(JumpRoutine(EndPos));
+		yield return JumpRoutine(EndPos);
 		
 		ActiveSubJumpRoutine = null;
 	}
@@ -140,7 +140,7 @@ public class TurretTerrorCompeGoToJumpPointState : TurretTerrorGroundEnemyBaseSt
 			EndPos = NavMeshHitInfo.position;
 		}
 		
-		yield return MyPhysics.StartCoroutine(JumpRoutine(EndPos));
+		yield return JumpRoutine(EndPos);
 		
 		GetTurretTerrorEnemyPhysics().GetNavMeshAgent().enabled = true;
 		
@@ -238,6 +238,16 @@ public class TurretTerrorCompeGoToJumpPointState : TurretTerrorGroundEnemyBaseSt
 			MyPhysics.StopCoroutine(ActiveJumpRoutine);
 			ActiveJumpRoutine = null;
 		}
+		// A hop or a hit reaction still running is stopped too, with the hop it runs inside it.
+		if (ActiveSubJumpRoutine != null) {
+			MyPhysics.StopCoroutine(ActiveSubJumpRoutine);
+			ActiveSubJumpRoutine = null;
+		}
+		if (ActiveAttackedRoutine != null) {
+			MyPhysics.StopCoroutine(ActiveAttackedRoutine);
+			ActiveAttackedRoutine = null;
+		}
+		GetTurretTerrorEnemy().animator.applyRootMotion = PrevRootMotion;
 		
 		// Unity null check, in case the jump point was destroyed.
 		if (NearJumpPoint) {

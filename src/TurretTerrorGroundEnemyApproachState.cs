@@ -6,6 +6,8 @@ public class TurretTerrorGroundEnemyApproachState : TurretTerrorGroundEnemyBaseS
 
 	protected Coroutine ActiveAnimationRoutine;
 
+	private Coroutine ActivePointTowardsPlayerRoutine;
+
 	protected int AddedPressure;
 
 	protected GameStateTurretTerror TurretTerrorState;
@@ -42,10 +44,14 @@ public class TurretTerrorGroundEnemyApproachState : TurretTerrorGroundEnemyBaseS
 			GetTurretTerrorEnemy().StopCoroutine(ActiveAnimationRoutine);
 			ActiveAnimationRoutine = null;
 		}
+		if (ActivePointTowardsPlayerRoutine != null) {
+			GetTurretTerrorEnemy().StopCoroutine(ActivePointTowardsPlayerRoutine);
+			ActivePointTowardsPlayerRoutine = null;
+		}
 	}
 
 	protected IEnumerator EnterDangerZoneRoutine() {
-		GetTurretTerrorEnemy().StartCoroutine(PointTowardsPlayerRoutine());
+		ActivePointTowardsPlayerRoutine = GetTurretTerrorEnemy().StartCoroutine(PointTowardsPlayerRoutine());
 
 		GetTurretTerrorEnemy().animator.SetTrigger("DangerRoar");
 
@@ -69,7 +75,7 @@ public class TurretTerrorGroundEnemyApproachState : TurretTerrorGroundEnemyBaseS
 
 		float t = 0;
 		float dur = 0.5f;
-		// p is taken before t advances, so the last frame can stop just short of targetRot.
+		// p is taken before t advances, so the loop can stop just short of targetRot; it is set after.
 		while(t < dur) {
 			float p = Mathf.Clamp01(t / dur);
 			Quaternion smoothedRot = Quaternion.Slerp(initialRot, targetRot, p);
@@ -77,6 +83,7 @@ public class TurretTerrorGroundEnemyApproachState : TurretTerrorGroundEnemyBaseS
 			t += Time.deltaTime;
 			yield return null;
 		}
+		GetTurretTerrorEnemy().transform.rotation = targetRot;
 	}
 
 }

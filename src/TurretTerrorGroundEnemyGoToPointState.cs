@@ -85,6 +85,11 @@ public class TurretTerrorGroundEnemyGoToPointState : TurretTerrorGroundEnemyBase
 		base.Exit();
 
 		GetAIInput().ClearMoveTarget();
+		if (ActiveWaitAtTargetRoutine != null)
+		{
+			GetTurretTerrorEnemy().StopCoroutine(ActiveWaitAtTargetRoutine);
+			ActiveWaitAtTargetRoutine = null;
+		}
 	}
 }
 

@@ -27,10 +27,10 @@ public class TurretTerrorHidingSpot : CacheBehaviour
         // The gizmo matrix is set before drawing, so the spheres follow the object's position,
         // rotation and scale.
         Gizmos.matrix = base.transform.localToWorldMatrix;
-        Gizmos.DrawSphere(Vector3.zero + offset, base.transform.localScale.x * Radius);
+        Gizmos.DrawSphere(Vector3.zero + offset, Radius);
         gizmoColor.a = (Selected ? 0.5f : 0.2f);
         Gizmos.color = gizmoColor;
-        Gizmos.DrawWireSphere(Vector3.zero + offset, base.transform.localScale.x * Radius);
+        Gizmos.DrawWireSphere(Vector3.zero + offset, Radius);
     }
 
     public void OnDrawGizmos()

@@ -52,11 +52,11 @@ public class TurretTerrorIrexAttackPoint : MonoBehaviour
         gizmoColor.a = Selected ? 0.3f : 0.1f;
         Gizmos.color = gizmoColor;
         Gizmos.matrix = transform.localToWorldMatrix;
-        Gizmos.DrawSphere(Vector3.zero + offset, transform.localScale.x * radius );
+        Gizmos.DrawSphere(Vector3.zero + offset, radius);
 
         gizmoColor.a = Selected ? 0.5f : 0.2f;
         Gizmos.color = gizmoColor;
-        Gizmos.DrawWireSphere(Vector3.zero + offset, transform.localScale.x * radius );
+        Gizmos.DrawWireSphere(Vector3.zero + offset, radius);
     }
 
     public void OnDrawGizmos()
