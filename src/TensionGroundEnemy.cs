@@ -324,9 +324,9 @@ public abstract class TensionGroundEnemy : TensionEnemy
 
         Vector3 LaneStartPos = LaneManager.Instance.GetLaneZoneStart(GetLaneNum(), TensionZone.Stalker);
         // The flattened lane-start-to-camera offset is scaled by Courage / MaxCourage, using float
-        // division after the Vector3 multiply. For example, Courage 2 of 5 gives 40% of the
-        // offset.
-        Vector3 HideSearchPos = ((CamPos - LaneStartPos).SetY(0f) * Courage / MaxCourage);
+        // division after the Vector3 multiply, and laid from the lane start. For example, Courage 2
+        // of 5 searches 40% of the way from the lane start to the camera.
+        Vector3 HideSearchPos = LaneStartPos + ((CamPos - LaneStartPos).SetY(0f) * Courage / MaxCourage);
 
         // Up to 2 units of random jitter is added to each distance, so spots within 2 units of
         // each other may come out in either order. OrderBy computes each key once.
@@ -366,14 +366,14 @@ public abstract class TensionGroundEnemy : TensionEnemy
 
     public int GetNeighborLane(int MinLaneDist = 1)
     {
-        // When lanes don't loop, a step off either end reverses the direction. The final offset is
+        // When lanes don't loop, a move off either end reverses the direction. The final offset is
         // then passed through RepeatLaneNum.
         int Sign = WadeUtils.RandomSign();
         bool IsGoingUp = (Sign == 1);
         int NewLane = 0;
         if (!LaneManager.Instance.GetCanLoop())
         {
-            NewLane = GetLaneNum() + (IsGoingUp ? 1 : -1);
+            NewLane = GetLaneNum() + (IsGoingUp ? MinLaneDist : -MinLaneDist);
             if (NewLane < 0 || NewLane >= LaneManager.Instance.GetNumLanes())
             {
                 IsGoingUp = !IsGoingUp;
