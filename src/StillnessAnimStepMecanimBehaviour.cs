@@ -7,8 +7,7 @@ public class StillnessAnimStepMecanimBehaviour : StateMachineBehaviour
     {
         // Needs GameStateStillness.Instance, which is set in its Start. An earlier state entry
         // throws.
-        GameStateStillness g = GameStateStillness.Instance;
-        g.OnAnimatorEnterState_AnimStep(animStepName);
+        GameStateStillness.Instance.OnAnimatorEnterState_AnimStep(animStepName);
 
     }
 }

@@ -7,7 +7,6 @@ public class StillnessEndingMecanimBehaviour : StateMachineBehaviour
     {
         // ObservedState is set per animator state: Attacking fails the level, Wandering succeeds
         // it.
-        GameStateStillness g = GameStateStillness.Instance;
-        g.StateEnded(ObservedState);
+        GameStateStillness.Instance.StateEnded(ObservedState);
     }
 }

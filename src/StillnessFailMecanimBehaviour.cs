@@ -5,8 +5,7 @@ public class StillnessFailMecanimBehaviour : StateMachineBehaviour
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         // Reports the fail state, so the stillness checks stay off.
-        GameStateStillness g = GameStateStillness.Instance;
-        g.OnAnimatorEnterState_Fail();
+        GameStateStillness.Instance.OnAnimatorEnterState_Fail();
 
     }
 }
