@@ -46,8 +46,7 @@ public class EndlessScoreManager : Singleton<EndlessScoreManager>
                 var EnemyType = Entry.GetEnemyType();
                 if (EnemyType == InType)
                 {
-                    int PointValue = Entry.GetPointValue();
-                    return PointValue;
+                    return Entry.GetPointValue();
                 }
             }
 
@@ -121,8 +120,7 @@ public class EndlessScoreManager : Singleton<EndlessScoreManager>
         ScoreMode Scoring = GetScoreMode();
         if (Scoring != null)
         {
-            int PointValue = Scoring.GetPointsForEnemy(InType);
-            return PointValue;
+            return Scoring.GetPointsForEnemy(InType);
         }
 
         return 0;
@@ -148,7 +146,6 @@ public class EndlessScoreManager : Singleton<EndlessScoreManager>
     {
         // Reads the current game state each call, so points follow that state's endless type.
         var GameState = GameStateManager.GetCurrentState();
-        var GameEndlessType = GameState.GetEndlessType();
-        return GameEndlessType;
+        return GameState.GetEndlessType();
     }
 }

@@ -69,8 +69,7 @@ public class Leaderboard : UIPanel {
 
 	private List<int> GetCurrentHighScores () {
 		EndlessType CurEndlessType = GameStateManager.GetCurrentState().GetEndlessType();
-		List<int> HighScores = SaveManager.GetLeaderboardScores(CurEndlessType);
-		return HighScores;
+		return SaveManager.GetLeaderboardScores(CurEndlessType);
 	}
 
 	private string GetFormattedScoreString (int Score) {
