@@ -47,20 +47,18 @@ public class ChaseWaveManagerTrigger : MonoBehaviour
 	void OnTriggerEnter(Collider InCollider)
 	{
 		Rigidbody attachedRigidbody = InCollider.attachedRigidbody;
-		// This local hides the component's gameObject; the Verbose block uses this.gameObject to
-		// get its own name.
-		GameObject gameObject = null;
+		GameObject otherGameObject = null;
 
 		if (attachedRigidbody != null)
 		{
-			gameObject = attachedRigidbody.gameObject;
+			otherGameObject = attachedRigidbody.gameObject;
 		}
 
-		int layer = gameObject != null ? gameObject.layer : 0;
+		int layer = otherGameObject != null ? otherGameObject.layer : 0;
 
 		// Colliders without a rigidbody never pass. Layer 8 needs bit 256 set in the mask, and the
 		// default ~0 accepts every layer.
-		var masked = gameObject != null && ((TriggerLayers.value & (1 << layer)) != 0);
+		var masked = otherGameObject != null && ((TriggerLayers.value & (1 << layer)) != 0);
 		if (Enabled && masked)
 		{
 
@@ -76,7 +74,6 @@ public class ChaseWaveManagerTrigger : MonoBehaviour
 			{
 				var thisObject = this.gameObject;
 				var thisObjectName = thisObject.name;
-				var otherGameObject = gameObject;
 				var otherGameObjectName = otherGameObject.name;
 				var message = string.Format("The trigger {0} was activated by rigidbody {1} at time {2}", thisObjectName, otherGameObjectName, Time.time);
 				Debug.Log(message);
