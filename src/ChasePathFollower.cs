@@ -104,8 +104,8 @@ public class ChasePathFollower : MonoBehaviour
 	//Use speed to find the Difference between the two points and move along that 
 	void                                                                                VelocityBasedPathTraversal()
     {
-		// This is the distance to travel this frame (speed times frame time), not a time.
-		float																			deltaTime = PathFollowSpeed * Time.deltaTime;
+		// This is the distance to travel this frame (speed times frame time).
+		float																			RemainingMoveDistance = PathFollowSpeed * Time.deltaTime;
 		Vector3																			vectorToNextNode = GetVectorToNextNode();
 
 		if (KeepFlat)
@@ -121,7 +121,7 @@ public class ChasePathFollower : MonoBehaviour
 		transform.rotation = Quaternion.Slerp(transform.rotation, lookRotation, VehicleRotationSpeed * Time.deltaTime);
 
 		//Move forward along the current facing
-		Vector3																			Position = (this.gameObject.transform.position + ((this.gameObject.transform.forward).normalized) * deltaTime);
+		Vector3																			Position = (this.gameObject.transform.position + ((this.gameObject.transform.forward).normalized) * RemainingMoveDistance);
 
 		if (SnapToGround)
 		{
