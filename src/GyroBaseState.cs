@@ -33,9 +33,9 @@ public abstract class GyroBaseState : PhysicsStateBase
     {
         // True when the ground normal's dot with up exceeds MinSlopeDotToStop, that is on ground
         // flatter than the setting.
-        bool isGroundSlopeSteepEnoughToStop = MyPhysics.GroundNormalDotUp() > MyPhysics.GetEntitySettings().MinSlopeDotToStop;
+        bool isGroundShallowEnoughToStop = MyPhysics.GroundNormalDotUp() > MyPhysics.GetEntitySettings().MinSlopeDotToStop;
 
-        if (GetManualInput() && WadeUtils.IsZero(InputVec) && isGroundSlopeSteepEnoughToStop)
+        if (GetManualInput() && WadeUtils.IsZero(InputVec) && isGroundShallowEnoughToStop)
         {
             // With manual input, no steering and flat enough ground, a force against vertical
             // velocity, scaled by VerticalStopSpeed, damps drifting up or down.
