@@ -38,8 +38,8 @@ public class ChaseRenderMonitor : MonoBehaviour
 
 		Vector3																			forwardDir = Environment.ForwardVector;
 		Vector3																			center = Renderer.bounds.center;
-		Vector3																			head2Pos = head.position;
-		Vector3																			delta = (center - head2Pos);
+		Vector3																			headPos = head.position;
+		Vector3																			delta = (center - headPos);
 		// This is how far the mesh centre lies ahead of the head along the tile's forward. At 200
 		// or more ahead it is hidden, between 400 behind and 200 ahead it is shown, and at 400 or
 		// more behind it is deactivated.
