@@ -10,7 +10,7 @@ public class VehicleFollowerInitializer : MonoBehaviour
 	/// </summary>
 	void Start() 
     {
-        FollowDummy fo = GameController.GetCamTransform().gameObject.AddComponent<FollowDummy>();
-        fo.dummy = gameObject.transform;
+        FollowDummy follower = GameController.GetCamTransform().gameObject.AddComponent<FollowDummy>();
+        follower.dummy = gameObject.transform;
 	}
 }
