@@ -156,8 +156,7 @@ public class ChaseWaveManager : WaveManager
 
         if (InEnemy.StartHealth > 0)
         {
-            int StartHealth = InEnemy.StartHealth;
-            NewEnemy.SetHealth(StartHealth);
+            NewEnemy.SetHealth(InEnemy.StartHealth);
         }
 
         NewEnemy.transform.position = SpawnPos;
