@@ -40,7 +40,7 @@ public class CreditsDisplay : MonoBehaviour
   {
     for (int i = 0; i < CreditsData.GetCreditLength(); ++i)
     {
-      CreditHeader NewCompany = Instantiate(CompanyPrefab, this.gameObject.transform, false) as CreditHeader;
+      CreditHeader NewCompany = Instantiate(CompanyPrefab, this.gameObject.transform, false);
       NewCompany.HeaderName.text = CreditsData.GetCompanyName(i);
       if (NewCompany.HeaderName.text.Length == 0)
       {
@@ -50,7 +50,7 @@ public class CreditsDisplay : MonoBehaviour
 
       for (int j = 0; j < CreditsData.GetGroupsLength(i); ++j)
       {
-        CreditHeader NewGroup = Instantiate(GroupPrefab, NewCompany.ChildrenGameObject.transform, false) as CreditHeader;
+        CreditHeader NewGroup = Instantiate(GroupPrefab, NewCompany.ChildrenGameObject.transform, false);
         NewGroup.HeaderName.text = CreditsData.GetGroupName(i, j);
         if (NewGroup.HeaderName.text.Length == 0)
         {
@@ -59,7 +59,7 @@ public class CreditsDisplay : MonoBehaviour
 
         for (int k = 0; k < CreditsData.GetEmployeesLength(i, j); ++k)
         {
-          GameObject NewEmployee = Instantiate(EmployeePrefab, NewGroup.ChildrenGameObject.transform, false) as GameObject;
+          GameObject NewEmployee = Instantiate(EmployeePrefab, NewGroup.ChildrenGameObject.transform, false);
           NewEmployee.GetComponent<Text>().text = CreditsData.GetEmployeeName(i, j, k);
           string employeeTitle = CreditsData.GetEmployeeTitle(i, j, k);
           // The title is appended as "Name - Title" only when it is not empty.
