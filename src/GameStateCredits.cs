@@ -9,7 +9,6 @@ public class GameStateCredits : GameStateGameModeBase
 	public override void OnEnterState()
 	{
 		base.OnEnterState();
-		var StunBaton = JWGameController.GetActiveStunBaton();
-		StunBaton.HideAndDeactivate();
+		JWGameController.GetActiveStunBaton().HideAndDeactivate();
 	}
 }
