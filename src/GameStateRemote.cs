@@ -8,13 +8,11 @@ public class GameStateRemote : MonoBehaviour
 {
     public void OnSucceedState()
     {
-        GameStateBase gameState = GameStateManager.GetCurrentState();
-        gameState.OnSucceedState();
+        GameStateManager.GetCurrentState().OnSucceedState();
     }
 
     public void OnFailState()
     {
-        GameStateBase gameState = GameStateManager.GetCurrentState();
-        gameState.OnFailState();
+        GameStateManager.GetCurrentState().OnFailState();
     }
 }
