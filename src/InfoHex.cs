@@ -18,8 +18,7 @@ public class InfoHex : MonoBehaviour {
 	}
 
 	public void SetHexType (InfoHexType InInfoHexType) {
-		Sprite InfoHexSprite = MenuCardSettings.GetInfoHexSprite(InInfoHexType);
-		Image.sprite = InfoHexSprite;
+		Image.sprite = MenuCardSettings.GetInfoHexSprite(InInfoHexType);
 	}
 
 	public void Show () {
