@@ -160,8 +160,7 @@ public class MenuCardDeckManager : MonoBehaviour
             CurrentDeck.DisableWithScaleOut();
         }
         FocusedCard = null;
-        MenuCardDeck NewDeck = DeckDict[deckType];
-        CurrentDeck = NewDeck;
+        CurrentDeck = DeckDict[deckType];
         CurrentDeck.EnableWithScaleIn();
     }
 
@@ -264,8 +263,7 @@ public class MenuCardDeckManager : MonoBehaviour
     MenuCard GetFocusedCard_RotationSelect()
     {
         float PlayerAngle = GetPlayerAngle();
-        MenuCard Card = CurrentDeck.GetCardAtAngle(PlayerAngle);
-        return Card;
+        return CurrentDeck.GetCardAtAngle(PlayerAngle);
     }
     MenuCard GetFocusedCard_RaycastSelect()
     {
