@@ -155,8 +155,7 @@ public class MenuCardDeck : MonoBehaviour
         // With one card the divisor is 0, and the float result is infinity, so that card's slice
         // covers every angle.
         int NumCards = Cards.Count - 1; //-1 because if we have 2 cards, we really have 1 gap between and so on
-        float Result = (float)DegreeSpread/NumCards;
-        return Result;
+        return (float)DegreeSpread/NumCards;
     }
     /// <summary>
     /// Puts FocusCard where the player is facing, and each later card DegreesPerCard further
