@@ -40,13 +40,11 @@ public class Crosshair : MonoBehaviour
 
       // Eases toward the target over roughly SmoothTime. SmoothVelocity must persist between
       // frames for the easing to work.
-      Vector3 Target = Vector3.SmoothDamp(
+      transform.position = Vector3.SmoothDamp(
         transform.position,
         BestHitPosition,
         ref SmoothVelocity,
         SmoothTime);
-
-      transform.position = Target;
       transform.LookAt(CameraPos);
     }
 	}
