@@ -36,12 +36,12 @@ public class CreditsHandler : MonoBehaviour
 
   public void EnableCredits()
   {
-    Transform PlayerDetails = GameController.GetLeadCamera().transform;
+    Transform PlayerTransform = GameController.GetLeadCamera().transform;
     // Six units along the camera's forward, then set to camera height so the panel sits level.
-    Vector3 Position = PlayerDetails.position + (PlayerDetails.forward * CreditsForwardPosition);
-    Position.y = PlayerDetails.transform.position.y;
+    Vector3 Position = PlayerTransform.position + (PlayerTransform.forward * CreditsForwardPosition);
+    Position.y = PlayerTransform.transform.position.y;
     this.transform.position = Position;
-    this.transform.LookAt(PlayerDetails);
+    this.transform.LookAt(PlayerTransform);
 
     this.Credits.gameObject.SetActive(true);
   }
