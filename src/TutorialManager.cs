@@ -58,13 +58,13 @@ public class GlobalTutorialState {
 		TutorialLog.Log("GlobalTutorialState", "Init", InTutorialName );
 		
 		TutorialName = InTutorialName;
-		SetMaxTriggers(InLimit);
+		SetMaxFinishes(InLimit);
 	}
 
 	/// <summary>
 	/// With no limit entry, the tutorial can finish once.
 	/// </summary>
-	private void SetMaxTriggers( GlobalTutorialLimit InLimit ) {
+	private void SetMaxFinishes( GlobalTutorialLimit InLimit ) {
 		if( InLimit == null ) {
 
 			MaxFinishes = 1;
