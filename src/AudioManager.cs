@@ -38,30 +38,22 @@ public class AudioManager : Singleton<AudioManager>
 
 	public static PlaySoundResult PlaySound(string str, Transform transform)
 	{
-		PlaySoundResult result =  MasterAudio.PlaySound3DAtTransform(str, transform, 1.0f);
-
-		return result;
+		return MasterAudio.PlaySound3DAtTransform(str, transform, 1.0f);
 	}
 
 	public static PlaySoundResult PlaySound(string str, Transform transform, float vol)
 	{
-		PlaySoundResult result =  MasterAudio.PlaySound3DAtTransform(str, transform, vol);
-
-		return result;
+		return MasterAudio.PlaySound3DAtTransform(str, transform, vol);
 	}
 	
 	public static PlaySoundResult PlayFollowSound(string str, Transform transform)
 	{
-		PlaySoundResult result =  MasterAudio.PlaySound3DFollowTransform(str, transform, 1.0f);
-		
-		return result;
+		return MasterAudio.PlaySound3DFollowTransform(str, transform, 1.0f);
 	}
 	
 	public static PlaySoundResult PlayFollowSound(string str, Transform transform, float vol)
 	{
-		PlaySoundResult result =  MasterAudio.PlaySound3DFollowTransform(str, transform, vol);
-		
-		return result;
+		return MasterAudio.PlaySound3DFollowTransform(str, transform, vol);
 	}
 
 	public static PlaySoundResult PlayRadioSound(string str)
@@ -69,9 +61,7 @@ public class AudioManager : Singleton<AudioManager>
 		// Radio sounds follow the stun baton. GetActiveStunBaton creates it if needed and returns
 		// null when no game controller exists; the sound then has no transform to follow.
 		StunBaton Baton = JWGameController.GetActiveStunBaton();
-		PlaySoundResult result = MasterAudio.PlaySound3DFollowTransform(str, Baton != null ? Baton.transform : null);
-
-		return result;
+		return MasterAudio.PlaySound3DFollowTransform(str, Baton != null ? Baton.transform : null);
 	}
 
 	public static void StopSound(string str)

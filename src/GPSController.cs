@@ -42,8 +42,7 @@ public struct GPSPathData
 
 	public Transform GetNodeTransformAtIndex(int index)
 	{
-		GameObject gameObjectAtIndex = NodeList[index];
-		return gameObjectAtIndex.transform;
+		return NodeList[index].transform;
 	}
 }
 

@@ -193,8 +193,7 @@ public class LightOrb : LaneInteractable
             OrbHideTimer += Time.fixedDeltaTime;
 
             float t = (OrbHideTimer / OrbHideShowTime);
-            Vector3 newScale = Vector3.Lerp(StartScale, EndScale, t);
-            transform.localScale = newScale;
+            transform.localScale = Vector3.Lerp(StartScale, EndScale, t);
             yield return new WaitForFixedUpdate();
         }
         ActiveScaleOrbRoutine = null;

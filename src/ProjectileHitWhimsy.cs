@@ -24,8 +24,6 @@ public class ProjectileHitWhimsy : MonoBehaviour, IProjectileTarget
     /// </summary>
     public void ProjectileHit(ProjectileHitInfo InHitInfo)
     {
-        WhimsyEventType type = WhimsyEventType.WhimsyTrigger;
-
-        WhimsyCached.TriggerWhimsy(type,string.Empty);
+        WhimsyCached.TriggerWhimsy(WhimsyEventType.WhimsyTrigger,string.Empty);
     }
 }
