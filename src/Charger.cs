@@ -303,7 +303,7 @@ public class Charger : StunBatonComponent
     /// </summary>
     public float GetChargePercent()
     {
-        return ((float)ChargeCount) / ((float)MaxChargeCount);
+        return (float)ChargeCount / MaxChargeCount;
     }
 
     void OnChargeChange()

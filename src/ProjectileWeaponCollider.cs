@@ -22,7 +22,7 @@ public class ProjectileWeaponCollider : CacheBehaviour
 	{
 		if (HitEffectSpawned == false)
 		{
-			GameObject effect = Instantiate(DartHitEffect, transform.position, Quaternion.identity) as GameObject;
+			GameObject effect = Instantiate(DartHitEffect, transform.position, Quaternion.identity);
 			effect.name = "DartEffect";
 			HitEffectSpawned = true;
 		}

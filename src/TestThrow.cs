@@ -33,7 +33,7 @@ public class TestThrow : CacheBehaviour
     {
       // Horizontal position moves linearly toward the target; height comes from the projectile
       // formula below.
-      Vector3 TargetMinusSelf = TargetPosOffset * (((float)i) / Increments);
+      Vector3 TargetMinusSelf = TargetPosOffset * (i / Increments);
       Vector3 Velocity = transform.forward * ThrowSpeed;
 
       float trajectoryTime = i * Time.fixedDeltaTime;
