@@ -1,7 +1,4 @@
-using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class FarClipExtender : MonoBehaviour
 {

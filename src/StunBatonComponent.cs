@@ -1,6 +1,4 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Base for the baton's logic parts. The StunBaton lookup is cached on first use.
