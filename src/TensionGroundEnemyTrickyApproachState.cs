@@ -21,10 +21,10 @@ public abstract class TensionGroundEnemyTrickyApproachState : TensionGroundEnemy
 		if (DiceRoll && DistToPlayerIsWithinRange && DotToPlayerIsGreater)
 		{
 			// Raycast to player with a small increase in height to avoid hitting the legs + ground
-			Vector3 ClerRayOrigin = MyEnemy.transform.position + (Vector3.up + MyEnemy.transform.forward);
+			Vector3 RayStartPos = MyEnemy.transform.position + (Vector3.up + MyEnemy.transform.forward);
 			// The ray runs along the enemy's forward, not at the player; the dot check above keeps
 			// these roughly aligned. Triggers are ignored.
-			bool DoesHit = Physics.Raycast(ClerRayOrigin, MyEnemy.transform.forward, DistToPlayer, MyEnemy.PounceRayCheckLayer, QueryTriggerInteraction.Ignore);
+			bool DoesHit = Physics.Raycast(RayStartPos, MyEnemy.transform.forward, DistToPlayer, MyEnemy.PounceRayCheckLayer, QueryTriggerInteraction.Ignore);
 
 			return !DoesHit;
 		}
