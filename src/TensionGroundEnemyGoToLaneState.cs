@@ -66,15 +66,15 @@ public class TensionGroundEnemyGoToLaneState : TensionGroundEnemyBaseState
 				// Lane N spans N to N+1, so moving down reverses the span. From lane 2 toward 1
 				// the span runs from 3 down to 2, i.e. across lane 2 itself.
 				int LaneOffset = IsPositiveDirection ? 0 : 1;
-				FloatRange EvdadorLaneRange = new FloatRange(StartingLane + LaneOffset, EndLane + LaneOffset);
-				EvdadorLaneRange *= Singleton<LaneManager>.Instance.GetDegreesPerLane();
+				FloatRange CrossedLaneRange = new FloatRange(StartingLane + LaneOffset, EndLane + LaneOffset);
+				CrossedLaneRange *= Singleton<LaneManager>.Instance.GetDegreesPerLane();
 
 				float Offset = LaneForwardOffsetRange.Random;
 				// The target is the current progress through the span plus 0.3–0.45 of a lane
 				// ahead, so the point always leads the enemy. At 30 degrees per lane, start 2 and
 				// target 4, the span is 60–90; at 70 degrees, plus 0.4, this aims at lane about
 				// 2.73.
-				float LerpAlpha = EvdadorLaneRange.InverseLerp(CurrentDegree) + (IsPositiveDirection ? Offset : -Offset);
+				float LerpAlpha = CrossedLaneRange.InverseLerp(CurrentDegree) + (IsPositiveDirection ? Offset : -Offset);
 				TargetFloatLane = Mathf.LerpUnclamped(StartingLane, EndLane, LerpAlpha);
 			}
 			else
@@ -85,17 +85,17 @@ public class TensionGroundEnemyGoToLaneState : TensionGroundEnemyBaseState
 
 			Vector3 TargetLaneDepthPosition = LaneTransform.position + Singleton<LaneManager>.Instance.GetLaneInterpRotation(TargetFloatLane) * Vector3.right * LaneDepth;
 
-			NavMeshHit InNavMeshHit;
-			if (NavMesh.SamplePosition(TargetLaneDepthPosition, out InNavMeshHit, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
+			NavMeshHit OutHit;
+			if (NavMesh.SamplePosition(TargetLaneDepthPosition, out OutHit, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
 			{
-				TargetLaneDepthPosition = InNavMeshHit.position;
+				TargetLaneDepthPosition = OutHit.position;
 				GizmosImmediate.DrawWireSphere(TargetLaneDepthPosition, 0.69f, "nice");
 				// Height is ignored so slopes don't keep the target out of reach.
 				float CurrentDistance = Vector3.Distance(WadeUtils.SetY(MyPhysics.transform.position, TargetLaneDepthPosition.y), TargetLaneDepthPosition);
-				NavMeshHit OutHit1;
-				if (NavMesh.SamplePosition(TargetLaneDepthPosition, out OutHit1, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
+				NavMeshHit OutSnappedHit;
+				if (NavMesh.SamplePosition(TargetLaneDepthPosition, out OutSnappedHit, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
 				{
-					TargetLaneDepthPosition = OutHit1.position;
+					TargetLaneDepthPosition = OutSnappedHit.position;
 					if (CurrentDistance > MaxReachedTargetDistance)
 					{
 						GetAIInput().UpdateMoveTarget(TargetLaneDepthPosition);
