@@ -36,9 +36,9 @@ public class TensionAirEnemyGoToLoopState : TensionAirEnemyBaseState
 		InitialPos = GetTensionEnemy().transform.position;
 		// The entry point is the one whose direction best matches the current facing, which keeps
 		// the turn onto the loop small.
-		FlightSplineLoop anyLoop = GetSplineGroup().GetAnyLoop();
-		Vector3 forward = GetTensionEnemy().transform.forward;
-		TargetPointContainer = anyLoop.GetCorePointContainerClosestToDirection(forward);
+		FlightSplineLoop SplineLoop = GetSplineGroup().GetAnyLoop();
+		Vector3 TargetDir = GetTensionEnemy().transform.forward;
+		TargetPointContainer = SplineLoop.GetCorePointContainerClosestToDirection(TargetDir);
 	}
 
 	public override void Tick()
@@ -64,41 +64,41 @@ public class TensionAirEnemyGoToLoopState : TensionAirEnemyBaseState
 
 	private void MoveTowardsSplineEntrance()
 	{
-		Vector3 vector = TargetPointContainer.GetWorldPoint() - GetTensionEnemy().transform.position;
-		DistToTarget = vector.magnitude;
-		Vector3 normalized = vector.normalized;
+		Vector3 Delta = TargetPointContainer.GetWorldPoint() - GetTensionEnemy().transform.position;
+		DistToTarget = Delta.magnitude;
+		Vector3 DeltaDir = Delta.normalized;
 		// Speed starts at zero on Enter, grows by AccelRate per second and is capped at the target
 		// point's speed. At 5 per second, reaching a speed of 10 takes 2 seconds.
 		CurSpeed = Mathf.Min(TargetPointContainer.Speed, CurSpeed + AccelRate * Time.deltaTime);
-		CurVelocity = normalized * CurSpeed;
-		Vector3 vector2 = CurVelocity * Time.deltaTime;
+		CurVelocity = DeltaDir * CurSpeed;
+		Vector3 DeltaPos = CurVelocity * Time.deltaTime;
 		// The clamp stops the step from overshooting the target, so DistToTarget can fall below 1
 		// instead of hopping back and forth across the point.
-		vector2 = Vector3.ClampMagnitude(vector2, DistToTarget);
+		DeltaPos = Vector3.ClampMagnitude(DeltaPos, DistToTarget);
 		TraveledDist = (GetTensionEnemy().transform.position - InitialPos).magnitude;
-		Quaternion rotation;
+		Quaternion NewRot;
 		// The outro blend takes priority over the intro blend. Facing turns from the direct
-		// heading towards the loop's direction: 5 units out, t is 1 - 5/20 = 0.75.
+		// heading towards the loop's direction: 5 units out, OutroAlpha is 1 - 5/20 = 0.75.
 		if (DistToTarget < OutroLerpRotationDistThreshold)
 		{
-			float t = 1f - DistToTarget / OutroLerpRotationDistThreshold;
-			Vector3 forward = Vector3.Lerp(normalized, TargetPointContainer.Direction, t);
-			rotation = Quaternion.LookRotation(forward);
+			float OutroAlpha = 1f - DistToTarget / OutroLerpRotationDistThreshold;
+			Vector3 OutroDir = Vector3.Lerp(DeltaDir, TargetPointContainer.Direction, OutroAlpha);
+			NewRot = Quaternion.LookRotation(OutroDir);
 		}
 		else if (TraveledDist < IntroLerpRotationDistThreshold)
 		{
 			// Over the first 10 units travelled, facing turns gradually from the current forward
 			// towards the heading instead of snapping.
-			float t2 = TraveledDist / IntroLerpRotationDistThreshold;
-			Vector3 forward2 = Vector3.Lerp(GetTensionEnemy().transform.forward.normalized, normalized, t2);
-			rotation = Quaternion.LookRotation(forward2);
+			float IntroAlpha = TraveledDist / IntroLerpRotationDistThreshold;
+			Vector3 IntroDir = Vector3.Lerp(GetTensionEnemy().transform.forward.normalized, DeltaDir, IntroAlpha);
+			NewRot = Quaternion.LookRotation(IntroDir);
 		}
 		else
 		{
-			rotation = Quaternion.LookRotation(normalized);
+			NewRot = Quaternion.LookRotation(DeltaDir);
 		}
 		// Rotation and distances use positions from before this frame's move is applied.
-		GetTensionEnemy().transform.rotation = rotation;
-		GetTensionEnemy().transform.position += vector2;
+		GetTensionEnemy().transform.rotation = NewRot;
+		GetTensionEnemy().transform.position += DeltaPos;
 	}
 }
