@@ -22,8 +22,8 @@ public class TensionAirEnemySwoopDownState : TensionAirEnemyBaseState
 	public override void Enter(PhysicsStateParams InParams)
 	{
 		base.Enter(InParams);
-		TensionAirEnemySwoopDownStateParams tensionAirEnemySwoopDownStateParams = InParams as TensionAirEnemySwoopDownStateParams;
-		SplinePointContainer swoopPointContainer = tensionAirEnemySwoopDownStateParams.Endpoint.GetSwoopPointContainer();
+		TensionAirEnemySwoopDownStateParams CastParams = InParams as TensionAirEnemySwoopDownStateParams;
+		SplinePointContainer swoopPointContainer = CastParams.Endpoint.GetSwoopPointContainer();
 		SetSpline(swoopPointContainer.Spline, swoopPointContainer.Alpha);
 		Swoop = (FlightSplineSwoop)Spline;
 	}
@@ -41,9 +41,9 @@ public class TensionAirEnemySwoopDownState : TensionAirEnemyBaseState
 		// Each check fires only on the tick where the remaining alpha crosses its threshold, so it
 		// fires once per swoop. The thresholds are 0.4 remaining for Swoop, 0.08 for Attack and
 		// 0.01 for the exit. If one tick crosses several, they all fire in Tick order.
-		float num = 1f - PrevAlpha;
-		float num2 = 1f - CurAlpha;
-		if (num >= SwoopAlphaDistThreshold && num2 < SwoopAlphaDistThreshold)
+		float PrevAlphaDist = 1f - PrevAlpha;
+		float CurAlphaDist = 1f - CurAlpha;
+		if (PrevAlphaDist >= SwoopAlphaDistThreshold && CurAlphaDist < SwoopAlphaDistThreshold)
 		{
 			GetTensionEnemy().animator.SetTrigger("Swoop");
 		}
@@ -51,9 +51,9 @@ public class TensionAirEnemySwoopDownState : TensionAirEnemyBaseState
 
 	private void CheckIfReachedAttackZone()
 	{
-		float num = 1f - PrevAlpha;
-		float num2 = 1f - CurAlpha;
-		if (num >= AttackAlphaDistThreshold && num2 < AttackAlphaDistThreshold)
+		float PrevAlphaDist = 1f - PrevAlpha;
+		float CurAlphaDist = 1f - CurAlpha;
+		if (PrevAlphaDist >= AttackAlphaDistThreshold && CurAlphaDist < AttackAlphaDistThreshold)
 		{
 			GetTensionEnemy().animator.SetTrigger("Attack");
 		}
@@ -61,17 +61,17 @@ public class TensionAirEnemySwoopDownState : TensionAirEnemyBaseState
 
 	private void CheckIfReachedEnd()
 	{
-		float num = 1f - PrevAlpha;
-		float num2 = 1f - CurAlpha;
-		if (num >= ExitAlphaDistThreshold && num2 < ExitAlphaDistThreshold)
+		float PrevAlphaDist = 1f - PrevAlpha;
+		float CurAlphaDist = 1f - CurAlpha;
+		if (PrevAlphaDist >= ExitAlphaDistThreshold && CurAlphaDist < ExitAlphaDistThreshold)
 		{
 			// The exit must be an anchor endpoint. The climb starts at that anchor's entrance
 			// nearest the current forward, which keeps the turn small.
-			SwoopEndpointAnchor swoopEndpointAnchor = Swoop.GetExit() as SwoopEndpointAnchor;
+			SwoopEndpointAnchor ExitEndpoint = Swoop.GetExit() as SwoopEndpointAnchor;
 			Vector3 forward = GetTensionEnemyPhysics().transform.forward;
-			FlightSplineAnchor anchor = swoopEndpointAnchor.GetAnchor();
-			SwoopEndpointAnchor attachedEntrancePointNearestDirection = anchor.GetAttachedEntrancePointNearestDirection(forward);
-			TensionAirEnemySwoopUpStateParams inParams = new TensionAirEnemySwoopUpStateParams(attachedEntrancePointNearestDirection);
+			FlightSplineAnchor anchor = ExitEndpoint.GetAnchor();
+			SwoopEndpointAnchor NextEntrance = anchor.GetAttachedEntrancePointNearestDirection(forward);
+			TensionAirEnemySwoopUpStateParams inParams = new TensionAirEnemySwoopUpStateParams(NextEntrance);
 			ChangeState(PhysicsStateType.TensionAirSwoopUp, inParams);
 		}
 	}
