@@ -17,8 +17,8 @@ public class TensionAirEnemySwoopUpState : TensionAirEnemyBaseState
 	public override void Enter(PhysicsStateParams InParams)
 	{
 		base.Enter(InParams);
-		TensionAirEnemySwoopUpStateParams tensionAirEnemySwoopUpStateParams = InParams as TensionAirEnemySwoopUpStateParams;
-		SplinePointContainer swoopPointContainer = tensionAirEnemySwoopUpStateParams.Endpoint.GetSwoopPointContainer();
+		TensionAirEnemySwoopUpStateParams CastParams = InParams as TensionAirEnemySwoopUpStateParams;
+		SplinePointContainer swoopPointContainer = CastParams.Endpoint.GetSwoopPointContainer();
 		SetSpline(swoopPointContainer.Spline, swoopPointContainer.Alpha);
 		Swoop = (FlightSplineSwoop)Spline;
 	}
@@ -31,13 +31,13 @@ public class TensionAirEnemySwoopUpState : TensionAirEnemyBaseState
 
 	private void CheckIfReachedEnd()
 	{
-		float num = 1f - CurAlpha;
+		float AlphaDist = 1f - CurAlpha;
 		// Only the current alpha is tested here, so the check passes on any tick within 0.005 of
 		// the end. The state change ends it.
-		if (num < MinAlphaDist)
+		if (AlphaDist < MinAlphaDist)
 		{
-			SwoopEndpointLoop swoopEndpointLoop = Swoop.GetExit() as SwoopEndpointLoop;
-			SplinePointContainer loopPointContainer = swoopEndpointLoop.GetLoopPointContainer();
+			SwoopEndpointLoop ExitEndpoint = Swoop.GetExit() as SwoopEndpointLoop;
+			SplinePointContainer loopPointContainer = ExitEndpoint.GetLoopPointContainer();
 			TensionAirEnemyOnLoopStateParams inParams = new TensionAirEnemyOnLoopStateParams(loopPointContainer);
 			ChangeState(PhysicsStateType.TensionAirOnLoop, inParams);
 		}
