@@ -29,9 +29,9 @@ public class TensionAirEnemyOnLoopState : TensionAirEnemyBaseState
 	public override void Enter(PhysicsStateParams InParams)
 	{
 		base.Enter(InParams);
-		TensionAirEnemyOnLoopStateParams tensionAirEnemyOnLoopStateParams = InParams as TensionAirEnemyOnLoopStateParams;
-		Loop = (FlightSplineLoop)tensionAirEnemyOnLoopStateParams.PointContainer.Spline;
-		SetSpline(Loop, tensionAirEnemyOnLoopStateParams.PointContainer.Alpha);
+		TensionAirEnemyOnLoopStateParams CastParams = InParams as TensionAirEnemyOnLoopStateParams;
+		Loop = (FlightSplineLoop)CastParams.PointContainer.Spline;
+		SetSpline(Loop, CastParams.PointContainer.Alpha);
 		// A new 3 to 8 second delay is drawn on every entry, including each return from a swoop.
 		TimeUntilAttackDive = TimeBetweenAttackDives.Random;
 		AttackDiveTimer = 0f;
