@@ -58,8 +58,7 @@ public class TensionAirEnemyGoToLoopState : TensionAirEnemyBaseState
 
 	private void GoToOnSplineState()
 	{
-		TensionAirEnemyOnLoopStateParams inParams = new TensionAirEnemyOnLoopStateParams(TargetPointContainer);
-		ChangeState(PhysicsStateType.TensionAirOnLoop, inParams);
+		ChangeState(PhysicsStateType.TensionAirOnLoop, new TensionAirEnemyOnLoopStateParams(TargetPointContainer));
 	}
 
 	private void MoveTowardsSplineEntrance()

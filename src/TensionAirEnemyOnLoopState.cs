@@ -78,8 +78,7 @@ public class TensionAirEnemyOnLoopState : TensionAirEnemyBaseState
 			alphaDist = adjustedEntranceAlpha - CurAlpha;
 			yield return null;
 		}
-		TensionAirEnemySwoopDownStateParams inParams = new TensionAirEnemySwoopDownStateParams(Entrance);
-		ChangeState(PhysicsStateType.TensionAirSwoopDown, inParams);
+		ChangeState(PhysicsStateType.TensionAirSwoopDown, new TensionAirEnemySwoopDownStateParams(Entrance));
 		// Cleared so the dive timer runs again on the next visit to this state.
 		ActiveAttackWhenAbleRoutine = null;
 	}

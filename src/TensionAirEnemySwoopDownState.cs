@@ -71,8 +71,7 @@ public class TensionAirEnemySwoopDownState : TensionAirEnemyBaseState
 			Vector3 forward = GetTensionEnemyPhysics().transform.forward;
 			FlightSplineAnchor anchor = ExitEndpoint.GetAnchor();
 			SwoopEndpointAnchor NextEntrance = anchor.GetAttachedEntrancePointNearestDirection(forward);
-			TensionAirEnemySwoopUpStateParams inParams = new TensionAirEnemySwoopUpStateParams(NextEntrance);
-			ChangeState(PhysicsStateType.TensionAirSwoopUp, inParams);
+			ChangeState(PhysicsStateType.TensionAirSwoopUp, new TensionAirEnemySwoopUpStateParams(NextEntrance));
 		}
 	}
 

@@ -38,8 +38,7 @@ public class TensionAirEnemySwoopUpState : TensionAirEnemyBaseState
 		{
 			SwoopEndpointLoop ExitEndpoint = Swoop.GetExit() as SwoopEndpointLoop;
 			SplinePointContainer loopPointContainer = ExitEndpoint.GetLoopPointContainer();
-			TensionAirEnemyOnLoopStateParams inParams = new TensionAirEnemyOnLoopStateParams(loopPointContainer);
-			ChangeState(PhysicsStateType.TensionAirOnLoop, inParams);
+			ChangeState(PhysicsStateType.TensionAirOnLoop, new TensionAirEnemyOnLoopStateParams(loopPointContainer));
 		}
 	}
 
