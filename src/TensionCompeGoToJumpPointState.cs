@@ -33,22 +33,22 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 	public override void Enter(PhysicsStateParams InParams)
 	{
 		base.Enter(InParams);
-		TensionCompeGoToJumpPointStateParams tensionCompeGoToJumpPointStateParams = InParams as TensionCompeGoToJumpPointStateParams;
-		NearJumpPoint = tensionCompeGoToJumpPointStateParams.NearJumpPoint;
+		TensionCompeGoToJumpPointStateParams CastParams = InParams as TensionCompeGoToJumpPointStateParams;
+		NearJumpPoint = CastParams.NearJumpPoint;
 		// Marks the point as taken so other enemies choose a different one. Exit releases it.
 		NearJumpPoint.BeingUsed = true;
 		PrevRootMotion = GetTensionEnemy().animator.applyRootMotion;
 		ActiveJumpRoutine = null;
 		OnWayDown = false;
-		Vector3 position = NearJumpPoint.transform.position;
+		Vector3 TargetPos = NearJumpPoint.transform.position;
 		// The perch may be off the navmesh, so the move target is snapped to the navmesh when a
 		// hit lies within MaxOffNavMeshFixDistance. Otherwise the raw position is kept.
-		if (NavMesh.SamplePosition(position, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
+		if (NavMesh.SamplePosition(TargetPos, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
 		{
-			position = NavMeshHitInfo.position;
+			TargetPos = NavMeshHitInfo.position;
 		}
-		GetAIInput().UpdateMoveTarget(position);
-		CheckForWideTurn(position);
+		GetAIInput().UpdateMoveTarget(TargetPos);
+		CheckForWideTurn(TargetPos);
 	}
 
 	public override void Tick()
@@ -57,14 +57,14 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		if (ActiveJumpRoutine == null && ActiveAttackedRoutine == null)
 		{
 			base.Tick();
-			Vector3 position = NearJumpPoint.transform.position;
-			if (NavMesh.SamplePosition(position, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
+			Vector3 TargetPos = NearJumpPoint.transform.position;
+			if (NavMesh.SamplePosition(TargetPos, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
 			{
-				position = NavMeshHitInfo.position;
+				TargetPos = NavMeshHitInfo.position;
 			}
-			if (Vector3.Distance(base.MyPhysics.transform.position, position) > GetTensionCompe().GetJumpPointMaxDistance())
+			if (Vector3.Distance(base.MyPhysics.transform.position, TargetPos) > GetTensionCompe().GetJumpPointMaxDistance())
 			{
-				GetAIInput().UpdateMoveTarget(position);
+				GetAIInput().UpdateMoveTarget(TargetPos);
 			}
 			else
 			{
@@ -82,12 +82,12 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 	public override void FixedTick()
 	{
 		base.FixedTick();
-		float num = GetTensionEnemy().RunAwaySpeed;
+		float MoveSpeed = GetTensionEnemy().RunAwaySpeed;
 		if (GetTensionEnemy().IsRunningTurnAnim())
 		{
-			num *= GetTensionEnemy().TurnMoveSpeedFactor;
+			MoveSpeed *= GetTensionEnemy().TurnMoveSpeedFactor;
 		}
-		HandleMovement(num);
+		HandleMovement(MoveSpeed);
 	}
 
 	private IEnumerator JumpPointRoutine()
@@ -100,8 +100,8 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		ActiveSubJumpRoutine = base.MyPhysics.StartCoroutine(JumpOnRoutine());
 		yield return ActiveSubJumpRoutine;
 		yield return new WaitForSeconds(3f);
-		Vector3 position = GameController.GetLeadCamera().transform.position;
-		Vector3 ToCamera = position - base.MyPhysics.transform.position;
+		Vector3 CameraPos = GameController.GetLeadCamera().transform.position;
+		Vector3 ToCamera = CameraPos - base.MyPhysics.transform.position;
 		// Set before the jump off so that hits during the descent are ignored.
 		OnWayDown = true;
 		ActiveSubJumpRoutine = base.MyPhysics.StartCoroutine(JumpOffRoutine(ToCamera));
@@ -186,8 +186,8 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		base.MyPhysics.animator.SetFloat("HitRightness", (UnityEngine.Random.value < 0.5f) ? 1 : 0);
 		base.MyPhysics.animator.SetTrigger("HitReact");
 		yield return new WaitForSeconds(1f);
-		Vector3 position = GameController.GetLeadCamera().transform.position;
-		Vector3 FromCamera = base.MyPhysics.transform.position - position;
+		Vector3 CameraPos = GameController.GetLeadCamera().transform.position;
+		Vector3 FromCamera = base.MyPhysics.transform.position - CameraPos;
 		ActiveJumpRoutine = base.MyPhysics.StartCoroutine(JumpOffRoutine(FromCamera));
 		// Both fields are set so Tick stays paused and skips the stuck check during the fall.
 		ActiveSubJumpRoutine = ActiveJumpRoutine;
