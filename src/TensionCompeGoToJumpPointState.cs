@@ -27,7 +27,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 
 	private TensionCompe GetTensionCompe()
 	{
-		return base.MyPhysics.GetActor() as TensionCompe;
+		return MyPhysics.GetActor() as TensionCompe;
 	}
 
 	public override void Enter(PhysicsStateParams InParams)
@@ -62,13 +62,13 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 			{
 				TargetPos = NavMeshHitInfo.position;
 			}
-			if (Vector3.Distance(base.MyPhysics.transform.position, TargetPos) > GetTensionCompe().GetJumpPointMaxDistance())
+			if (Vector3.Distance(MyPhysics.transform.position, TargetPos) > GetTensionCompe().GetJumpPointMaxDistance())
 			{
 				GetAIInput().UpdateMoveTarget(TargetPos);
 			}
 			else
 			{
-				ActiveJumpRoutine = base.MyPhysics.StartCoroutine(JumpPointRoutine());
+				ActiveJumpRoutine = MyPhysics.StartCoroutine(JumpPointRoutine());
 			}
 		}
 		// The stuck check is skipped while jumping, because the agent is disabled and the
@@ -97,14 +97,14 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		GetTensionEnemy().animator.applyRootMotion = false;
 		GetTensionEnemy().animator.ResetTrigger("Movement");
 		GetTensionEnemy().animator.SetFloat("MoveSpeed", 0f);
-		ActiveSubJumpRoutine = base.MyPhysics.StartCoroutine(JumpOnRoutine());
+		ActiveSubJumpRoutine = MyPhysics.StartCoroutine(JumpOnRoutine());
 		yield return ActiveSubJumpRoutine;
 		yield return new WaitForSeconds(3f);
 		Vector3 CameraPos = GameController.GetLeadCamera().transform.position;
-		Vector3 ToCamera = CameraPos - base.MyPhysics.transform.position;
+		Vector3 ToCamera = CameraPos - MyPhysics.transform.position;
 		// Set before the jump off so that hits during the descent are ignored.
 		OnWayDown = true;
-		ActiveSubJumpRoutine = base.MyPhysics.StartCoroutine(JumpOffRoutine(ToCamera));
+		ActiveSubJumpRoutine = MyPhysics.StartCoroutine(JumpOffRoutine(ToCamera));
 		yield return ActiveSubJumpRoutine;
 		ActiveJumpRoutine = null;
 		GetTensionEnemy().animator.applyRootMotion = PrevRootMotion;
@@ -122,7 +122,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 	private IEnumerator JumpOffRoutine(Vector3 EndDir)
 	{
 		// Lands half a unit along EndDir, snapped to the navmesh when possible.
-		Vector3 End = base.MyPhysics.transform.position + EndDir.normalized * 0.5f;
+		Vector3 End = MyPhysics.transform.position + EndDir.normalized * 0.5f;
 		if (NavMesh.SamplePosition(End, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
 		{
 			End = NavMeshHitInfo.position;
@@ -135,9 +135,9 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 
 	private IEnumerator JumpRoutine(Vector3 EndPos)
 	{
-		Vector3 StartPos = base.MyPhysics.transform.position;
-		Quaternion StartRot = base.MyPhysics.transform.rotation;
-		Vector3 EndForward = (EndPos - base.MyPhysics.transform.position).SetY(0f).normalized;
+		Vector3 StartPos = MyPhysics.transform.position;
+		Quaternion StartRot = MyPhysics.transform.rotation;
+		Vector3 EndForward = (EndPos - MyPhysics.transform.position).SetY(0f).normalized;
 		Quaternion EndRot = Quaternion.LookRotation(EndForward, Vector3.up);
 		Gizmos.color = Color.green;
 		GizmosImmediate.DrawSphere(StartPos, 0.2f, "Start");
@@ -145,7 +145,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		GizmosImmediate.DrawSphere(EndPos, 0.2f, "End");
 		Gizmos.color = Color.white;
 		GizmosImmediate.DrawLine(StartPos, EndPos);
-		base.MyPhysics.animator.SetTrigger("JumpPoint");
+		MyPhysics.animator.SetTrigger("JumpPoint");
 		// A 0.25 s wind-up comes before the move. TimeAlpha can pass 1 on the last frame, and Lerp
 		// clamps it. The assignments after the loop then land the enemy exactly on EndPos.
 		yield return new WaitForSeconds(0.25f);
@@ -154,19 +154,19 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		{
 			JumpTimer += Time.deltaTime;
 			float TimeAlpha = JumpTimer / GetTensionCompe().GetToJumpPointTime();
-			base.MyPhysics.transform.position = Vector3.Lerp(StartPos, EndPos, TimeAlpha);
-			base.MyPhysics.transform.rotation = Quaternion.Lerp(StartRot, EndRot, TimeAlpha);
+			MyPhysics.transform.position = Vector3.Lerp(StartPos, EndPos, TimeAlpha);
+			MyPhysics.transform.rotation = Quaternion.Lerp(StartRot, EndRot, TimeAlpha);
 			yield return null;
 		}
-		base.MyPhysics.transform.position = EndPos;
-		base.MyPhysics.transform.rotation = EndRot;
+		MyPhysics.transform.position = EndPos;
+		MyPhysics.transform.rotation = EndRot;
 	}
 
 	public void OnAttacked()
 	{
 		if (ActiveAttackedRoutine == null && !OnWayDown)
 		{
-			ActiveAttackedRoutine = base.MyPhysics.StartCoroutine(OnAttackedRoutine());
+			ActiveAttackedRoutine = MyPhysics.StartCoroutine(OnAttackedRoutine());
 		}
 	}
 
@@ -180,15 +180,15 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 			{
 				yield return null;
 			}
-			base.MyPhysics.StopCoroutine(ActiveJumpRoutine);
+			MyPhysics.StopCoroutine(ActiveJumpRoutine);
 			ActiveJumpRoutine = null;
 		}
-		base.MyPhysics.animator.SetFloat("HitRightness", (UnityEngine.Random.value < 0.5f) ? 1 : 0);
-		base.MyPhysics.animator.SetTrigger("HitReact");
+		MyPhysics.animator.SetFloat("HitRightness", (UnityEngine.Random.value < 0.5f) ? 1 : 0);
+		MyPhysics.animator.SetTrigger("HitReact");
 		yield return new WaitForSeconds(1f);
 		Vector3 CameraPos = GameController.GetLeadCamera().transform.position;
-		Vector3 FromCamera = base.MyPhysics.transform.position - CameraPos;
-		ActiveJumpRoutine = base.MyPhysics.StartCoroutine(JumpOffRoutine(FromCamera));
+		Vector3 FromCamera = MyPhysics.transform.position - CameraPos;
+		ActiveJumpRoutine = MyPhysics.StartCoroutine(JumpOffRoutine(FromCamera));
 		// Both fields are set so Tick stays paused and skips the stuck check during the fall.
 		ActiveSubJumpRoutine = ActiveJumpRoutine;
 		yield return ActiveJumpRoutine;
@@ -212,18 +212,18 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		GetAIInput().ClearMoveTarget();
 		if (ActiveJumpRoutine != null)
 		{
-			base.MyPhysics.StopCoroutine(ActiveJumpRoutine);
+			MyPhysics.StopCoroutine(ActiveJumpRoutine);
 			ActiveJumpRoutine = null;
 		}
 		// A hop or a hit reaction still running is stopped too, with the hop it runs inside it.
 		if (ActiveSubJumpRoutine != null)
 		{
-			base.MyPhysics.StopCoroutine(ActiveSubJumpRoutine);
+			MyPhysics.StopCoroutine(ActiveSubJumpRoutine);
 			ActiveSubJumpRoutine = null;
 		}
 		if (ActiveAttackedRoutine != null)
 		{
-			base.MyPhysics.StopCoroutine(ActiveAttackedRoutine);
+			MyPhysics.StopCoroutine(ActiveAttackedRoutine);
 			ActiveAttackedRoutine = null;
 		}
 		GetTensionEnemy().animator.applyRootMotion = PrevRootMotion;
