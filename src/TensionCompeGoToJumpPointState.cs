@@ -227,7 +227,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 			ActiveAttackedRoutine = null;
 		}
 		GetTensionEnemy().animator.applyRootMotion = PrevRootMotion;
-		if ((bool)NearJumpPoint)
+		if (NearJumpPoint)
 		{
 			NearJumpPoint.BeingUsed = false;
 		}

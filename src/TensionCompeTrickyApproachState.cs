@@ -72,7 +72,7 @@ public class TensionCompeTrickyApproachState : TensionGroundEnemyTrickyApproachS
 					where !jp.BeingUsed
 					orderby Vector3.Distance(jp.transform.position, MyPhysics.transform.position)
 					select jp).FirstOrDefault();
-				if ((bool)jumpPoint)
+				if (jumpPoint)
 				{
 					// The cooldown restarts only when a point was found, so a failed search can
 					// retry on the next tick.
