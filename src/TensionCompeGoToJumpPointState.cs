@@ -43,7 +43,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		Vector3 TargetPos = NearJumpPoint.transform.position;
 		// The perch may be off the navmesh, so the move target is snapped to the navmesh when a
 		// hit lies within MaxOffNavMeshFixDistance. Otherwise the raw position is kept.
-		if (NavMesh.SamplePosition(TargetPos, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
+		if (NavMesh.SamplePosition(TargetPos, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
 		{
 			TargetPos = NavMeshHitInfo.position;
 		}
@@ -58,7 +58,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 		{
 			base.Tick();
 			Vector3 TargetPos = NearJumpPoint.transform.position;
-			if (NavMesh.SamplePosition(TargetPos, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
+			if (NavMesh.SamplePosition(TargetPos, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
 			{
 				TargetPos = NavMeshHitInfo.position;
 			}
@@ -123,7 +123,7 @@ public class TensionCompeGoToJumpPointState : TensionGroundEnemyBaseState
 	{
 		// Lands half a unit along EndDir, snapped to the navmesh when possible.
 		Vector3 End = MyPhysics.transform.position + EndDir.normalized * 0.5f;
-		if (NavMesh.SamplePosition(End, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
+		if (NavMesh.SamplePosition(End, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
 		{
 			End = NavMeshHitInfo.position;
 		}

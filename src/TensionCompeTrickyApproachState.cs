@@ -106,7 +106,7 @@ public class TensionCompeTrickyApproachState : TensionGroundEnemyTrickyApproachS
 		else if (zoneAtPosition != TensionZone.Danger)
 		{
 			Vector3 position3 = GameController.GetLeadCamera().transform.position;
-			if (NavMesh.SamplePosition(position3, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, -1))
+			if (NavMesh.SamplePosition(position3, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
 			{
 				position3 = NavMeshHitInfo.position;
 			}
