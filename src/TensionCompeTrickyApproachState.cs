@@ -31,70 +31,70 @@ public class TensionCompeTrickyApproachState : TensionGroundEnemyTrickyApproachS
 	public override void Tick()
 	{
 		base.Tick();
-		TensionZone zoneAtPosition = Singleton<LaneManager>.Instance.GetZoneAtPosition(MyPhysics.transform.position);
+		TensionZone CurrentZone = Singleton<LaneManager>.Instance.GetZoneAtPosition(MyPhysics.transform.position);
 		if (ActiveAnimationRoutine == null)
 		{
-			Vector3 position = GameController.GetLeadCamera().transform.position;
-			Vector3 v = WadeUtils.SetY(position - GetTensionEnemyPhysics().transform.position, 0f);
-			float magnitude = v.magnitude;
-			float num = Vector3.Dot(v.normalized, GetTensionEnemy().transform.forward);
+			Vector3 CameraPos = GameController.GetLeadCamera().transform.position;
+			Vector3 ToCamera = WadeUtils.SetY(CameraPos - GetTensionEnemyPhysics().transform.position, 0f);
+			float ToCameraDist = ToCamera.magnitude;
+			float ForwardDotToPlayer = Vector3.Dot(ToCamera.normalized, GetTensionEnemy().transform.forward);
 			// The options are tried in priority order: idle animation, pounce, lane change, hide,
 			// jump point, zone change. The jump point branch does not return, so the movement code
 			// below still runs on that tick.
-			if (GetTensionEnemy().DoPlayIdleAnimDiceRoll(zoneAtPosition))
+			if (GetTensionEnemy().DoPlayIdleAnimDiceRoll(CurrentZone))
 			{
 				ActiveAnimationRoutine = GetTensionEnemy().StartCoroutine(PlayIdleAnimationRoutine());
 				return;
 			}
-			else if (CanPounce(magnitude, num))
+			else if (CanPounce(ToCameraDist, ForwardDotToPlayer))
 			{
-				float alpha = GetTensionEnemy().PounceDistanceRange.InverseLerp(v.magnitude);
-				GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionPounce, new TensionEnemyPounceStateParams(alpha));
+				float PounceAlpha = GetTensionEnemy().PounceDistanceRange.InverseLerp(ToCamera.magnitude);
+				GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionPounce, new TensionEnemyPounceStateParams(PounceAlpha));
 				return;
 			}
-			else if (CanGoToLane(zoneAtPosition))
+			else if (CanGoToLane(CurrentZone))
 			{
 				// The integer Range excludes its maximum, so the argument is 1 or 2.
-				int laneIndex = GetTensionEnemy().GetNeighborLane(UnityEngine.Random.Range(1, 3));
-				GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionGoToLane, new TensionEnemyGoToLaneStateParams(laneIndex));
+				int TargetLane = GetTensionEnemy().GetNeighborLane(UnityEngine.Random.Range(1, 3));
+				GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionGoToLane, new TensionEnemyGoToLaneStateParams(TargetLane));
 				return;
 			}
-			else if (CanGoHide(zoneAtPosition, num))
+			else if (CanGoHide(CurrentZone, ForwardDotToPlayer))
 			{
-				Vector3 position2 = WadeUtils.Random(Singleton<LaneManager>.Instance.GetHidingSpots()).transform.position;
-				GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionGoToPoint, new TensionEnemyGoToPointStateParams(position2, GetTensionEnemy().HideWaitTime));
+				Vector3 HidePos = WadeUtils.Random(Singleton<LaneManager>.Instance.GetHidingSpots()).transform.position;
+				GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionGoToPoint, new TensionEnemyGoToPointStateParams(HidePos, GetTensionEnemy().HideWaitTime));
 				return;
 			}
 			else if (CanGoToJumpPoint())
 			{
 				// Picks the nearest unused point. The result is null when every point is in use.
-				JumpPoint jumpPoint = (from jp in Singleton<LaneManager>.Instance.GetJumpPoints()
+				JumpPoint NearestJumpPoint = (from jp in Singleton<LaneManager>.Instance.GetJumpPoints()
 					where !jp.BeingUsed
 					orderby Vector3.Distance(jp.transform.position, MyPhysics.transform.position)
 					select jp).FirstOrDefault();
-				if (jumpPoint)
+				if (NearestJumpPoint)
 				{
 					// The cooldown restarts only when a point was found, so a failed search can
 					// retry on the next tick.
 					LastJumpPointTime = Time.time;
-					GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionGoToJumpPoint, new TensionCompeGoToJumpPointStateParams(jumpPoint));
+					GetTensionEnemyPhysics().ChangeState(PhysicsStateType.TensionGoToJumpPoint, new TensionCompeGoToJumpPointStateParams(NearestJumpPoint));
 				}
 			}
-			else if (zoneAtPosition != PrevZone)
+			else if (CurrentZone != PrevZone)
 			{
 				// Only the inward moves from Stalker to InnerMiddle and from InnerMiddle to Danger
 				// play an animation. PrevZone updates on any change.
-				if (PrevZone == TensionZone.Stalker && zoneAtPosition == TensionZone.InnerMiddle)
+				if (PrevZone == TensionZone.Stalker && CurrentZone == TensionZone.InnerMiddle)
 				{
 					ActiveAnimationRoutine = GetTensionEnemy().StartCoroutine(EnterCoverZoneRoutine());
 					GetTensionEnemy().EnterCoverZoneEvent.Invoke();
 				}
-				else if (PrevZone == TensionZone.InnerMiddle && zoneAtPosition == TensionZone.Danger)
+				else if (PrevZone == TensionZone.InnerMiddle && CurrentZone == TensionZone.Danger)
 				{
 					ActiveAnimationRoutine = GetTensionEnemy().StartCoroutine(EnterDangerZoneRoutine());
 					GetTensionEnemy().EnterDangerZoneEvent.Invoke();
 				}
-				PrevZone = zoneAtPosition;
+				PrevZone = CurrentZone;
 			}
 		}
 		// It stands still while an animation plays or while in the Danger zone. Otherwise it heads
@@ -103,14 +103,14 @@ public class TensionCompeTrickyApproachState : TensionGroundEnemyTrickyApproachS
 		{
 			GetAIInput().ClearMoveTarget();
 		}
-		else if (zoneAtPosition != TensionZone.Danger)
+		else if (CurrentZone != TensionZone.Danger)
 		{
-			Vector3 position3 = GameController.GetLeadCamera().transform.position;
-			if (NavMesh.SamplePosition(position3, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
+			Vector3 MoveTarget = GameController.GetLeadCamera().transform.position;
+			if (NavMesh.SamplePosition(MoveTarget, out NavMeshHitInfo, GetTensionEnemy().MaxOffNavMeshFixDistance, NavMesh.AllAreas))
 			{
-				position3 = NavMeshHitInfo.position;
+				MoveTarget = NavMeshHitInfo.position;
 			}
-			GetAIInput().UpdateMoveTarget(position3);
+			GetAIInput().UpdateMoveTarget(MoveTarget);
 		}
 		else
 		{
