@@ -15,17 +15,17 @@ public class TensionCompePhysics : TensionGroundEnemyPhysics
 
 	private void RegisterStates()
 	{
-		ActorAIInput component = GetComponent<ActorAIInput>();
-		RegisterState(PhysicsStateType.TensionTrickyApproach, new TensionCompeTrickyApproachState(this, component));
-		RegisterState(PhysicsStateType.TensionGoToLane, new TensionGroundEnemyGoToLaneState(this, component));
-		RegisterState(PhysicsStateType.TensionGoToZone, new TensionGroundEnemyGoToZoneState(this, component));
-		RegisterState(PhysicsStateType.TensionGoToPoint, new TensionGroundEnemyGoToPointState(this, component));
-		RegisterState(PhysicsStateType.TensionPounce, new TensionGroundEnemyPounceState(this, component));
-		RegisterState(PhysicsStateType.TensionWait, new TensionGroundEnemyWaitState(this, component));
-		RegisterState(PhysicsStateType.TensionGoDie, new TensionGroundEnemyGoDieState(this, component));
-		RegisterState(PhysicsStateType.TensionDieImmediately, new TensionGroundEnemyDieImmediatelyState(this, component));
+		ActorAIInput AIInput = GetComponent<ActorAIInput>();
+		RegisterState(PhysicsStateType.TensionTrickyApproach, new TensionCompeTrickyApproachState(this, AIInput));
+		RegisterState(PhysicsStateType.TensionGoToLane, new TensionGroundEnemyGoToLaneState(this, AIInput));
+		RegisterState(PhysicsStateType.TensionGoToZone, new TensionGroundEnemyGoToZoneState(this, AIInput));
+		RegisterState(PhysicsStateType.TensionGoToPoint, new TensionGroundEnemyGoToPointState(this, AIInput));
+		RegisterState(PhysicsStateType.TensionPounce, new TensionGroundEnemyPounceState(this, AIInput));
+		RegisterState(PhysicsStateType.TensionWait, new TensionGroundEnemyWaitState(this, AIInput));
+		RegisterState(PhysicsStateType.TensionGoDie, new TensionGroundEnemyGoDieState(this, AIInput));
+		RegisterState(PhysicsStateType.TensionDieImmediately, new TensionGroundEnemyDieImmediatelyState(this, AIInput));
 		// Only this physics registers the jump point state. The approach state checks for this
 		// type before choosing it.
-		RegisterState(PhysicsStateType.TensionGoToJumpPoint, new TensionCompeGoToJumpPointState(this, component));
+		RegisterState(PhysicsStateType.TensionGoToJumpPoint, new TensionCompeGoToJumpPointState(this, AIInput));
 	}
 }
