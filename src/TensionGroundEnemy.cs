@@ -96,8 +96,8 @@ public abstract class TensionGroundEnemy : TensionEnemy
     /// </summary>
     public bool WasRecentlyInGoToLaneState()
     {
-        float TimeElapsedSinceGoToZoneState = Time.time - LastTimeInGoToLaneState;
-        if (TimeElapsedSinceGoToZoneState <= MinTimeBetweenGoToLaneStates)
+        float TimeElapsedSinceGoToLaneState = Time.time - LastTimeInGoToLaneState;
+        if (TimeElapsedSinceGoToLaneState <= MinTimeBetweenGoToLaneStates)
         {
             return true;
         }
