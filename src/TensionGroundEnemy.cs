@@ -380,12 +380,10 @@ public abstract class TensionGroundEnemy : TensionEnemy
             }
         }
 
-        int OutNeighborLane = -1;
         NewLane = GetLaneNum() + (IsGoingUp ? MinLaneDist : -MinLaneDist);
         NewLane = LaneManager.Instance.RepeatLaneNum(NewLane);
-        OutNeighborLane = NewLane;
 
-        return OutNeighborLane;
+        return NewLane;
     }
 
     private void OnFinishedTurn()
