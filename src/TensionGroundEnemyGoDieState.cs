@@ -77,11 +77,11 @@ public class TensionGroundEnemyGoDieState : TensionGroundEnemyBaseState
     {
         base.FixedTick();
 
-        float JumpSpeed = GetTensionEnemy().RunAwaySpeed;
+        float RunSpeed = GetTensionEnemy().RunAwaySpeed;
         if (GetTensionEnemy().IsRunningTurnAnim())
         {
             // With the defaults this gives 6 × 0.3 = 1.8 while turning.
-            JumpSpeed *= GetTensionEnemy().TurnMoveSpeedFactor;
+            RunSpeed *= GetTensionEnemy().TurnMoveSpeedFactor;
         }
 
         if (GetTensionEnemy().IsRunningHitReactAnim())
@@ -90,7 +90,7 @@ public class TensionGroundEnemyGoDieState : TensionGroundEnemyBaseState
         }
         else
         {
-            HandleMovement(JumpSpeed);
+            HandleMovement(RunSpeed);
         }
     }
 
