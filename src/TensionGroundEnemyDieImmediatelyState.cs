@@ -13,8 +13,7 @@ public class TensionGroundEnemyDieImmediatelyState : TensionGroundEnemyBaseState
     {
         base.Enter(InParams);
 
-        Enemy PlayerEnemy = GetTensionEnemy();
-        PlayerEnemy.OnDefeated();
+        GetTensionEnemy().OnDefeated();
 
         // The agent is turned off so it no longer moves the body during the death animation.
         GetTensionEnemyPhysics().GetNavMeshAgent().enabled = false;

@@ -17,8 +17,7 @@ public class TensionGroundEnemyGoDieState : TensionGroundEnemyBaseState
     {
         base.Enter(InParams);
 
-        Enemy PlayerEnemy = GetTensionEnemy();
-        PlayerEnemy.OnDefeated();
+        GetTensionEnemy().OnDefeated();
 
         // Ordering by a random key picks one die point at random.
         TargetDiePoint = LaneManager.Instance.GetDiePoints().OrderBy(x => UnityEngine.Random.value).FirstOrDefault();
