@@ -119,8 +119,8 @@ public class TensionGroundEnemyBaseState : PhysicsStateBase
 
     private void UpdateHeadAngle()
     {
-        var leadCam = GameController.GetLeadCamera().transform.position;
-        Vector3 cameraDirOnPlanes = (leadCam - MyPhysics.transform.position).SetY(0f);
+        var leadCamPos = GameController.GetLeadCamera().transform.position;
+        Vector3 cameraDirOnPlanes = (leadCamPos - MyPhysics.transform.position).SetY(0f);
         // +1 when the camera is to the right, -1 when it is to the left, 0 when it is straight
         // ahead or behind.
         float rightness = Vector3.Dot(MyPhysics.transform.right, cameraDirOnPlanes.normalized);
@@ -140,14 +140,14 @@ public class TensionGroundEnemyBaseState : PhysicsStateBase
             // dotFacingVel is negative here, so the sign follows dotRightVel and is positive for a
             // target on the right. The magnitude runs from 0.1 to 1 and reaches 1 directly behind,
             // where Mathf.Sign(0) gives 1 and so picks a right turn.
-            float value = dotFacingVel * -Mathf.Sign(dotRightVel);
+            float turnRightness = dotFacingVel * -Mathf.Sign(dotRightVel);
             // Rotation is handed to the turn animation's root motion until OnFinishedTurn sets
             // updateRotation again.
             GetTensionEnemyPhysics().GetNavMeshAgent().updateRotation = false;
             GetTensionEnemy().animator.SetTrigger("Turn");
             // Clears a pending Movement trigger so it cannot fire straight after Turn.
             GetTensionEnemy().animator.ResetTrigger("Movement");
-            GetTensionEnemy().animator.SetFloat("TurnRightness", value);
+            GetTensionEnemy().animator.SetFloat("TurnRightness", turnRightness);
         }
         else
         {
