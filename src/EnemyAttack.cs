@@ -33,8 +33,8 @@ public class EnemyAttack : MonoBehaviour
 		}
 
 		GameStateBase game = GameStateManager.GetCurrentState();
-		var gameness = game as GameStateGameModeBase;
-		if (!gameness.GetPlayerInvincible())
+		var gameMode = game as GameStateGameModeBase;
+		if (!gameMode.GetPlayerInvincible())
 		{
 			var LevelGame = game as GameStateDemoLevel;
 			PlayerHealth health = JWGameController.GetHealth();
@@ -45,18 +45,18 @@ public class EnemyAttack : MonoBehaviour
 				int realDamage = Random.Range( MinDamagePerHit, MaxDamagePerHit );
                 health.Change(-realDamage);
 
-				JWGameController game2 = JWGameController.GetInstance();
-				if (game2 != null)
+				JWGameController controller = JWGameController.GetInstance();
+				if (controller != null)
 				{
 					if (health.IsAlive())
 					{
 						Haptics.PlayHaptic( HapticID );
 						//show hurt
-						game2.ShowHurt((int)HurtAmount);
+						controller.ShowHurt((int)HurtAmount);
 					}
 					else
 					{
-						game2.ClearShowHurt();
+						controller.ClearShowHurt();
 						game.OnFailState();
 					}
 				}
