@@ -35,10 +35,8 @@ public class SwoopEndpointLoop : SwoopEndpointBase {
     /// </summary>
     public int GetLoopAdjacentControlPointIndex()
     {
-        int LoopIndex = LoopCorePointIndex;
-
         //because loop is a multiple of 3, it will always start with the correct hand
-        int CorePointOffset = LoopIndex * 3;
+        int CorePointOffset = LoopCorePointIndex * 3;
 
         int ControlPointIndex = 0;
 
