@@ -244,7 +244,7 @@ public class TensionIrex : Enemy
 		GameObject AttackGameConfiguration = GetRandomAttackGameConfiguration();
 		// The mini-game spawns under the marker, reset to local origin, tilted 15 degrees and
 		// scaled by 1.5.
-		_AttackGameObject = Instantiate(AttackGameConfiguration, AttackGameMarker.Target) as GameObject;
+		_AttackGameObject = Instantiate(AttackGameConfiguration, AttackGameMarker.Target);
 		_AttackGameObject.transform.localPosition = Vector3.zero;
 		_AttackGameObject.transform.localRotation = Quaternion.identity;
 		_AttackGameObject.transform.Rotate(Vector3.right, -15.0f);
