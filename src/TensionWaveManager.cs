@@ -163,7 +163,7 @@ public class TensionWaveManager : WaveManager
 			}
 
 			// Example: 8 enemies spawned and 2 still alive gives 0.25, so aggression is 0.75.
-			PercentWaveEnemiesLeft = (float)SpawnedEnemies.Count / (float)ActiveWaveEnemyData.Length;
+			PercentWaveEnemiesLeft = (float)SpawnedEnemies.Count / ActiveWaveEnemyData.Length;
 		}
 
 		yield return Wave.DoEndEvent(this);
