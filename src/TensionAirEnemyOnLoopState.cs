@@ -29,9 +29,9 @@ public class TensionAirEnemyOnLoopState : TensionAirEnemyBaseState
 	public override void Enter(PhysicsStateParams InParams)
 	{
 		base.Enter(InParams);
-		TensionAirEnemyOnLoopStateParams tensionAirEnemyOnLoopStateParams = InParams as TensionAirEnemyOnLoopStateParams;
-		Loop = (FlightSplineLoop)tensionAirEnemyOnLoopStateParams.PointContainer.Spline;
-		SetSpline(Loop, tensionAirEnemyOnLoopStateParams.PointContainer.Alpha);
+		TensionAirEnemyOnLoopStateParams CastParams = InParams as TensionAirEnemyOnLoopStateParams;
+		Loop = (FlightSplineLoop)CastParams.PointContainer.Spline;
+		SetSpline(Loop, CastParams.PointContainer.Alpha);
 		// A new 3 to 8 second delay is drawn on every entry, including each return from a swoop.
 		TimeUntilAttackDive = TimeBetweenAttackDives.Random;
 		AttackDiveTimer = 0f;
@@ -78,8 +78,7 @@ public class TensionAirEnemyOnLoopState : TensionAirEnemyBaseState
 			alphaDist = adjustedEntranceAlpha - CurAlpha;
 			yield return null;
 		}
-		TensionAirEnemySwoopDownStateParams inParams = new TensionAirEnemySwoopDownStateParams(Entrance);
-		ChangeState(PhysicsStateType.TensionAirSwoopDown, inParams);
+		ChangeState(PhysicsStateType.TensionAirSwoopDown, new TensionAirEnemySwoopDownStateParams(Entrance));
 		// Cleared so the dive timer runs again on the next visit to this state.
 		ActiveAttackWhenAbleRoutine = null;
 	}

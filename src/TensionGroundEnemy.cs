@@ -96,8 +96,8 @@ public abstract class TensionGroundEnemy : TensionEnemy
     /// </summary>
     public bool WasRecentlyInGoToLaneState()
     {
-        float TimeElapsedSinceGoToZoneState = Time.time - LastTimeInGoToLaneState;
-        if (TimeElapsedSinceGoToZoneState <= MinTimeBetweenGoToLaneStates)
+        float TimeElapsedSinceGoToLaneState = Time.time - LastTimeInGoToLaneState;
+        if (TimeElapsedSinceGoToLaneState <= MinTimeBetweenGoToLaneStates)
         {
             return true;
         }
@@ -380,12 +380,10 @@ public abstract class TensionGroundEnemy : TensionEnemy
             }
         }
 
-        int OutNeighborLane = -1;
         NewLane = GetLaneNum() + (IsGoingUp ? MinLaneDist : -MinLaneDist);
         NewLane = LaneManager.Instance.RepeatLaneNum(NewLane);
-        OutNeighborLane = NewLane;
 
-        return OutNeighborLane;
+        return NewLane;
     }
 
     private void OnFinishedTurn()

@@ -17,8 +17,7 @@ public class TensionGroundEnemyGoDieState : TensionGroundEnemyBaseState
     {
         base.Enter(InParams);
 
-        Enemy PlayerEnemy = GetTensionEnemy();
-        PlayerEnemy.OnDefeated();
+        GetTensionEnemy().OnDefeated();
 
         // Ordering by a random key picks one die point at random.
         TargetDiePoint = LaneManager.Instance.GetDiePoints().OrderBy(x => UnityEngine.Random.value).FirstOrDefault();
@@ -77,11 +76,11 @@ public class TensionGroundEnemyGoDieState : TensionGroundEnemyBaseState
     {
         base.FixedTick();
 
-        float JumpSpeed = GetTensionEnemy().RunAwaySpeed;
+        float RunSpeed = GetTensionEnemy().RunAwaySpeed;
         if (GetTensionEnemy().IsRunningTurnAnim())
         {
             // With the defaults this gives 6 × 0.3 = 1.8 while turning.
-            JumpSpeed *= GetTensionEnemy().TurnMoveSpeedFactor;
+            RunSpeed *= GetTensionEnemy().TurnMoveSpeedFactor;
         }
 
         if (GetTensionEnemy().IsRunningHitReactAnim())
@@ -90,7 +89,7 @@ public class TensionGroundEnemyGoDieState : TensionGroundEnemyBaseState
         }
         else
         {
-            HandleMovement(JumpSpeed);
+            HandleMovement(RunSpeed);
         }
     }
 
