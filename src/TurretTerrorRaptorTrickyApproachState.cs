@@ -39,9 +39,9 @@ public class TurretTerrorRaptorTrickyApproachState : TurretTerrorGroundEnemyTric
 		{
 			Vector3 LeadCameraPos = GameController.GetLeadCamera().transform.position;
 			// Height is flattened out so distance and facing use only the ground plane.
-			Vector3 HowtFromPlayer = (LeadCameraPos - GetTurretTerrorEnemyPhysics().transform.position).SetY(0);
-			float Distance = HowtFromPlayer.magnitude;
-			float ForwardDotToPlayer = Vector3.Dot(HowtFromPlayer.normalized, GetTurretTerrorEnemy().transform.forward);
+			Vector3 ToCamera = (LeadCameraPos - GetTurretTerrorEnemyPhysics().transform.position).SetY(0);
+			float Distance = ToCamera.magnitude;
+			float ForwardDotToPlayer = Vector3.Dot(ToCamera.normalized, GetTurretTerrorEnemy().transform.forward);
 			// Choices are tried in priority order: idle animation, pounce, callout, surprise dash,
 			// hide, then zone-entry animation. The first that applies wins, and most of them leave
 			// this state.
@@ -53,7 +53,7 @@ public class TurretTerrorRaptorTrickyApproachState : TurretTerrorGroundEnemyTric
 			else if(CanPounce(Distance, ForwardDotToPlayer))
 			{
 				// Alpha is where the flat distance falls inside PounceDistanceRange.
-				float PounceRangeAlpha = GetTurretTerrorEnemy().PounceDistanceRange.InverseLerp(HowtFromPlayer.magnitude);
+				float PounceRangeAlpha = GetTurretTerrorEnemy().PounceDistanceRange.InverseLerp(ToCamera.magnitude);
 				GetTurretTerrorEnemyPhysics().ChangeState(PhysicsStateType.TurretTerrorPounce, new TurretTerrorEnemyPounceStateParams(PounceRangeAlpha));
 				return;
 			}
