@@ -69,8 +69,8 @@ public class TurretTerrorRaptorTrickyApproachState : TurretTerrorGroundEnemyTric
 			}
 			else if(CanGoHide(NewZone, ForwardDotToPlayer))
 			{
-				Vector3 P = Singleton<TurretTerrorLaneManager>.Instance.GetHidingSpots().Random().transform.position;
-				GetTurretTerrorEnemyPhysics().ChangeState(PhysicsStateType.TurretTerrorGoToPoint, new TurretTerrorEnemyGoToPointStateParams(P, GetTurretTerrorEnemy().HideWaitTime));
+				Vector3 HidePos = Singleton<TurretTerrorLaneManager>.Instance.GetHidingSpots().Random().transform.position;
+				GetTurretTerrorEnemyPhysics().ChangeState(PhysicsStateType.TurretTerrorGoToPoint, new TurretTerrorEnemyGoToPointStateParams(HidePos, GetTurretTerrorEnemy().HideWaitTime));
 				return;
 			}
 			else if(NewZone != PrevZone)
