@@ -183,11 +183,11 @@ public class TurretTerrorGroundEnemyBaseState : PhysicsStateBase {
 			return;
 		}
 
-		float SpeedSign = TargetSpeed - CurrentMoveSpeed.Value;
-		if (Mathf.Abs(SpeedSign) > SpeedAdjust) {
-			if (SpeedSign > 0) {
+		float DiffSpeed = TargetSpeed - CurrentMoveSpeed.Value;
+		if (Mathf.Abs(DiffSpeed) > SpeedAdjust) {
+			if (DiffSpeed > 0) {
 				CurrentMoveSpeed += SpeedAdjust;
-			} else if (SpeedSign < 0) {
+			} else if (DiffSpeed < 0) {
 				CurrentMoveSpeed -= SpeedAdjust;
 			}
 
