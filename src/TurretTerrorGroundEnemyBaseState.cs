@@ -78,10 +78,10 @@ public class TurretTerrorGroundEnemyBaseState : PhysicsStateBase {
 		Vector3 MoveVector2D = WadeUtils.SetY(MoveVector, 0);
 		float DesiredSpeed = MoveVector2D.magnitude;
 
-		float mappedSpeed = GetTurretTerrorEnemy().AnimSpeedScale;
+		float Scale = GetTurretTerrorEnemy().AnimSpeedScale;
 		// For example, an agent speed of 4 × 0.7 gives 2.8, which clamps to 1. Any speed above
 		// about 1.43 saturates the parameter.
-		float AnimMoveSpeed = Mathf.Clamp(DesiredSpeed * mappedSpeed, 0, 1);
+		float AnimMoveSpeed = Mathf.Clamp(DesiredSpeed * Scale, 0, 1);
 
 		SetMoveSpeed(AnimMoveSpeed);
 	}
