@@ -332,9 +332,9 @@ public class TurretTerrorLaneManager : Singleton<TurretTerrorLaneManager>
 			{
 				// Lane numbers are drawn only in play mode, between this lane and the next, at the
 				// middle of the Stalker ring.
-				Vector3 Temp = LaneDir * StalkZoneRange.Midpoint;
-				Vector3 Temp2 = NextLaneDir * StalkZoneRange.Midpoint;
-				GizmosImmediate.DrawLabel(transform.position + (Temp + Temp2) * 0.5f, "" + I);
+				Vector3 LaneStalkPoint = LaneDir * StalkZoneRange.Midpoint;
+				Vector3 NextLaneStalkPoint = NextLaneDir * StalkZoneRange.Midpoint;
+				GizmosImmediate.DrawLabel(transform.position + (LaneStalkPoint + NextLaneStalkPoint) * 0.5f, "" + I);
 			}
 
 			Gizmos.color = Color.red * 2;
