@@ -145,8 +145,7 @@ public class TurretController : Slottable
 			RaycastHit HitInfo;
 			if (Physics.SphereCast(FireRay, CastRadius, out HitInfo, AimCastDistance, AimRaycastingMask))
 			{
-				Vector3 hitPoint = HitInfo.point;
-                this.hitFollower.position = hitPoint;
+                this.hitFollower.position = HitInfo.point;
             }
 			else
             {
@@ -163,8 +162,7 @@ public class TurretController : Slottable
 
 			UpdateTurretRotationHorizontal();
 
-			float headRotationX = GetLookRotationX();
-			this.SetVerticalFollow(headRotationX);
+			this.SetVerticalFollow(GetLookRotationX());
 		}
 	}
 	
@@ -386,8 +384,7 @@ public class TurretController : Slottable
 			return;
 		}
 		
-		Vector3 HitPos = HitInfo.HitPos;
-		Instantiate(this.DartHitEffectPrefab, HitPos, Quaternion.identity);
+		Instantiate(this.DartHitEffectPrefab, HitInfo.HitPos, Quaternion.identity);
 	}
 	
 	Ray GetFireRay()
@@ -567,8 +564,7 @@ public class TurretController : Slottable
 		Vector3 CamForward = WadeUtils.SetY(GameController.GetVisualHeadingNode().position - GameController.GetCamTransform().position, YValue).normalized;
 		Vector3 ControllerForward = WadeUtils.SetY(GameController.GetControllerHeadingNode().position - GameController.GetControllerNode().position, YValue).normalized;
 
-		float Angle = Vector3.Angle(CamForward, ControllerForward);
-		return Angle;
+		return Vector3.Angle(CamForward, ControllerForward);
 	}
 
 	Vector3 GetTurretToHeadingHorizontal()
@@ -618,7 +614,6 @@ public class TurretController : Slottable
 			HeadNode = GameController.GetAlpsHead().transform;
 		}
 
-		float headRotation = HeadNode.eulerAngles.x;
-		return headRotation;
+		return HeadNode.eulerAngles.x;
 	}
 }

@@ -52,8 +52,7 @@ public class TurretTerrorGroundEnemyDieImmediatelyState : TurretTerrorGroundEnem
 		Collider[] colliders = GetTurretTerrorEnemy().gameObject.GetComponentsInChildren<Collider>();
 		for (int i = 0; i < colliders.Length; i++)
 		{
-			Collider collider = colliders[i];
-			collider.gameObject.layer = deadDinoLayer;
+			colliders[i].gameObject.layer = deadDinoLayer;
 		}
 	}
 
@@ -112,7 +111,6 @@ public class TurretTerrorGroundEnemyDieImmediatelyState : TurretTerrorGroundEnem
 	{
 		destroyStarted = true;
 
-		TurretTerrorEnemy TurretTerrorEnemy = MyPhysics.gameObject.GetComponent<TurretTerrorEnemy>();
-		TurretTerrorEnemy.FadeThenDestroy();
+		MyPhysics.gameObject.GetComponent<TurretTerrorEnemy>().FadeThenDestroy();
 	}
 }

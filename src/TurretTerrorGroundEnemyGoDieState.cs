@@ -125,7 +125,6 @@ public class TurretTerrorGroundEnemyGoDieState : TurretTerrorGroundEnemyBaseStat
 	{
 		DestroyStarted = true;
 
-		TurretTerrorEnemy TurretTerrorEnemy = MyPhysics.gameObject.GetComponent<TurretTerrorEnemy>();
-		TurretTerrorEnemy.FadeThenDestroy();
+		MyPhysics.gameObject.GetComponent<TurretTerrorEnemy>().FadeThenDestroy();
 	}
 }

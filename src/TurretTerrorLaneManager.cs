@@ -270,9 +270,7 @@ public class TurretTerrorLaneManager : Singleton<TurretTerrorLaneManager>
 		
 		float Dist = DistRange.Random;
 
-		Vector3 UnprocessedPos = transform.position + Dir3D * Dist;
-
-		return UnprocessedPos;
+		return transform.position + Dir3D * Dist;
 	}
 
 	public TurretTerrorZone GetZoneAtPosition(Vector3 InPosition)

@@ -126,8 +126,7 @@ public class TurretTerrorWaveManager : WaveManager
 
 		for (int i = 0; i < ActiveWaveEnemyData.Length; ++i)
 		{
-			TurretTerrorWaveEnemyData NextEnemyData = ActiveWaveEnemyData[i];
-			SpawnEnemy(NextEnemyData);
+			SpawnEnemy(ActiveWaveEnemyData[i]);
 
 			FloatRange SpawnCooldown = Wave.GetSpawnCooldownTimeRange();
 			yield return new WaitForSeconds(SpawnCooldown.Random);
