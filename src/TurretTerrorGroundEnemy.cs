@@ -23,7 +23,7 @@ public abstract class TurretTerrorGroundEnemy : TurretTerrorEnemy {
 
 	[Header("Pounce")]
 	public FloatRange PounceDistanceRange = new FloatRange(3, 7);
-	public LayerMask PounceRayCheckLayer = (LayerMask) 0;
+	public LayerMask PounceRayCheckLayer = 0;
 	public float AttackMinDotToPlayer = 0.9f;
 	[SerializeField][Range(0, 2)] private float PounceChancePerSecond = 0.1f;
 
@@ -237,7 +237,7 @@ public abstract class TurretTerrorGroundEnemy : TurretTerrorEnemy {
 		// The search point lies on the flat line from the world origin toward the player, scaled
 		// by Courage/MaxCourage, so braver enemies hide nearer the player. For example, courage 2
 		// of 5 searches 40% of the way there.
-		Vector3 HideSearchPos = WadeUtils.SetY(PlayerPos - BasePos, 0) * ((float) Courage / (float) MaxCourage);
+		Vector3 HideSearchPos = WadeUtils.SetY(PlayerPos - BasePos, 0) * ((float) Courage / MaxCourage);
 		TurretTerrorHidingSpot NearestHidingSpot = Singleton<TurretTerrorLaneManager>.Instance.GetHidingSpots().
 			OrderBy((TurretTerrorHidingSpot h) => Vector3.Distance(HideSearchPos, h.transform.position) + UnityEngine.Random.value * 2).FirstOrDefault();
 		GetPhysics().ChangeState(PhysicsStateType.TurretTerrorGoToPoint, new TurretTerrorEnemyGoToPointStateParams(NearestHidingSpot.transform.position, HideWaitTime));

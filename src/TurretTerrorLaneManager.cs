@@ -57,7 +57,7 @@ public class TurretTerrorLaneManager : Singleton<TurretTerrorLaneManager>
 	/// </summary>
 	public float GetDegreesPerLane()
 	{
-		return DegreeRange / (float)GetNumLanes();
+		return DegreeRange / GetNumLanes();
 	}
 
 	FloatRange DangerZoneRange

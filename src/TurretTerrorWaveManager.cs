@@ -146,7 +146,7 @@ public class TurretTerrorWaveManager : WaveManager
 			}
 
 			// Example: 10 spawned, 4 alive gives 0.4, so aggression 0.6.
-			PercentWaveEnemiesLeft = (float)SpawnedEnemies.Count / (float)ActiveWaveEnemyData.Length;
+			PercentWaveEnemiesLeft = (float)SpawnedEnemies.Count / ActiveWaveEnemyData.Length;
 		}
 
 		yield return Wave.DoEndEvent(this);
