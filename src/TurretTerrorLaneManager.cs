@@ -57,7 +57,7 @@ public class TurretTerrorLaneManager : Singleton<TurretTerrorLaneManager>
 	/// </summary>
 	public float GetDegreesPerLane()
 	{
-		return DegreeRange / (float)GetNumLanes();
+		return DegreeRange / GetNumLanes();
 	}
 
 	FloatRange DangerZoneRange
@@ -270,9 +270,7 @@ public class TurretTerrorLaneManager : Singleton<TurretTerrorLaneManager>
 		
 		float Dist = DistRange.Random;
 
-		Vector3 UnprocessedPos = transform.position + Dir3D * Dist;
-
-		return UnprocessedPos;
+		return transform.position + Dir3D * Dist;
 	}
 
 	public TurretTerrorZone GetZoneAtPosition(Vector3 InPosition)
@@ -332,9 +330,9 @@ public class TurretTerrorLaneManager : Singleton<TurretTerrorLaneManager>
 			{
 				// Lane numbers are drawn only in play mode, between this lane and the next, at the
 				// middle of the Stalker ring.
-				Vector3 Temp = LaneDir * StalkZoneRange.Midpoint;
-				Vector3 Temp2 = NextLaneDir * StalkZoneRange.Midpoint;
-				GizmosImmediate.DrawLabel(transform.position + (Temp + Temp2) * 0.5f, "" + I);
+				Vector3 LaneStalkPoint = LaneDir * StalkZoneRange.Midpoint;
+				Vector3 NextLaneStalkPoint = NextLaneDir * StalkZoneRange.Midpoint;
+				GizmosImmediate.DrawLabel(transform.position + (LaneStalkPoint + NextLaneStalkPoint) * 0.5f, "" + I);
 			}
 
 			Gizmos.color = Color.red * 2;

@@ -126,8 +126,7 @@ public class TurretTerrorWaveManager : WaveManager
 
 		for (int i = 0; i < ActiveWaveEnemyData.Length; ++i)
 		{
-			TurretTerrorWaveEnemyData NextEnemyData = ActiveWaveEnemyData[i];
-			SpawnEnemy(NextEnemyData);
+			SpawnEnemy(ActiveWaveEnemyData[i]);
 
 			FloatRange SpawnCooldown = Wave.GetSpawnCooldownTimeRange();
 			yield return new WaitForSeconds(SpawnCooldown.Random);
@@ -147,7 +146,7 @@ public class TurretTerrorWaveManager : WaveManager
 			}
 
 			// Example: 10 spawned, 4 alive gives 0.4, so aggression 0.6.
-			PercentWaveEnemiesLeft = (float)SpawnedEnemies.Count / (float)ActiveWaveEnemyData.Length;
+			PercentWaveEnemiesLeft = (float)SpawnedEnemies.Count / ActiveWaveEnemyData.Length;
 		}
 
 		yield return Wave.DoEndEvent(this);
